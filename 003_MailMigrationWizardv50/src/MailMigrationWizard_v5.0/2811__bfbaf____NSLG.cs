@@ -1,0 +1,10 @@
+namespace MailMigrationWizard
+{
+    public enum ExportAS
+    {
+        PST,
+        EXCHANGE,
+        OFFICE365,
+        MBOX
+    }
+}

@@ -1,0 +1,9 @@
+namespace MailMigrationWizard.Classes
+{
+    public enum Source
+    {
+        OFFICE365,
+        PST,
+        NSF
+    }
+}

@@ -1,0 +1,10 @@
+namespace MailMigrationWizard.Classes
+{
+    public enum Target
+    {
+        OFFICE365,
+        PST,
+        MBOX,
+        EXCHANGE
+    }
+}
