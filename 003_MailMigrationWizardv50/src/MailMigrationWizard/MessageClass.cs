@@ -1,5 +1,7 @@
 namespace MailMigrationWizard
 {
+    using Microsoft.Win32;
+
     /// <summary>
     /// Values shared by the wizard's steps.
     /// </summary>
@@ -20,5 +22,24 @@ namespace MailMigrationWizard
         public static string WriterXmlFilePath = "";
         public static string ReaderXMLTagName = "Reader";
         public static string WriterXMLTagName = "Writer";
+
+        /// <summary>
+        /// Finds an installed Outlook: p_strVersion gets its version ("16.0", ...); true when it is 64-bit.
+        /// </summary>
+        public static bool CheckOutlookIs64Bit(ref string p_strVersion)
+        {
+            foreach (string version in new[] { "16.0", "15.0", "14.0", "12.0", "11.0" })
+            {
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Office\" + version + @"\Outlook"))
+                {
+                    if (key != null)
+                    {
+                        p_strVersion = version;
+                        return "x64".Equals(key.GetValue("Bitness"));
+                    }
+                }
+            }
+            return false;
+        }
     }
 }

@@ -81,7 +81,7 @@ namespace TORTEZA.ExchangeEwsWriter
                                 f_itemInfo.Type = ItemType.Contact;
 								if (tempContactItem != null)
 								{
-									f_itemInfo.FolderPath = tempContactItem.FoldePath;
+									f_itemInfo.FolderPath = tempContactItem.FolderPath;
 									f_itemInfo.Subject = tempContactItem.Subject;
 								}
                                 break;

@@ -358,7 +358,7 @@ namespace Office365EWSWriter
                                     if (l_objEWSContact != null)
                                     {
                                         f_itemInfo.Subject = l_tempContactItem.Subject;
-                                        f_itemInfo.FolderPath = l_tempContactItem.FoldePath;
+                                        f_itemInfo.FolderPath = l_tempContactItem.FolderPath;
                                         l_objEWSContact.Save(f_tempFolderID);
                                         l_retVal = true;
                                     }
@@ -2818,7 +2818,7 @@ namespace Office365EWSWriter
             {
                 if (p_sysTaskItem.ObjectRecurrence != null)
                 {
-                    switch (p_sysTaskItem.ObjectRecurrence.RecurrencePattern)
+                    switch (p_sysTaskItem.ObjectRecurrence.m_RecurrencePattern)
                     {
                             #region DAILY
 

@@ -463,7 +463,7 @@ namespace TORTEZA.ICSWriter
                 {
                     strReccurring = "\r\n";
 
-                    switch (recurrence.RecurrencePattern)
+                    switch (recurrence.m_RecurrencePattern)
                     {
                         case RecType.Daily:
                             Daily dailyRecurrence = recurrence.DailyRecurrence;
@@ -487,8 +487,9 @@ namespace TORTEZA.ICSWriter
                                 strWeekDays = getWeekDays(weeklyRecurrence.WeekDays);
                                 strReccurring += strWeekDays;
                                 strReccurring = strReccurring.TrimEnd(',');
-                                strReccurring += ";WKST=SU" + "\r\n";
+                                strReccurring += ";WKST=SU";
                             }
+                            strReccurring += "\r\n";
                             break;
                         case RecType.Monthly:
                             Monthly monthlyRecurrence = recurrence.MonthlyRecurrence;
@@ -550,7 +551,7 @@ namespace TORTEZA.ICSWriter
                                 }
                                 strReccurring += getWeekDaysText(yearlyRec.WeekDaysEnum);
                                 strReccurring = strReccurring + "BYMONTH=" + iMonth + ";";
-                                strReccurring += "BYSETPOS=" + nWeek;
+                                strReccurring += "BYSETPOS=" + nWeek + "\r\n";
 
                             }
                             else
@@ -694,7 +695,7 @@ namespace TORTEZA.ICSWriter
                     try
                     {
                         iCount = 0;
-                        strOrganaizer = strOrganaizer + "ORGANIZER;CN=" + chairData;
+                        strOrganaizer = strOrganaizer + "ORGANIZER;CN=" + chairData + ":mailto:" + chairData + "\r\n";
                     }
                     catch (Exception Ex)
                     {
@@ -820,13 +821,12 @@ namespace TORTEZA.ICSWriter
                         {
                             try
                             {
-                                strAttachment = null;
-                                FileInfo fi = new FileInfo(m_objAppoitment.Attachments[i].ToString());
+                                FileInfo fi = new FileInfo(m_objAppoitment.Attachments[i].FileName);
 
-                                if (fi != null)
+                                if (m_objAppoitment.Attachments[i].AsArray != null)
                                 {
-                                    strAttachment = "ATTACH;ENCODING=BASE64;VALUE=BINARY;X-FILENAME=\"" + fi.Name + "\":";
-                                    byte[] content = System.IO.File.ReadAllBytes(m_objAppoitment.Attachments[i].ToString());
+                                    strAttachment += "ATTACH;ENCODING=BASE64;VALUE=BINARY;X-FILENAME=\"" + fi.Name + "\":";
+                                    byte[] content = m_objAppoitment.Attachments[i].AsArray;
                                     strAttachment += Convert.ToBase64String(content);
                                     strAttachment += "\r\n";
                                 }

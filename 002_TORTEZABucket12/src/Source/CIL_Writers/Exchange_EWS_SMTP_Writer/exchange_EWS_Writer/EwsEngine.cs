@@ -443,7 +443,7 @@ namespace TORTEZA.ExchangeEwsWriter
                         {
                             switch (p_objFolder.m_FolderType)
                             {
-                                case FolderType.Appointments:
+                                case FolderType.APPOINTMENT:
                                     strFldrName = strArrPath[j];
 
                                     invalids = System.IO.Path.GetInvalidPathChars();
@@ -465,8 +465,8 @@ namespace TORTEZA.ExchangeEwsWriter
                                         }
                                     }
                                     break;
-                                case FolderType.Contacts:
-                                case FolderType.AllContactItems:
+                                case FolderType.CONTACT:
+                                case FolderType.CONTACTGROUP:
                                     strFldrName = strArrPath[j];
 
                                     invalids = System.IO.Path.GetInvalidPathChars();
@@ -488,7 +488,7 @@ namespace TORTEZA.ExchangeEwsWriter
                                         }
                                     }
                                     break;
-                                case FolderType.Journals:
+                                case FolderType.JOURNAL:
                                     strFldrName = strArrPath[j];
 
                                     invalids = System.IO.Path.GetInvalidPathChars();
@@ -565,7 +565,7 @@ namespace TORTEZA.ExchangeEwsWriter
                                         }
                                     }
                                     break;
-                                case FolderType.Tasks:
+                                case FolderType.TASK:
                                     strFldrName = strArrPath[j];
 
                                     invalids = System.IO.Path.GetInvalidPathChars();

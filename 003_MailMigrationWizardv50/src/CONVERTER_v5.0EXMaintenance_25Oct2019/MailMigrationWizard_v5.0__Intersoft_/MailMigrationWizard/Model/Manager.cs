@@ -7,7 +7,6 @@ using TORTEZA.SYSLocalLibrary;
 using TORTEZA.Writer;
 using TORTEZA.Writer.SysWriterCommon;
 using System.Reflection;
-using System.Windows.Forms;
 using System.Diagnostics;
 using System.ComponentModel;
 using System.Net;
@@ -566,7 +565,7 @@ namespace MailMigrationWizard.Model
                             }
                             else
                             {
-                                if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, objMailMsg))
+                                if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, m_objWriterParams))
                                 {
                                     m_iMailCnt += 1;
                                     m_iFolderExportCount += 1;
@@ -579,7 +578,7 @@ namespace MailMigrationWizard.Model
                         }
                         else
                         {
-                            if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, objMailMsg))
+                            if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, m_objWriterParams))
                             {
                                 m_iMailCnt += 1;
                                 m_iFolderExportCount += 1;
@@ -619,7 +618,7 @@ namespace MailMigrationWizard.Model
                             }
                             else
                             {
-                                if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, objContactMsg))
+                                if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, m_objWriterParams))
                                 {
                                     m_iContactCnt += 1;
                                     m_iFolderExportCount += 1;
@@ -632,7 +631,7 @@ namespace MailMigrationWizard.Model
                         }
                         else
                         {
-                            if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, objContactMsg))
+                            if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, m_objWriterParams))
                             {
                                 m_iContactCnt += 1;
                                 m_iFolderExportCount += 1;
@@ -668,7 +667,7 @@ namespace MailMigrationWizard.Model
                             }
                             else
                             {
-                                if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, objCalendarMsg))
+                                if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, m_objWriterParams))
                                 {
                                     m_iCalCnt += 1;
                                     m_iFolderExportCount += 1;
@@ -681,7 +680,7 @@ namespace MailMigrationWizard.Model
                         }
                         else
                         {
-                            if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, objCalendarMsg))
+                            if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, m_objWriterParams))
                             {
                                 m_iCalCnt += 1;
                                 m_iFolderExportCount += 1;
@@ -720,7 +719,7 @@ namespace MailMigrationWizard.Model
                             }
                             else
                             {
-                                if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, objTaskMsg))
+                                if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, m_objWriterParams))
                                 {
                                     m_iTaskCnt += 1;
                                     m_iFolderExportCount += 1;
@@ -733,7 +732,7 @@ namespace MailMigrationWizard.Model
                         }
                         else
                         {
-                            if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, objTaskMsg))
+                            if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, m_objWriterParams))
                             {
                                 m_iTaskCnt += 1;
                                 m_iFolderExportCount += 1;
@@ -767,7 +766,7 @@ namespace MailMigrationWizard.Model
                             }
                             else
                             {
-                                if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, objJournalMsg))
+                                if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, m_objWriterParams))
                                 {
                                     m_iJournalCnt += 1;
                                     m_iFolderExportCount += 1;
@@ -780,7 +779,7 @@ namespace MailMigrationWizard.Model
                         }
                         else
                         {
-                            if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, objJournalMsg))
+                            if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, m_objWriterParams))
                             {
                                 m_iJournalCnt += 1;
                                 m_iFolderExportCount += 1;
@@ -814,7 +813,7 @@ namespace MailMigrationWizard.Model
                             }
                             else
                             {
-                                if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, objDistlist))
+                                if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, m_objWriterParams))
                                 {
                                     m_iContactCnt += 1;
                                     m_iFolderExportCount += 1;
@@ -827,7 +826,7 @@ namespace MailMigrationWizard.Model
                         }
                         else
                         {
-                            if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, objDistlist))
+                            if (m_objWriterMgr.m_WriterObj.AddItem(m_objFolder, m_objWriterParams))
                             {
                                 m_iContactCnt += 1;
                                 m_iFolderExportCount += 1;
@@ -1129,7 +1128,7 @@ namespace MailMigrationWizard.Model
                     p_objWriterParams.objMode = Mode.Create;
                     p_objWriterParamsAry[0] = p_objWriterParams;
                 }
-                else if (m_TargetType == Target.OFFICE_365)
+                else if (m_TargetType == Target.OFFICE365)
                 {
                     
                     CreateMailboxWriterParams p_objOff365Params = new CreateMailboxWriterParams();

@@ -1,0 +1,12 @@
+namespace ICSWriter
+{
+    /// <summary>
+    /// Failures of the ICS writer, translated by ICSWriterException.
+    /// </summary>
+    enum ICSErrorCode
+    {
+        PathNull,
+        ObjectNull,
+        FileNotSaved
+    }
+}

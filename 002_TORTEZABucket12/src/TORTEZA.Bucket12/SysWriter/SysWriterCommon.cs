@@ -1,0 +1,48 @@
+using MailMigrationWizard;
+
+namespace TORTEZA.Writer.SysWriterCommon
+{
+    /// <summary>
+    /// Parameters of a mailbox writer: its temp folder and the user to log on.
+    /// </summary>
+    public class CreateMailboxWriterParams
+    {
+        public string tempPath;
+        public GenericUserInfo userInfo;
+        public bool ISOffice365UserImpersonation;
+    }
+
+    /// <summary>
+    /// The user a mailbox writer works for.
+    /// </summary>
+    public class GenericUserInfo
+    {
+    }
+
+    public class Credentials
+    {
+        public string UserName;
+        public string Password;
+
+        public Credentials(string p_strUserName, string p_strPassword)
+        {
+            UserName = p_strUserName;
+            Password = p_strPassword;
+        }
+    }
+
+    /// <summary>
+    /// An Exchange or Office 365 user, with the admin who logs on for it.
+    /// </summary>
+    public class ExchangeUserCredentials : GenericUserInfo
+    {
+        public Credentials UserAdmin;
+        public string SamAccountName;
+        public string UserSMTPAdd;
+        public string exchServerName;
+        public string ExchangeServerIP;
+        public string ExchangeActDirIP;
+        public ExchangeVer ExchangeVersion;
+        public bool UseImpersonation;
+    }
+}
