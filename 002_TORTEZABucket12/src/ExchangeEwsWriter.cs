@@ -1,9 +1,7 @@
 using System;
 using Independentsoft.Exchange;
 using Logger;
-using IMailboxWriter;
 using System.Collections.Generic;
-using TORTEZA.SysWriterCommon.Items;
 using System.Text.RegularExpressions;
 using TORTEZA.SysMessagingItems;
 using System.Windows.Forms;
@@ -12,6 +10,7 @@ using TORTEZA.MessagingHelper;
 using System.Collections;
 using System.Runtime.CompilerServices;
 using DayOfWeek = Independentsoft.Exchange.DayOfWeek;
+using Recurrence = TORTEZA.SysMessagingItems.Recurrence;
 
 
 namespace TORTEZA.ExchangeEwsWriter

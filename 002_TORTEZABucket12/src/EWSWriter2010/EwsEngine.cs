@@ -8,8 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Independentsoft.Exchange;
 using TORTEZA.SysMessagingItems;
-using TORTEZA.IWriter;
-using TORTEZA.MailboxWriter;
 using TORTEZA.MessagingHelper;
 using System.Security;
 

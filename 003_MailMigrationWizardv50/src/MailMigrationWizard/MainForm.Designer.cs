@@ -25,9 +25,11 @@ namespace MailMigrationWizard
         {
             this.m_objNSFSourceView = new MailMigrationWizard.View.NSFSourceView();
             this.pnlStep2 = new System.Windows.Forms.Panel();
+            this.m_objSecondStepView = new MailMigrationWizard.View.SecondStepUserControl();
             this.pnlButtons = new System.Windows.Forms.Panel();
             this.btnBack = new System.Windows.Forms.Button();
             this.btnNext = new System.Windows.Forms.Button();
+            this.pnlStep2.SuspendLayout();
             this.pnlButtons.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -38,9 +40,15 @@ namespace MailMigrationWizard
             // 
             // pnlStep2
             // 
+            this.pnlStep2.Controls.Add(this.m_objSecondStepView);
             this.pnlStep2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.pnlStep2.Name = "pnlStep2";
             this.pnlStep2.Visible = false;
+            // 
+            // m_objSecondStepView
+            // 
+            this.m_objSecondStepView.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.m_objSecondStepView.Name = "m_objSecondStepView";
             // 
             // pnlButtons
             // 
@@ -79,6 +87,7 @@ namespace MailMigrationWizard
             this.MinimumSize = new System.Drawing.Size(800, 500);
             this.Name = "MainForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.pnlStep2.ResumeLayout(false);
             this.pnlButtons.ResumeLayout(false);
             this.ResumeLayout(false);
         }
@@ -93,6 +102,7 @@ namespace MailMigrationWizard
         /// Step 2: the export step.
         /// </summary>
         internal System.Windows.Forms.Panel pnlStep2;
+        public MailMigrationWizard.View.SecondStepUserControl m_objSecondStepView;
         private System.Windows.Forms.Panel pnlButtons;
         internal System.Windows.Forms.Button btnBack;
         internal System.Windows.Forms.Button btnNext;

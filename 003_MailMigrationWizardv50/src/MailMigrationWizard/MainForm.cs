@@ -32,6 +32,8 @@ namespace MailMigrationWizard
             MessageClass.ReaderXmlFilePath = p_strXMLName;
             MessageClass.WriterXmlFilePath = p_strXMLName;
             SourceType = Source.NSF;
+            TargetType = Target.PST;
+            m_objSecondStepView.m_objMainForm = this;
             this.Text = MessageClass.strAppName + " v5.0";
         }
 
@@ -42,6 +44,7 @@ namespace MailMigrationWizard
                 SysUtil.ShowAlert(MessageClass.strAppName, "Please add at least one NSF file.", Choice.OK, IconType.WARNING);
                 return;
             }
+            m_objSecondStepView.LoadSelectedFiles();
             ShowStep(2);
         }
 

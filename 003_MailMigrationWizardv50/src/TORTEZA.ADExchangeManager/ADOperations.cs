@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
 using System.DirectoryServices;
+using System.Linq;
+using System.Text.RegularExpressions;
+using TORTEZA.Writer.SysWriterCommon;
 
 namespace TORTEZA.ADExchangeManager
 {
@@ -25,9 +29,15 @@ namespace TORTEZA.ADExchangeManager
         public string getExchServerName(string p_strSamAccountName)
         {
             DirectoryEntry user = FindUser(p_strSamAccountName);
-            if (user == null || user.Properties["homeMDB"].Value == null)
+            return user == null ? "" : ServerName(user.Properties["homeMDB"]);
+        }
+
+        private static string ServerName(IEnumerable p_homeMDB)
+        {
+            object homeMDB = p_homeMDB.Cast<object>().FirstOrDefault();
+            if (homeMDB == null)
                 return "";
-            string[] parts = user.Properties["homeMDB"].Value.ToString().Split(',');
+            string[] parts = homeMDB.ToString().Split(',');
             int index = Array.FindIndex(parts, p => p.Trim().Equals("CN=InformationStore", StringComparison.OrdinalIgnoreCase));
             return index >= 0 && index + 1 < parts.Length ? parts[index + 1].Trim().Substring(3) : "";
         }
@@ -38,14 +48,89 @@ namespace TORTEZA.ADExchangeManager
         public string getUserSMTPAddress(string p_strSamAccountName)
         {
             DirectoryEntry user = FindUser(p_strSamAccountName);
-            if (user == null)
-                return "";
-            foreach (object address in user.Properties["proxyAddresses"])
+            return user == null ? "" : SmtpAddress(user.Properties["proxyAddresses"], user.Properties["mail"]);
+        }
+
+        private static string SmtpAddress(IEnumerable p_proxyAddresses, IEnumerable p_mail)
+        {
+            foreach (object address in p_proxyAddresses)
             {
                 if (address.ToString().StartsWith("SMTP:", StringComparison.Ordinal))
                     return address.ToString().Substring(5);
             }
-            return user.Properties["mail"].Value == null ? "" : user.Properties["mail"].Value.ToString();
+            object mail = p_mail.Cast<object>().FirstOrDefault();
+            return mail == null ? "" : mail.ToString();
+        }
+
+        /// <summary>
+        /// Finds the Exchange user (account name, user principal name or smtp address in SamAccountName) in the directory
+        /// at ExchangeActDirIP, bound as UserAdmin, following referrals into sub-domains when asked; fills its smtp address
+        /// and Exchange server. False when the user is not there or the directory cannot be searched.
+        /// </summary>
+        public bool SearchUser(ref ExchangeUserCredentials p_objCredentials, bool p_bSearchInSubDomain)
+        {
+            try
+            {
+                string name = Regex.Replace(p_objCredentials.SamAccountName, @"[\\*()\0]", m => "\\" + ((int)m.Value[0]).ToString("x2"));
+                DirectoryEntry root = new DirectoryEntry("LDAP://" + p_objCredentials.ExchangeActDirIP, p_objCredentials.UserAdmin.UserName, p_objCredentials.UserAdmin.Password);
+                DirectorySearcher searcher = new DirectorySearcher(root, "(&(objectClass=user)(|(sAMAccountName=" + name + ")(userPrincipalName=" + name + ")(mail=" + name + ")))");
+                searcher.SearchScope = SearchScope.Subtree;
+                searcher.ReferralChasing = p_bSearchInSubDomain ? ReferralChasingOption.All : ReferralChasingOption.None;
+                SearchResult result = searcher.FindOne();
+                if (result == null)
+                    return false;
+                p_objCredentials.UserSMTPAdd = SmtpAddress(result.Properties["proxyAddresses"], result.Properties["mail"]);
+                p_objCredentials.exchServerName = ServerName(result.Properties["homeMDB"]);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Creates the user (cn and sAMAccountName the account name, userPrincipalName account@domain) in the Users
+        /// container of the directory the app config names, bound as UserAdmin; p_objUserEntry is the new entry.
+        /// </summary>
+        public bool AddUser(CreateExchUserAndMailbox p_objUser, out DirectoryEntry p_objUserEntry)
+        {
+            p_objUserEntry = null;
+            SearchResult users = new DirectorySearcher(new DirectoryEntry(), "(&(objectClass=container)(cn=Users))").FindOne();
+            if (users == null)
+                return false;
+            DirectoryEntry container = new DirectoryEntry(users.Path, p_objUser.UserAdmin.UserName, p_objUser.UserAdmin.Password);
+            DirectoryEntry user = container.Children.Add("CN=" + p_objUser.UserObj.SamAccountName, "user");
+            user.Properties["objectClass"].Value = "user";
+            user.Properties["cn"].Value = p_objUser.UserObj.SamAccountName;
+            user.Properties["sAMAccountName"].Value = p_objUser.UserObj.SamAccountName;
+            user.Properties["userPrincipalName"].Value = p_objUser.UserObj.SamAccountName + "@" + p_objUser.UserObj.domainName;
+            user.CommitChanges();
+            p_objUserEntry = user;
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// Gives a directory user an Exchange mailbox, recorded as Exchange records it on the user.
+    /// </summary>
+    public class CreateExchangeMailBox
+    {
+        /// <summary>
+        /// Sets homeMDB (the mailbox store), msExchHomeServerName, mailNickname, mail and the primary SMTP proxy address
+        /// on the user at p_strUserPath, bound as the admin.
+        /// </summary>
+        public void CreateMailBoxForUser(string p_strAdminName, string p_strAdminPassword, string p_strUserPath, string p_strAlias,
+            string p_strSmtpAddress, string p_strMailStore, string p_strExchangeServer, out bool p_bFinished)
+        {
+            DirectoryEntry user = new DirectoryEntry(p_strUserPath, p_strAdminName, p_strAdminPassword);
+            user.Properties["homeMDB"].Value = p_strMailStore;
+            user.Properties["msExchHomeServerName"].Value = p_strExchangeServer;
+            user.Properties["mailNickname"].Value = p_strAlias;
+            user.Properties["mail"].Value = p_strSmtpAddress;
+            user.Properties["proxyAddresses"].Value = "SMTP:" + p_strSmtpAddress;
+            user.CommitChanges();
+            p_bFinished = true;
         }
     }
 }

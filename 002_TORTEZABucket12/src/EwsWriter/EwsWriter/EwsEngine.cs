@@ -2,10 +2,9 @@
 
 using System;
 using System.Windows.Forms;
-using TORTEZA.Logger;
-using TORTEZA.SysWriterCommon;
 using TORTEZA.SysMessagingItems;
 using Independentsoft.Exchange;
+using Folder = Independentsoft.Exchange.Folder;
 using System.Net.Mail;
 using System.Collections.Generic;
 using TORTEZA.ADExchangeManager;
@@ -13,7 +12,6 @@ using System.Threading;
 using TORTEZA.MessagingHelper;
 using Itenso.Rtf.Converter.Html;
 using Itenso.Rtf.Interpreter;
-using TORTEZA.SysMessagingItems.WriterCommonEnums;
 
 #endregion using
 

@@ -19,6 +19,26 @@ namespace TORTEZA.Writer.SysWriterCommon
     {
     }
 
+    /// <summary>
+    /// A user to create in Active Directory with an Exchange mailbox, by the admin who may do so.
+    /// </summary>
+    public class CreateExchUserAndMailbox : GenericUserInfo
+    {
+        public Credentials UserAdmin;
+        public UserObj UserObj;
+    }
+
+    /// <summary>
+    /// The new user: account name, domain (DNS name), the mailbox store (homeMDB) and its Exchange server.
+    /// </summary>
+    public class UserObj
+    {
+        public string SamAccountName;
+        public string domainName;
+        public string pathOfMailStore;
+        public string MSExchangeServerPath;
+    }
+
     public class Credentials
     {
         public string UserName;

@@ -74,7 +74,7 @@ namespace MailMigrationWizard.Presenter
                         objExportThread.m_ISMaintainFolderHierarchy = m_objScndStepView.m_IsMaintainFoldHierarchy;
                         objExportThread.SourceFilePath = rIndex[0].ToString();
                         this.m_strCurFilePath = objExportThread.SourceFilePath;
-                        if (m_objScndStepView.m_objMainForm.TargetType == Target.OFFICE_365)
+                        if (m_objScndStepView.m_objMainForm.TargetType == Target.OFFICE365)
                         {
                             objExportThread.m_objExchUsrCredentials = new ExchangeUserCredentials();
                             objExportThread.m_ISOffice365UserImpersonation = m_objScndStepView.m_ISOffice365UserImpersonation;
@@ -305,7 +305,7 @@ namespace MailMigrationWizard.Presenter
             }
         }
 
-        void CreateExportReport()
+        public void CreateExportReport()
         {
             String strMethodName = "CreateExportReport";
             String strReportFilePath = "";

@@ -605,7 +605,7 @@ namespace Office365EWSWriter
         {
             try
             {
-                System.Net.Dns.GetHostEntry("www.google.com");
+                System.Net.Dns.GetHostEntry(System.Configuration.ConfigurationManager.AppSettings["NetworkProbeHost"] ?? "www.google.com");
                 return true;
             }
             catch (Exception)

@@ -76,6 +76,7 @@ namespace TORTEZA.ExchangeEwsWriter
                                         return writer;
                                     else
                                     {
+                                        writer = null;
                                         m_objLogFile.LogError("ExchangeFactory", "CreateInstance", "Logon failed");
                                     }
                                 }

@@ -1,0 +1,226 @@
+namespace MailMigrationWizard.View
+{
+    using System;
+    using System.Data;
+    using System.IO;
+    using System.Threading;
+    using System.Windows.Forms;
+    using MailMigrationWizard.Classes;
+    using MailMigrationWizard.Presenter;
+    using SysFramework.Tools;
+    using TORTEZA.Writer.SysWriterCommon;
+
+    /// <summary>
+    /// Step 2 of the wizard: the export target, destination and options, the run and its report.
+    /// </summary>
+    public partial class SecondStepUserControl : UserControl
+    {
+        public MainForm m_objMainForm;
+        public bool m_IsDemoVersion = false;
+
+        /// <summary>
+        /// Domino server mailboxes, as chosen on step 1.
+        /// </summary>
+        public bool m_ISDominoMailBoxSelected;
+        public string m_DominoServerName;
+        public string m_DominoClientPassword;
+
+        /// <summary>
+        /// The run's settings, read by SecondStepPresenter.Export.
+        /// </summary>
+        public ExportInfo m_objExportInfo = new ExportInfo();
+        public bool m_IsMaintainFoldHierarchy;
+        public FilterOptions m_objFilterOptions;
+
+        /// <summary>
+        /// Selected NSF files: column 0 the path, then "NSF Name", "UserId", "Password".
+        /// </summary>
+        public DataTable m_objSelNSFDataTable;
+
+        /// <summary>
+        /// Exchange and Office 365 settings, filled by their options views.
+        /// </summary>
+        public ExchangeUserCredentials m_objExchUsrCredentials;
+        public ExportToExchange m_objExportToExchange;
+        public bool m_ISOffice365UserImpersonation;
+        public string m_Office365AdminUserID;
+        public string m_Office365AdminPassword;
+
+        /// <summary>
+        /// Presenter of the current run.
+        /// </summary>
+        private SecondStepPresenter m_objPresenter;
+
+        public SecondStepUserControl()
+        {
+            InitializeComponent();
+            ShowReport(false);
+        }
+
+        /// <summary>
+        /// Takes the NSF files chosen on step 1.
+        /// </summary>
+        public void LoadSelectedFiles()
+        {
+            m_ISDominoMailBoxSelected = m_objExportToPST.m_IsDominoMailBoxSelected = m_objMainForm.m_objNSFSourceView.RdBtnDominoServer.Checked;
+            m_objSelNSFDataTable = new DataTable();
+            m_objSelNSFDataTable.Columns.Add("NSF File");
+            m_objSelNSFDataTable.Columns.Add("NSF Name");
+            m_objSelNSFDataTable.Columns.Add("UserId");
+            m_objSelNSFDataTable.Columns.Add("Password");
+            foreach (DataGridViewRow objRow in m_objMainForm.m_objNSFSourceView.NSFGridView.Rows)
+            {
+                string strPath = objRow.Cells[0].Value.ToString();
+                m_objSelNSFDataTable.Rows.Add(strPath, Path.GetFileNameWithoutExtension(strPath), "", "");
+            }
+        }
+
+        private void rdBtnTarget_CheckedChanged(object sender, EventArgs e)
+        {
+            m_objMainForm.TargetType = rdBtnMBOX.Checked ? Target.MBOX : rdBtnExchange.Checked ? Target.EXCHANGE : rdBtnOffice365.Checked ? Target.OFFICE365 : Target.PST;
+            m_objExportToPST.Visible = btnExport.Enabled = rdBtnPST.Checked || rdBtnMBOX.Checked;
+            m_objExportToPST.pnlSplitPST.Visible = rdBtnPST.Checked;
+        }
+
+        private void btnBrowseDest_Click(object sender, EventArgs e)
+        {
+            using (FolderBrowserDialog objDialog = new FolderBrowserDialog())
+            {
+                if (objDialog.ShowDialog() == DialogResult.OK)
+                {
+                    txtBoxDestPath.Text = objDialog.SelectedPath;
+                }
+            }
+        }
+
+        private void btnExport_Click(object sender, EventArgs e)
+        {
+            if (!Directory.Exists(txtBoxDestPath.Text))
+            {
+                SysUtil.ShowAlert(ResourceFile.APP_NAME, "Please choose an existing destination folder.", Choice.OK, IconType.WARNING);
+                return;
+            }
+            m_objExportInfo.ExpAs = (ExportAS)Enum.Parse(typeof(ExportAS), m_objMainForm.TargetType.ToString());
+            m_objExportInfo.DestFolderPath = txtBoxDestPath.Text;
+            m_IsMaintainFoldHierarchy = chkMaintainFoldHierarchy.Checked;
+            m_objFilterOptions = GetFilterOptions(m_objExportToPST);
+            m_objExpReport.dtGrdVwFinalReport.Rows.Clear();
+            m_objExpReport.FinalProgress.Value = 0;
+            m_objExpReport.lblPercent.Text = "0 %";
+            ShowReport(true);
+            m_objPresenter = new SecondStepPresenter(this);
+            new Thread(m_objPresenter.Export) { IsBackground = true }.Start(m_objSelNSFDataTable);
+        }
+
+        private FilterOptions GetFilterOptions(ExportToPST v)
+        {
+            bool bAdv = v.chkAdvSettings.Checked;
+            return new FilterOptions
+            {
+                MailSelected = v.chkMail.Checked, CalendarSelected = v.chkCalendar.Checked, ContactSelected = v.chkContacts.Checked,
+                TaskSelected = v.chkTasks.Checked, JournalSelected = v.chkJournals.Checked,
+                AllDocs = bAdv && v.m_ISAllDocs, InetHeader = bAdv && v.m_ISInetHeader, RemoveEncryption = bAdv && v.m_ISRemoveEncryption,
+                HTMLFormatting = bAdv && v.m_ISHTMLFormatting, DockLinks = bAdv && v.m_ISDockLink,
+                SetSMTP = bAdv && v.m_ISSetSMTP, SMTPFormat = v.m_StrSMTPFormat, DomainName = v.m_StrDomainName,
+                AddCSV = bAdv && v.m_ISAddCSV, CSVFilePath = v.m_StrCSVFilePath, CSVDictionary = v.CSVDictionary,
+                FolderMapping = bAdv && v.m_ISFolderMapping, objMapFoldDictionary = v.objMapFoldDictionary,
+                bIsIncludeFold = bAdv && v.m_ISIncludeFoldList, IncludeFolderList = v.m_IncludeFoldList,
+                EmailDateFilter = v.rdBtnMailFilters.Checked, EmailFrom = v.EmailFrom, EmailTo = v.EmailTo,
+                CalendarDateFilter = v.rdBtnCalFilters.Checked, CalFrom = v.CalFrom, CalTo = v.CalTo,
+                TaskDateFilter = v.rdBtnTaskFilters.Checked, TaskFrom = v.TaskFrom, TaskTo = v.TaskTo,
+                JournalDateFilter = v.rdBtnJournalFilters.Checked, JournalFrom = v.JournalFrom, JournalTo = v.JournalTo,
+                IsExcludDupContacts = v.chkBoxExcldDupContacts.Checked, DupContactFields = v.m_objDupContFields,
+                ISSplitPST = m_objMainForm.TargetType == Target.PST && v.chkSplitPST.Checked,
+                SplitType = v.cmbSplitType.Text, Splitlimit = (long)v.numSplitSize.Value
+            };
+        }
+
+        /// <summary>
+        /// Shows the report and Stop while a run goes on, or the options and Export.
+        /// </summary>
+        private void ShowReport(bool p_bRunning)
+        {
+            m_objExpReport.Visible = btnStop.Visible = btnStop.Enabled = p_bRunning;
+            pnlTarget.Enabled = btnExport.Visible = !p_bRunning;
+            btnOk.Enabled = btnSaveReport.Visible = false;
+        }
+
+        private void btnStop_Click(object sender, EventArgs e)
+        {
+            m_objPresenter.StopExportProcess();
+        }
+
+        private void btnOk_Click(object sender, EventArgs e)
+        {
+            ShowReport(false);
+        }
+
+        private void btnSaveReport_Click(object sender, EventArgs e)
+        {
+            m_objPresenter.CreateExportReport();
+        }
+
+        /// <summary>
+        /// Adds the report row of a file whose export starts (called on the export thread).
+        /// </summary>
+        public void addInitialRow(string p_strFilePath)
+        {
+            Invoke(new Action(() => m_objExpReport.dtGrdVwFinalReport.Rows.Add(p_strFilePath, 0, 0, 0, 0, 0, "", "", "In Progress")));
+        }
+
+        /// <summary>
+        /// Number of files not exported completely.
+        /// </summary>
+        public int checkDataGridStatus()
+        {
+            int iCount = 0;
+            foreach (DataGridViewRow objRow in m_objExpReport.dtGrdVwFinalReport.Rows)
+            {
+                if (!"Completed".Equals(objRow.Cells["FinalReportStatus"].Value))
+                {
+                    iCount++;
+                }
+            }
+            return iCount;
+        }
+
+        public void UpdatePendingRowsToError()
+        {
+            foreach (DataGridViewRow objRow in m_objExpReport.dtGrdVwFinalReport.Rows)
+            {
+                if (!"Completed".Equals(objRow.Cells["FinalReportStatus"].Value))
+                {
+                    objRow.Cells["FinalReportStatus"].Value = "Error";
+                }
+            }
+        }
+
+        public void UpdateStoppedMailboxStatus(string p_strFilePath)
+        {
+            foreach (DataGridViewRow objRow in m_objExpReport.dtGrdVwFinalReport.Rows)
+            {
+                if (p_strFilePath.Equals(objRow.Cells["FinalRepFilePath"].Value))
+                {
+                    objRow.Cells["FinalReportStatus"].Value = "Stopped";
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Target and destination of a run.
+    /// </summary>
+    public class ExportInfo
+    {
+        public ExportAS ExpAs;
+        public string DestFolderPath;
+    }
+
+    /// <summary>
+    /// Holds the one Exchange option SecondStepPresenter reads until the Exchange options view is built.
+    /// </summary>
+    public partial class ExportToExchange : UserControl
+    {
+        public bool m_IsSearchInSubDomain;
+    }
+}

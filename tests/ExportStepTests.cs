@@ -1,0 +1,149 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using MailMigrationWizard.View;
+using Xunit;
+
+namespace MailMigrationWizard.Tests
+{
+    /// <summary>
+    /// Step 2 driven through the window: target, destination, options, Export, Stop and Save Report.
+    /// </summary>
+    public class ExportStepTests
+    {
+        /// <summary>
+        /// Adds the NSF files, goes to step 2, chooses the target (PST or MBOX) and a new destination folder.
+        /// </summary>
+        private static SecondStepUserControl OpenStep2(MainForm p_Form, RadioButton p_Target, params string[] p_Files)
+        {
+            p_Form.Show();
+            WizardUi.Answer(dialog => WizardUi.ChooseFiles(dialog, p_Files.Length > 0 ? p_Files : new[] { MigrationTests.SampleNsf }));
+            p_Form.m_objNSFSourceView.btnAddFiles.PerformClick();
+            p_Form.btnNext.PerformClick();
+            SecondStepUserControl view = p_Form.m_objSecondStepView;
+            (p_Target ?? view.rdBtnPST).PerformClick();
+            string dest = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mmw-" + Guid.NewGuid().ToString("N"))).FullName;
+            WizardUi.Answer(dialog => WizardUi.ChooseFolder(dialog, dest));
+            view.btnBrowseDest.PerformClick();
+            return view;
+        }
+
+        /// <summary>
+        /// Pumps the window's events until p_Done holds (at most a minute).
+        /// </summary>
+        private static void Pump(Func<bool> p_Done)
+        {
+            for (var watch = Stopwatch.StartNew(); !p_Done() && watch.Elapsed.TotalSeconds < 60; System.Threading.Thread.Sleep(10))
+                Application.DoEvents();
+            Assert.True(p_Done());
+        }
+
+        /// <summary>
+        /// Exports and waits for the end of the run; returns the closing message.
+        /// </summary>
+        private static string Export(SecondStepUserControl p_View)
+        {
+            string alert = null;
+            WizardUi.Answer(box => alert = WizardUi.CloseAlert(box));
+            p_View.btnExport.PerformClick();
+            Pump(() => p_View.btnOk.Enabled && alert != null);
+            return alert;
+        }
+
+        private static int MboxMails(SecondStepUserControl p_View)
+        {
+            return Directory.GetFiles(Path.Combine(p_View.txtBoxDestPath.Text, "Sample", "Sample.mbox"), "*.mbox", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length > 0 ? MigrationTests.ReadMbox(f).Count : 0);
+        }
+
+        private static string[] Row(SecondStepUserControl p_View, int p_iRow = 0)
+        {
+            return p_View.m_objExpReport.dtGrdVwFinalReport.Rows[p_iRow].Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value)).ToArray();
+        }
+
+        [Fact]
+        public void ExportToMboxShowsTheCountsAndWritesTheMbox()
+        {
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
+            {
+                SecondStepUserControl view = OpenStep2(form, form.m_objSecondStepView.rdBtnMBOX);
+                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, Export(view));
+                Assert.Equal(new[] { MigrationTests.SampleNsf, "6", "0", "0", "0", "0" }, Row(view).Take(6));
+                Assert.Equal("Completed", Row(view).Last());
+                Assert.Equal(6, MboxMails(view));
+            }
+        }
+
+        [Fact]
+        public void ExportToPstShowsTheCountsAndWritesThePst()
+        {
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
+            {
+                SecondStepUserControl view = OpenStep2(form, null);
+                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, Export(view));
+                Assert.Equal(new[] { MigrationTests.SampleNsf, "6", "4", "2", "2", "1" }, Row(view).Take(6));
+                Assert.Equal("Completed", Row(view).Last());
+                Assert.True(File.Exists(Path.Combine(view.txtBoxDestPath.Text, "Sample.pst")));
+            }
+        }
+
+        [Fact]
+        public void MailDateFilterKeepsOutOfRangeMailsOut()
+        {
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
+            {
+                SecondStepUserControl view = OpenStep2(form, form.m_objSecondStepView.rdBtnMBOX);
+                WizardUi.Answer(dialog =>
+                {
+                    var filters = (MailFilters)dialog;
+                    filters.chkBoxIncldDate.Checked = true;
+                    filters.dtEmailFrom.Value = new DateTime(2024, 1, 1);
+                    filters.dtEmailTo.Value = new DateTime(2024, 3, 31);
+                    WizardUi.Click(dialog, "OK");
+                });
+                view.m_objExportToPST.rdBtnMailFilters.Checked = true;
+                Export(view);
+                Assert.True(view.m_objFilterOptions.EmailDateFilter);
+                Assert.Equal(new DateTime(2024, 3, 31), view.m_objFilterOptions.EmailTo);
+                Assert.Equal("4", Row(view)[1]);
+                Assert.Equal(4, MboxMails(view));
+            }
+        }
+
+        [Fact]
+        public void StopEndsTheRunWithTheFileMarkedStopped()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nsf-" + Guid.NewGuid().ToString("N"))).FullName;
+            string[] files = Enumerable.Range(0, 20).Select(i => Path.Combine(dir, "s" + i + ".nsf")).ToArray();
+            foreach (string file in files) File.Copy(MigrationTests.SampleNsf, file);
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
+            {
+                SecondStepUserControl view = OpenStep2(form, form.m_objSecondStepView.rdBtnMBOX, files);
+                view.btnExport.PerformClick();
+                Pump(() => view.m_objExpReport.dtGrdVwFinalReport.Rows.Count > 0);
+                WizardUi.Answer(box => WizardUi.Click(box, "Yes"));
+                view.btnStop.PerformClick();
+                Pump(() => view.btnOk.Enabled);
+                int rows = view.m_objExpReport.dtGrdVwFinalReport.Rows.Count;
+                Assert.InRange(rows, 1, files.Length - 1);
+                Assert.Equal("Stopped", Row(view, rows - 1).Last());
+            }
+        }
+
+        [Fact]
+        public void SaveReportWritesTheGridAsCsv()
+        {
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
+            {
+                SecondStepUserControl view = OpenStep2(form, form.m_objSecondStepView.rdBtnMBOX);
+                Export(view);
+                view.btnSaveReport.PerformClick();
+                string[] lines = File.ReadAllLines(Directory.GetFiles(view.txtBoxDestPath.Text, "Export_Report_*.csv").Single());
+                Assert.Equal("\"NSF File\",\"Mails\",\"Contacts\",\"Calendars\",\"Tasks\",\"Journals\",\"Size\",\"Duration\",\"Status\"", lines[0]);
+                Assert.Equal(string.Join(",", Row(view).Select(v => "\"" + v + "\"")), lines[1]);
+                Assert.Equal(2, lines.Length);
+            }
+        }
+    }
+}
