@@ -1,23 +1,12 @@
 namespace MailMigrationWizard
 {
-    using System.Windows.Forms;
-
     /// <summary>
     /// Date range of the calendar items to export.
     /// </summary>
-    public partial class CalendarFilters : Form
+    public class CalendarFilters : DateFilter
     {
-        public CalendarFilters()
+        public CalendarFilters() : base("calendar items", "Calendar Filters")
         {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// True when the dialog was closed with OK.
-        /// </summary>
-        public bool ISFilterApplied
-        {
-            get { return DialogResult == DialogResult.OK; }
         }
     }
 }

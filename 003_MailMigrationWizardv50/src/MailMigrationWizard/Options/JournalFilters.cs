@@ -5,19 +5,15 @@ namespace MailMigrationWizard
     /// <summary>
     /// Date range of the journal entries to export.
     /// </summary>
-    public partial class JournalFilters : Form
+    public class JournalFilters : DateFilter
     {
-        public JournalFilters()
+        public JournalFilters() : base("journal entries", "Journal Filters")
         {
-            InitializeComponent();
         }
 
-        /// <summary>
-        /// True when the dialog was closed with OK.
-        /// </summary>
-        public bool ISFilterApplied
+        public CheckBox chkIncldDate
         {
-            get { return DialogResult == DialogResult.OK; }
+            get { return chkBoxIncldDate; }
         }
     }
 }

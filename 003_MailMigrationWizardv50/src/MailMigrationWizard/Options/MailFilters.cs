@@ -6,29 +6,30 @@ namespace MailMigrationWizard
     /// <summary>
     /// Date range of the mails to export.
     /// </summary>
-    public partial class MailFilters : Form
+    public class MailFilters : DateFilter
     {
-        public MailFilters()
+        public MailFilters() : base("mails", "Mail Filters")
         {
-            InitializeComponent();
         }
 
-        /// <summary>
-        /// True when the dialog was closed with OK.
-        /// </summary>
-        public bool ISFilterApplied
+        public DateTimePicker dtEmailFrom
         {
-            get { return DialogResult == DialogResult.OK; }
+            get { return dtFrom; }
+        }
+
+        public DateTimePicker dtEmailTo
+        {
+            get { return dtTo; }
         }
 
         public DateTime EmailFrom
         {
-            get { return dtEmailFrom.Value; }
+            get { return dtFrom.Value; }
         }
 
         public DateTime EmailTo
         {
-            get { return dtEmailTo.Value; }
+            get { return dtTo.Value; }
         }
     }
 }

@@ -5,19 +5,15 @@ namespace MailMigrationWizard
     /// <summary>
     /// Date range of the tasks to export.
     /// </summary>
-    public partial class TaskFilter : Form
+    public class TaskFilter : DateFilter
     {
-        public TaskFilter()
+        public TaskFilter() : base("tasks", "Task Filter")
         {
-            InitializeComponent();
         }
 
-        /// <summary>
-        /// True when the dialog was closed with OK.
-        /// </summary>
-        public bool ISFilterApplied
+        public CheckBox chkIncldDate
         {
-            get { return DialogResult == DialogResult.OK; }
+            get { return chkBoxIncldDate; }
         }
     }
 }

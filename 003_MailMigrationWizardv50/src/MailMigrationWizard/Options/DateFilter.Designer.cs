@@ -2,7 +2,7 @@ namespace MailMigrationWizard
 {
     using System.Windows.Forms;
 
-    public partial class JournalFilters
+    public partial class DateFilter
     {
         /// <summary>
         /// Required designer variable.
@@ -23,7 +23,7 @@ namespace MailMigrationWizard
 
         private void InitializeComponent()
         {
-            this.chkIncldDate = new System.Windows.Forms.CheckBox();
+            this.chkBoxIncldDate = new System.Windows.Forms.CheckBox();
             this.lblFrom = new System.Windows.Forms.Label();
             this.dtFrom = new System.Windows.Forms.DateTimePicker();
             this.lblTo = new System.Windows.Forms.Label();
@@ -32,12 +32,11 @@ namespace MailMigrationWizard
             this.btnCancel = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
-            // chkIncldDate
+            // chkBoxIncldDate
             // 
-            this.chkIncldDate.AutoSize = true;
-            this.chkIncldDate.Location = new System.Drawing.Point(15, 15);
-            this.chkIncldDate.Name = "chkIncldDate";
-            this.chkIncldDate.Text = "Export only the journal entries dated";
+            this.chkBoxIncldDate.AutoSize = true;
+            this.chkBoxIncldDate.Location = new System.Drawing.Point(15, 15);
+            this.chkBoxIncldDate.Name = "chkBoxIncldDate";
             // 
             // lblFrom
             // 
@@ -83,12 +82,12 @@ namespace MailMigrationWizard
             this.btnCancel.Size = new System.Drawing.Size(87, 28);
             this.btnCancel.Text = "Cancel";
             // 
-            // JournalFilters
+            // DateFilter
             // 
             this.AcceptButton = this.btnOk;
             this.CancelButton = this.btnCancel;
             this.ClientSize = new System.Drawing.Size(340, 130);
-            this.Controls.Add(this.chkIncldDate);
+            this.Controls.Add(this.chkBoxIncldDate);
             this.Controls.Add(this.lblFrom);
             this.Controls.Add(this.dtFrom);
             this.Controls.Add(this.lblTo);
@@ -99,16 +98,15 @@ namespace MailMigrationWizard
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "JournalFilters";
+            this.Name = "DateFilter";
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-            this.Text = "Journal Filters";
             this.ResumeLayout(false);
             this.PerformLayout();
         }
         #endregion
 
-        public System.Windows.Forms.CheckBox chkIncldDate;
+        public System.Windows.Forms.CheckBox chkBoxIncldDate;
         private System.Windows.Forms.Label lblFrom;
         public System.Windows.Forms.DateTimePicker dtFrom;
         private System.Windows.Forms.Label lblTo;
