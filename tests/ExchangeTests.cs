@@ -1,9 +1,14 @@
 using System;
+using System.Data;
+using System.Diagnostics;
 using System.DirectoryServices;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using MailMigrationWizard.Classes;
 using MailMigrationWizard.Model;
+using MailMigrationWizard.Properties;
+using MailMigrationWizard.View;
 using TORTEZA.ADExchangeManager;
 using TORTEZA.Writer.SysWriterCommon;
 using Xunit;
@@ -93,6 +98,90 @@ namespace MailMigrationWizard.Tests
             Assert.True(finished);
             Assert.Equal(sam + "@corp.local", operations.getUserSMTPAddress(sam));
             Assert.Equal("EXCH02", operations.getExchServerName(sam));
+        }
+    
+        /// <summary>A new EWS store (EWS_STORE) with the directory's admin and John Doe's mailbox as accounts.</summary>
+        private static string DirectoryStore()
+        {
+            string store = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ews-" + Guid.NewGuid().ToString("N"))).FullName;
+            File.WriteAllText(Path.Combine(store, "accounts.txt"), Admin + " " + AdminPassword + " admin@corp.local\njdoe John#1 john.doe@corp.local\n");
+            Environment.SetEnvironmentVariable("EWS_STORE", store);
+            return store;
+        }
+
+        private static void Pump(Func<bool> p_Done)
+        {
+            for (var watch = Stopwatch.StartNew(); !p_Done() && watch.Elapsed.TotalSeconds < 60; System.Threading.Thread.Sleep(10))
+                Application.DoEvents();
+            Assert.True(p_Done());
+        }
+
+        /// <summary>Types a mailbox into a row of the grid, as a person does, and waits for its tick or cross.</summary>
+        private static object Check(ExchangeUsrCntrl p_Control, int p_iRow, string p_strMailbox)
+        {
+            DataGridView grid = p_Control.MailboxGridView;
+            grid.CurrentCell = grid.Rows[p_iRow].Cells["ExchangeMailbox"];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = p_strMailbox;
+            grid.EndEdit();
+            DataGridViewCell tick = grid.Rows[p_iRow].Cells["Authentication"];
+            Pump(() => tick.Value == Resources.Complete || tick.Value == Resources.cancel1);
+            return tick.Value;
+        }
+
+        [Fact]
+        public void MailboxCheckGivesATickForAKnownMailboxAndACrossForAnUnknownOne()
+        {
+            DirectoryStore();
+            var files = new DataTable();
+            foreach (string column in new[] { "NSF File", "NSF Name", "UserId", "Password" }) files.Columns.Add(column);
+            files.Rows.Add(MigrationTests.SampleNsf, "Sample", "", "");
+            files.Rows.Add("/tmp/Other.nsf", "Other", "", "");
+            var credentials = new ExchangeUserCredentials { ExchangeServerIP = "exch01.corp.local", ExchangeActDirIP = "127.0.0.1:3389", UserAdmin = new Credentials(Admin, AdminPassword), ExchangeVersion = ExchangeVer.Exchange_Server_2016 };
+            using (var form = new Form())
+            {
+                var exchange = new ExchangeUsrCntrl(files, credentials, false) { Dock = DockStyle.Fill };
+                var exchange2003 = new ExchangeUsrCntrl(files, true) { Dock = DockStyle.Bottom };
+                form.Controls.Add(exchange);
+                form.Controls.Add(exchange2003);
+                form.Show();
+                Assert.Same(Resources.Complete, Check(exchange, 0, "jdoe"));
+                Assert.Same(Resources.cancel1, Check(exchange, 1, "nobody"));
+                Assert.True(exchange.m_objAuthorisedMailbox["Sample"]);
+                Assert.False(exchange.m_objAuthorisedMailbox["Other"]);
+                Assert.Same(Resources.Complete, Check(exchange2003, 0, "jdoe"));
+                Assert.Same(Resources.cancel1, Check(exchange2003, 1, "nobody"));
+            }
+        }
+
+        [Fact]
+        public void ExchangeStepChecksTheMailboxAndExportsIntoIt()
+        {
+            string store = DirectoryStore();
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
+            {
+                form.Show();
+                WizardUi.Answer(dialog => WizardUi.ChooseFiles(dialog, MigrationTests.SampleNsf));
+                form.m_objNSFSourceView.btnAddFiles.PerformClick();
+                form.btnNext.PerformClick();
+                SecondStepUserControl view = form.m_objSecondStepView;
+                view.rdBtnExchange.PerformClick();
+                Assert.True(view.btnExport.Enabled);
+                view.txtBoxDestPath.Text = store;
+                ExportToExchange exchange = view.m_objExportToExchange;
+                exchange.txtExchServer.Text = "exch01.corp.local";
+                exchange.txtADAddress.Text = "127.0.0.1:3389";
+                exchange.txtAdminUser.Text = Admin;
+                exchange.txtAdminPassword.Text = AdminPassword;
+                exchange.btnConnect.PerformClick();
+                Assert.Same(Resources.Complete, Check(exchange.m_objExchUsrCntrl, 0, "john.doe@corp.local"));
+                string alert = null;
+                WizardUi.Answer(box => alert = WizardUi.CloseAlert(box));
+                view.btnExport.PerformClick();
+                Pump(() => view.btnOk.Enabled && alert != null);
+                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, alert);
+                Assert.Contains("Subject: Project kick-off", Item(Path.Combine(store, "john.doe@corp.local"), "Project kick-off.eml"));
+            }
         }
     }
 }

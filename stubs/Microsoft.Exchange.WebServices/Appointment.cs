@@ -1,5 +1,6 @@
-// Stand-in for the EWS Managed API's Appointment (saved as an iCalendar .ics file: the .ics it was given as MIME
-// content with the properties set on it written over its event, or an event built from its properties) and Task
+// Stand-in for the EWS Managed API's Appointment (saved as a UTF-8 iCalendar .ics file: the .ics it was given as MIME
+// content, read in the encoding its byte order mark tells, with the properties set on it written over its event, or
+// an event built from its properties) and Task
 // (saved as a plain text file, its recurrence in words).
 using System;
 using System.Collections.Generic;
@@ -38,7 +39,7 @@ namespace Microsoft.Exchange.WebServices.Data
         internal override byte[] Render()
         {
             List<string> objLines = MimeContent != null
-                ? Unfold(Encoding.UTF8.GetString(MimeContent.Content))
+                ? Unfold(new System.IO.StreamReader(new System.IO.MemoryStream(MimeContent.Content), Encoding.UTF8, true).ReadToEnd())
                 : new List<string> { "BEGIN:VCALENDAR", "VERSION:2.0", "PRODID:-//Office 365 stand-in//EN", "BEGIN:VEVENT", "UID:" + Guid.NewGuid(), "END:VEVENT", "END:VCALENDAR" };
             int iEnd = objLines.FindIndex(l => l == "END:VEVENT");
             if (iEnd < 0)
@@ -58,15 +59,24 @@ namespace Microsoft.Exchange.WebServices.Data
             if (MimeContent == null || LegacyFreeBusyStatus != LegacyFreeBusyStatus.Busy) objSet["X-MICROSOFT-CDO-BUSYSTATUS"] = LegacyFreeBusyStatus.ToString().ToUpperInvariant();
             if (IsAllDayEvent) objSet["X-MICROSOFT-CDO-ALLDAYEVENT"] = "TRUE";
             if (Recurrence != null) objSet["RRULE"] = Recurrence.RRule().Substring(6);
-            // The properties set replace the event's own lines of the same name.
+            // The properties set replace the event's own lines of the same name (attendees and alarm included).
+            List<string> objKeys = objSet.Keys.ToList();
+            if (RequiredAttendees.Any() || OptionalAttendees.Any()) objKeys.Add("ATTENDEE");
             int iBegin = objLines.LastIndexOf("BEGIN:VEVENT", iEnd);
+            bool bInAlarm = false;
             for (int i = iEnd - 1; i > iBegin; i--)
-                if (objSet.Keys.Any(k => objLines[i].StartsWith(k + ":") || objLines[i].StartsWith(k + ";")))
+            {
+                string strLine = objLines[i];
+                bInAlarm |= strLine == "END:VALARM";
+                bool bRemove = bInAlarm ? IsReminderSet : objKeys.Any(k => strLine.StartsWith(k + ":") || strLine.StartsWith(k + ";"));
+                bInAlarm &= strLine != "BEGIN:VALARM";
+                if (bRemove)
                     objLines.RemoveAt(i);
+            }
             iEnd = objLines.IndexOf("END:VEVENT");
             List<string> objNew = objSet.Select(p => p.Key + (p.Key.StartsWith("DT") && IsAllDayEvent ? ";VALUE=DATE:" : ":") + p.Value).ToList();
-            objNew.AddRange(RequiredAttendees.Select(a => "ATTENDEE;ROLE=REQ-PARTICIPANT;CN=" + Text(a.Address) + ":MAILTO:" + a.Address));
-            objNew.AddRange(OptionalAttendees.Select(a => "ATTENDEE;ROLE=OPT-PARTICIPANT;CN=" + Text(a.Address) + ":MAILTO:" + a.Address));
+            objNew.AddRange(RequiredAttendees.Select(a => "ATTENDEE;ROLE=REQ-PARTICIPANT;CN=\"" + a.Address + "\":MAILTO:" + a.Address));
+            objNew.AddRange(OptionalAttendees.Select(a => "ATTENDEE;ROLE=OPT-PARTICIPANT;CN=\"" + a.Address + "\":MAILTO:" + a.Address));
             if (IsReminderSet)
                 objNew.AddRange(new[] { "BEGIN:VALARM", "ACTION:DISPLAY", "DESCRIPTION:Reminder", "TRIGGER:-PT" + ReminderMinutesBeforeStart + "M", "END:VALARM" });
             objLines.InsertRange(iEnd, objNew);

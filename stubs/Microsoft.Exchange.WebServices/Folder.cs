@@ -14,7 +14,6 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         internal readonly string Path;
         internal FolderId(string p_strPath) { Path = p_strPath; }
-        public override string ToString() { return Path; }
     }
 
     public class Folder

@@ -22,7 +22,7 @@ namespace Microsoft.Exchange.WebServices.Data
 
     public class MessageBody
     {
-        public MessageBody(string text) { Text = text; }
+        internal MessageBody(string text) { Text = text; }
         public BodyType BodyType { get; set; }
         public string Text { get; set; }
         public static implicit operator MessageBody(string textBody) { return textBody == null ? null : new MessageBody(textBody); }
@@ -47,7 +47,7 @@ namespace Microsoft.Exchange.WebServices.Data
     public class EmailAddress
     {
         public EmailAddress() { }
-        public EmailAddress(string smtpAddress) { Address = smtpAddress; }
+        internal EmailAddress(string smtpAddress) { Address = smtpAddress; }
         public string Name { get; set; }
         public string Address { get; set; }
         public static implicit operator EmailAddress(string smtpAddress) { return smtpAddress == null ? null : new EmailAddress(smtpAddress); }
@@ -79,11 +79,7 @@ namespace Microsoft.Exchange.WebServices.Data
     public class KeyedEntries<TKey, TEntry> : IEnumerable<KeyValuePair<TKey, TEntry>>
     {
         private readonly SortedDictionary<TKey, TEntry> m_objEntries = new SortedDictionary<TKey, TEntry>();
-        public TEntry this[TKey key]
-        {
-            get { return m_objEntries[key]; }
-            set { m_objEntries[key] = value; }
-        }
+        public TEntry this[TKey key] { set { m_objEntries[key] = value; } }
         public IEnumerator<KeyValuePair<TKey, TEntry>> GetEnumerator() { return m_objEntries.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -156,7 +152,7 @@ namespace Microsoft.Exchange.WebServices.Data
             if (m_strPath != null)
                 throw new ServiceLocalException("This item has already been saved; use Update.");
             string strTitle = Store.FileName(Title, GetType().Name);
-            int iNumber = Directory.GetFiles(strDir).Length + Directory.GetDirectories(strDir).Length;
+            int iNumber = Directory.GetFiles(strDir).Count(f => Regex.IsMatch(Path.GetFileName(f), @"^\d{4} "));
             string strPath;
             do
                 strPath = Path.Combine(strDir, (++iNumber).ToString("D4") + " " + strTitle + Extension);

@@ -36,6 +36,7 @@ namespace MailMigrationWizard.View
             this.chkMaintainFoldHierarchy = new System.Windows.Forms.CheckBox();
             this.m_objExpReport = new MailMigrationWizard.View.ExportReport();
             this.m_objExportToPST = new MailMigrationWizard.View.ExportToPST();
+            this.m_objExportToExchange = new MailMigrationWizard.View.ExportToExchange();
             this.btnExport = new System.Windows.Forms.Button();
             this.btnStop = new System.Windows.Forms.Button();
             this.btnOk = new System.Windows.Forms.Button();
@@ -147,6 +148,13 @@ namespace MailMigrationWizard.View
             this.m_objExportToPST.Name = "m_objExportToPST";
             this.m_objExportToPST.Size = new System.Drawing.Size(746, 235);
             // 
+            // m_objExportToExchange
+            // 
+            this.m_objExportToExchange.Location = new System.Drawing.Point(12, 135);
+            this.m_objExportToExchange.Name = "m_objExportToExchange";
+            this.m_objExportToExchange.Size = new System.Drawing.Size(746, 235);
+            this.m_objExportToExchange.Visible = false;
+            // 
             // btnExport
             // 
             this.btnExport.Location = new System.Drawing.Point(425, 378);
@@ -189,6 +197,7 @@ namespace MailMigrationWizard.View
             this.Controls.Add(this.btnSaveReport);
             this.Controls.Add(this.m_objExpReport);
             this.Controls.Add(this.m_objExportToPST);
+            this.Controls.Add(this.m_objExportToExchange);
             this.Font = new System.Drawing.Font("Segoe UI", 9F);
             this.Name = "SecondStepUserControl";
             this.Size = new System.Drawing.Size(770, 416);

@@ -62,8 +62,8 @@ namespace MailMigrationWizard.View
         /// </summary>
         public void LoadSelectedFiles()
         {
-            m_ISDominoMailBoxSelected = m_objExportToPST.m_IsDominoMailBoxSelected = m_objMainForm.m_objNSFSourceView.RdBtnDominoServer.Checked;
-            m_objSelNSFDataTable = new DataTable();
+            m_ISDominoMailBoxSelected = m_objExportToPST.m_IsDominoMailBoxSelected = m_objExportToExchange.m_IsDominoMailBoxSelected = m_objMainForm.m_objNSFSourceView.RdBtnDominoServer.Checked;
+            m_objSelNSFDataTable = m_objExportToExchange.m_objSelNSFDataTable = new DataTable();
             m_objSelNSFDataTable.Columns.Add("NSF File");
             m_objSelNSFDataTable.Columns.Add("NSF Name");
             m_objSelNSFDataTable.Columns.Add("UserId");
@@ -78,7 +78,9 @@ namespace MailMigrationWizard.View
         private void rdBtnTarget_CheckedChanged(object sender, EventArgs e)
         {
             m_objMainForm.TargetType = rdBtnMBOX.Checked ? Target.MBOX : rdBtnExchange.Checked ? Target.EXCHANGE : rdBtnOffice365.Checked ? Target.OFFICE365 : Target.PST;
-            m_objExportToPST.Visible = btnExport.Enabled = rdBtnPST.Checked || rdBtnMBOX.Checked;
+            m_objExportToPST.Visible = rdBtnPST.Checked || rdBtnMBOX.Checked;
+            m_objExportToExchange.Visible = rdBtnExchange.Checked;
+            btnExport.Enabled = !rdBtnOffice365.Checked;
             m_objExportToPST.pnlSplitPST.Visible = rdBtnPST.Checked;
         }
 
@@ -100,10 +102,16 @@ namespace MailMigrationWizard.View
                 SysUtil.ShowAlert(ResourceFile.APP_NAME, "Please choose an existing destination folder.", Choice.OK, IconType.WARNING);
                 return;
             }
+            if (rdBtnExchange.Checked && !m_objExportToExchange.TakeMailboxes())
+            {
+                SysUtil.ShowAlert(ResourceFile.APP_NAME, "Please connect to Exchange and give every NSF file a mailbox that is found (a tick).", Choice.OK, IconType.WARNING);
+                return;
+            }
+            m_objExchUsrCredentials = m_objExportToExchange.m_objExchUsrCredentials;
             m_objExportInfo.ExpAs = (ExportAS)Enum.Parse(typeof(ExportAS), m_objMainForm.TargetType.ToString());
             m_objExportInfo.DestFolderPath = txtBoxDestPath.Text;
             m_IsMaintainFoldHierarchy = chkMaintainFoldHierarchy.Checked;
-            m_objFilterOptions = GetFilterOptions(m_objExportToPST);
+            m_objFilterOptions = rdBtnExchange.Checked ? GetFilterOptions(m_objExportToExchange) : GetFilterOptions(m_objExportToPST);
             m_objExpReport.dtGrdVwFinalReport.Rows.Clear();
             m_objExpReport.FinalProgress.Value = 0;
             m_objExpReport.lblPercent.Text = "0 %";
@@ -132,6 +140,24 @@ namespace MailMigrationWizard.View
                 IsExcludDupContacts = v.chkBoxExcldDupContacts.Checked, DupContactFields = v.m_objDupContFields,
                 ISSplitPST = m_objMainForm.TargetType == Target.PST && v.chkSplitPST.Checked,
                 SplitType = v.cmbSplitType.Text, Splitlimit = (long)v.numSplitSize.Value
+            };
+        }
+
+        /// <summary>
+        /// Every item type, with the Exchange view's advanced settings.
+        /// </summary>
+        private FilterOptions GetFilterOptions(ExportToExchange v)
+        {
+            bool bAdv = v.chkAdvOptions.Checked;
+            return new FilterOptions
+            {
+                MailSelected = true, CalendarSelected = true, ContactSelected = true, TaskSelected = true, JournalSelected = true,
+                AllDocs = bAdv && v.m_ISAllDocs, InetHeader = bAdv && v.m_ISInetHeader, RemoveEncryption = bAdv && v.m_ISRemoveEncryption,
+                HTMLFormatting = bAdv && v.m_ISHTMLFormatting, DockLinks = bAdv && v.m_ISDockLink,
+                SetSMTP = bAdv && v.m_ISSetSMTP, SMTPFormat = v.m_StrSMTPFormat, DomainName = v.m_StrDomainName,
+                AddCSV = bAdv && v.m_ISAddCSV, CSVFilePath = v.m_StrCSVFilePath, CSVDictionary = v.CSVDictionary,
+                FolderMapping = bAdv && v.m_ISFolderMapping, objMapFoldDictionary = v.objMapFoldDictionary,
+                bIsIncludeFold = bAdv && v.m_ISIncludeFoldList, IncludeFolderList = v.m_IncludeFoldList
             };
         }
 
@@ -214,13 +240,5 @@ namespace MailMigrationWizard.View
     {
         public ExportAS ExpAs;
         public string DestFolderPath;
-    }
-
-    /// <summary>
-    /// Holds the one Exchange option SecondStepPresenter reads until the Exchange options view is built.
-    /// </summary>
-    public partial class ExportToExchange : UserControl
-    {
-        public bool m_IsSearchInSubDomain;
     }
 }

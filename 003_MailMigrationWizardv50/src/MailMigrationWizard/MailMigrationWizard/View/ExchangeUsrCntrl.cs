@@ -391,8 +391,8 @@ namespace MailMigrationWizard.View
 
             try
             {
-                DirectoryEntry entry = null;
-                DirectoryEntry rootDSE = new DirectoryEntry("LDAP://rootDSE");
+                DirectoryEntry entry = new DirectoryEntry();
+                DirectoryEntry rootDSE = new DirectoryEntry();
                 if (rootDSE.Properties["defaultNamingContext"].Value != null)
                 {
                     entry = new DirectoryEntry("LDAP://" + (string)rootDSE.Properties["defaultNamingContext"].Value);

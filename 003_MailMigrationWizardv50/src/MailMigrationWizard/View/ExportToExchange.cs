@@ -1,0 +1,103 @@
+namespace MailMigrationWizard.View
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Data;
+    using System.Windows.Forms;
+    using MailMigrationWizard.Presenter;
+    using TORTEZA.Writer.SysWriterCommon;
+
+    /// <summary>
+    /// Options of an Exchange export: the connection (Exchange server, Active Directory, admin, version), advanced
+    /// settings and, in ExchangeUsrCntrl, the Exchange mailbox of each NSF file, checked with a tick or a cross.
+    /// </summary>
+    public partial class ExportToExchange : UserControl
+    {
+        public bool m_IsDominoMailBoxSelected;
+        public bool m_IsSearchInSubDomain;
+
+        /// <summary>
+        /// Advanced settings, chosen in AdvanceSettings.
+        /// </summary>
+        public bool m_ISAdvSettings;
+        public bool m_ISHTMLFormatting;
+        public bool m_ISInetHeader;
+        public bool m_ISAllDocs;
+        public bool m_ISRemoveEncryption;
+        public bool m_ISDockLink;
+        public bool m_ISSetSMTP;
+        public string m_StrSMTPFormat;
+        public string m_StrDomainName;
+        public bool m_ISAddCSV;
+        public string m_StrCSVFilePath;
+        public Dictionary<string, string> CSVDictionary = new Dictionary<string, string>();
+        public bool m_ISFolderMapping;
+        public Dictionary<string, string> objMapFoldDictionary = new Dictionary<string, string>();
+        public bool m_ISIncludeFoldList;
+        public List<string> m_IncludeFoldList = new List<string>();
+
+        /// <summary>
+        /// The selected NSF files (set by SecondStepUserControl), the connection taken by Connect, and the mailbox grid.
+        /// </summary>
+        public DataTable m_objSelNSFDataTable;
+        public ExchangeUserCredentials m_objExchUsrCredentials;
+        public ExchangeUsrCntrl m_objExchUsrCntrl;
+
+        private ExportToExchangePresenter m_objPresenter;
+
+        public ExportToExchange()
+        {
+            InitializeComponent();
+            cmbExchVersion.Items.AddRange(Enum.GetNames(typeof(ExchangeVer)));
+            cmbExchVersion.SelectedIndex = 0;
+            m_objPresenter = new ExportToExchangePresenter(this);
+        }
+
+        private void chkAdvOptions_CheckedChanged(object sender, EventArgs e)
+        {
+            if (chkAdvOptions.Checked)
+            {
+                m_objPresenter.AdvSettings();
+            }
+        }
+
+        /// <summary>
+        /// Takes the connection and lists the NSF files, each to be given its mailbox (Exchange 2003: its account name).
+        /// </summary>
+        private void btnConnect_Click(object sender, EventArgs e)
+        {
+            m_IsSearchInSubDomain = chkSearchInSubDomain.Checked;
+            m_objExchUsrCredentials = new ExchangeUserCredentials
+            {
+                ExchangeServerIP = txtExchServer.Text.Trim(), ExchangeActDirIP = txtADAddress.Text.Trim(),
+                UserAdmin = new Credentials(txtAdminUser.Text.Trim(), txtAdminPassword.Text),
+                ExchangeVersion = (ExchangeVer)Enum.Parse(typeof(ExchangeVer), cmbExchVersion.Text)
+            };
+            pnlMailboxes.Controls.Clear();
+            m_objExchUsrCntrl = m_objExchUsrCredentials.ExchangeVersion == ExchangeVer.Exchange_Server_2003
+                ? new ExchangeUsrCntrl(m_objSelNSFDataTable, true)
+                : new ExchangeUsrCntrl(m_objSelNSFDataTable, m_objExchUsrCredentials, m_IsSearchInSubDomain);
+            m_objExchUsrCntrl.Dock = DockStyle.Fill;
+            pnlMailboxes.Controls.Add(m_objExchUsrCntrl);
+        }
+
+        /// <summary>
+        /// Writes each file's mailbox into the "UserId" column SecondStepPresenter reads; false unless every one has its tick.
+        /// </summary>
+        public bool TakeMailboxes()
+        {
+            if (m_objExchUsrCntrl == null || m_objExchUsrCntrl.m_objSelNSFDataTable != m_objSelNSFDataTable)
+            {
+                return false;
+            }
+            bool bAllChecked = true;
+            foreach (DataGridViewRow objRow in m_objExchUsrCntrl.MailboxGridView.Rows)
+            {
+                m_objSelNSFDataTable.Rows[objRow.Index]["UserId"] = Convert.ToString(objRow.Cells["ExchangeMailbox"].Value).Trim();
+                m_objExchUsrCntrl.m_objAuthorisedMailbox.TryGetValue(Convert.ToString(objRow.Cells["NsfFile"].Value), out bool bChecked);
+                bAllChecked &= bChecked;
+            }
+            return bAllChecked;
+        }
+    }
+}
