@@ -14,9 +14,9 @@ namespace MailMigrationWizard.Tests
     public class ExportStepTests
     {
         /// <summary>
-        /// Adds the NSF files, goes to step 2, chooses the target (PST or MBOX) and a new destination folder.
+        /// Adds the NSF files, goes to step 2, chooses the target and a new destination folder.
         /// </summary>
-        private static SecondStepUserControl OpenStep2(MainForm p_Form, RadioButton p_Target, params string[] p_Files)
+        internal static SecondStepUserControl OpenStep2(MainForm p_Form, RadioButton p_Target, params string[] p_Files)
         {
             p_Form.Show();
             WizardUi.Answer(dialog => WizardUi.ChooseFiles(dialog, p_Files.Length > 0 ? p_Files : new[] { MigrationTests.SampleNsf }));
@@ -43,7 +43,7 @@ namespace MailMigrationWizard.Tests
         /// <summary>
         /// Exports and waits for the end of the run; returns the closing message.
         /// </summary>
-        private static string Export(SecondStepUserControl p_View)
+        internal static string Export(SecondStepUserControl p_View)
         {
             string alert = null;
             WizardUi.Answer(box => alert = WizardUi.CloseAlert(box));

@@ -2,20 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using MailMigrationWizard.Classes;
 using MailMigrationWizard.Model;
+using MailMigrationWizard.View;
 using MimeKit;
-using Office365EWSWriter;
-using TORTEZA.SysMessagingItems;
-using TORTEZA.Writer;
 using TORTEZA.Writer.SysWriterCommon;
 using Xunit;
-using Folder = TORTEZA.SysMessagingItems.Folder;
 
 namespace MailMigrationWizard.Tests
 {
     /// <summary>
-    /// Exports the sample .nsf to Office 365 through Manager, into the stand-in's store (stubs/Microsoft.Exchange.WebServices).
+    /// Exports the sample .nsf to Office 365 through Manager and through the window, into the stand-in's store
+    /// (stubs/Microsoft.Exchange.WebServices).
     /// </summary>
     public class Office365Tests
     {
@@ -79,7 +78,8 @@ namespace MailMigrationWizard.Tests
             Assert.Contains(events, e => e.Contains("SUMMARY:Team meeting") && e.Contains("FREQ=WEEKLY"));
 
             string[] tasks = Items(Path.Combine(p_Mailbox, "Tasks"), ".txt").Select(File.ReadAllText).ToArray();
-            Assert.Contains(tasks, t => t.Contains("Task: Prepare slides") && t.Contains("Due date: 2024-01-10"));
+            Assert.Contains(tasks, t => t.Contains("Task: Prepare slides") && t.Contains("Due date: 2024-01-10")
+                && t.Contains("Recurrence: Weekly, every week on Friday; from 2024-01-05; 4 occurrences") && t.Contains("Importance: High"));
             Assert.Contains(tasks, t => t.Contains("Task: File expenses") && t.Contains("Completed: 2024-05-02"));
         }
 
@@ -120,31 +120,43 @@ namespace MailMigrationWizard.Tests
             Assert.Empty(Directory.GetFiles(dest));
         }
 
-        [Fact]
-        public void RecurringTaskIsWrittenWithItsRecurrence()
+        /// <summary>Types p_strText into a cell of the Office 365 view's grid, as a person does.</summary>
+        private static void Type(DataGridView p_Grid, string p_strColumn, string p_strText)
         {
-            // The sample's reader raises no recurring task: the writer the factory logs on is driven the way Manager drives it.
-            string store = NewStore(new[] { ANNA + ",Secret1" }, ANNA);
-            var writer = (Office365EWSWriter.Office365EWSWriter)new Office365EWSWriterFactory().CreateInstance(new CreateMailboxWriterParams
+            p_Grid.CurrentCell = p_Grid.Rows[0].Cells[p_strColumn];
+            p_Grid.BeginEdit(true);
+            p_Grid.EditingControl.Text = p_strText;
+            p_Grid.EndEdit();
+        }
+
+        [Fact]
+        public void Office365StepExportsIntoTheMailboxWithAndWithoutImpersonation()
+        {
+            string store = NewStore(new[] { ADMIN + ",AdminPw", ANNA + ",Secret1" }, ANNA);
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
             {
-                tempPath = Path.GetTempPath(), userInfo = new ExchangeUserCredentials { UserAdmin = new Credentials(ANNA, "Secret1") }
-            });
-            var folder = new Folder { m_folderPath = @"\\Tasks", m_strMailboxName = "Sample.nsf", m_FolderType = FolderType.TASK, m_objFolderID = new FolderID { m_strFolderID = "Tasks" } };
-            Assert.True(writer.AddFolder(folder));
-            var task = new TaskItem
-            {
-                Subject = "Weekly report", StartDate = new DateTime(2024, 1, 8), DueDate = new DateTime(2024, 1, 8), IsRecurring = true, FolderPath = folder.m_folderPath,
-                ObjectRecurrence = new Recurrence
-                {
-                    m_RecurrencePattern = RecType.WEEKLY, RecurrenceStartDate = new DateTime(2024, 1, 8),
-                    WeeklyRecurrence = new Weekly { Interval = 1, WeekDays = "1;3", EndAfter = true, Occurrence = 5 }
-                }
-            };
-            Assert.True(writer.AddItem(folder, new CreateParams { objGenericMsgItem = task }));
-            string text = File.ReadAllText(Directory.GetFiles(Path.Combine(store, ANNA, "Tasks"), "*.txt").Single());
-            Assert.Contains("Task: Weekly report", text);
-            Assert.Contains("Recurrence: Weekly, every week on Monday, Wednesday; from 2024-01-08; 5 occurrences", text);
-            Assert.Equal("IPF.Task", File.ReadAllLines(Path.Combine(store, ANNA, "Tasks", "_folder.info"))[1].Substring(13));
+                SecondStepUserControl view = ExportStepTests.OpenStep2(form, form.m_objSecondStepView.rdBtnOffice365);
+                ExportToOffice365 office365 = view.m_objExportToOffice365;
+                Assert.True(office365.Visible && view.btnExport.Enabled);
+                office365.chkImpersonation.Checked = true;
+                office365.txtAdminUser.Text = ADMIN;
+                office365.txtAdminPassword.Text = "AdminPw";
+                Type(office365.dtGridVwUsers, "UserId", ANNA);
+                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, ExportStepTests.Export(view));
+                Assert.Equal(3, Items(Path.Combine(store, ANNA, "Sample.nsf", "Inbox"), ".eml").Length);
+
+                view.btnOk.PerformClick();
+                office365.chkImpersonation.Checked = false;
+                string refusal = null;
+                WizardUi.Answer(box => refusal = WizardUi.CloseAlert(box));
+                view.btnExport.PerformClick();
+                Assert.StartsWith("Please give every NSF file its Office 365 user and password", refusal);
+                Type(office365.dtGridVwUsers, "Password", "Secret1");
+                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, ExportStepTests.Export(view));
+                Assert.Equal("Secret1", view.m_objSelNSFDataTable.Rows[0]["Password"]);
+                Assert.Equal(6, Items(Path.Combine(store, ANNA, "Sample.nsf", "Inbox"), ".eml").Length);
+                Assert.False(Directory.Exists(Path.Combine(store, ADMIN)));
+            }
         }
     }
 }

@@ -372,8 +372,12 @@ namespace TORTEZA.NSFReader
                 Status = dtCompleted != DateTime.MinValue ? Status.Completed : Status.NotStarted,
                 PercentComplete = dtCompleted != DateTime.MinValue ? 100 : 0,
                 Priority = importance(text(p_objDocument, "Importance")) - 1,
+                Importance = importance(text(p_objDocument, "Importance")),
                 Size = p_objDocument.OuterXml.Length
             };
+            objTask.IsRecurring = text(p_objDocument, "Repeats") == "1";
+            if (objTask.IsRecurring)
+                objTask.ObjectRecurrence = recurrence(p_objDocument, dtStart);
             eventTaskFound?.Invoke(objTask);
             return true;
         }

@@ -1,7 +1,6 @@
 namespace MailMigrationWizard.View
 {
     using System;
-    using System.Collections.Generic;
     using System.Data;
     using System.Windows.Forms;
     using MailMigrationWizard.Presenter;
@@ -11,30 +10,9 @@ namespace MailMigrationWizard.View
     /// Options of an Exchange export: the connection (Exchange server, Active Directory, admin, version), advanced
     /// settings and, in ExchangeUsrCntrl, the Exchange mailbox of each NSF file, checked with a tick or a cross.
     /// </summary>
-    public partial class ExportToExchange : UserControl
+    public partial class ExportToExchange : ExportOptions
     {
-        public bool m_IsDominoMailBoxSelected;
         public bool m_IsSearchInSubDomain;
-
-        /// <summary>
-        /// Advanced settings, chosen in AdvanceSettings.
-        /// </summary>
-        public bool m_ISAdvSettings;
-        public bool m_ISHTMLFormatting;
-        public bool m_ISInetHeader;
-        public bool m_ISAllDocs;
-        public bool m_ISRemoveEncryption;
-        public bool m_ISDockLink;
-        public bool m_ISSetSMTP;
-        public string m_StrSMTPFormat;
-        public string m_StrDomainName;
-        public bool m_ISAddCSV;
-        public string m_StrCSVFilePath;
-        public Dictionary<string, string> CSVDictionary = new Dictionary<string, string>();
-        public bool m_ISFolderMapping;
-        public Dictionary<string, string> objMapFoldDictionary = new Dictionary<string, string>();
-        public bool m_ISIncludeFoldList;
-        public List<string> m_IncludeFoldList = new List<string>();
 
         /// <summary>
         /// The selected NSF files (set by SecondStepUserControl), the connection taken by Connect, and the mailbox grid.

@@ -37,6 +37,7 @@ namespace MailMigrationWizard.View
             this.m_objExpReport = new MailMigrationWizard.View.ExportReport();
             this.m_objExportToPST = new MailMigrationWizard.View.ExportToPST();
             this.m_objExportToExchange = new MailMigrationWizard.View.ExportToExchange();
+            this.m_objExportToOffice365 = new MailMigrationWizard.View.ExportToOffice365();
             this.btnExport = new System.Windows.Forms.Button();
             this.btnStop = new System.Windows.Forms.Button();
             this.btnOk = new System.Windows.Forms.Button();
@@ -155,6 +156,13 @@ namespace MailMigrationWizard.View
             this.m_objExportToExchange.Size = new System.Drawing.Size(746, 235);
             this.m_objExportToExchange.Visible = false;
             // 
+            // m_objExportToOffice365
+            // 
+            this.m_objExportToOffice365.Location = new System.Drawing.Point(12, 135);
+            this.m_objExportToOffice365.Name = "m_objExportToOffice365";
+            this.m_objExportToOffice365.Size = new System.Drawing.Size(746, 235);
+            this.m_objExportToOffice365.Visible = false;
+            // 
             // btnExport
             // 
             this.btnExport.Location = new System.Drawing.Point(425, 378);
@@ -198,6 +206,7 @@ namespace MailMigrationWizard.View
             this.Controls.Add(this.m_objExpReport);
             this.Controls.Add(this.m_objExportToPST);
             this.Controls.Add(this.m_objExportToExchange);
+            this.Controls.Add(this.m_objExportToOffice365);
             this.Font = new System.Drawing.Font("Segoe UI", 9F);
             this.Name = "SecondStepUserControl";
             this.Size = new System.Drawing.Size(770, 416);

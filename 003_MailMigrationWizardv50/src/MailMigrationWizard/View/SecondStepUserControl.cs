@@ -42,6 +42,7 @@ namespace MailMigrationWizard.View
         /// </summary>
         public ExchangeUserCredentials m_objExchUsrCredentials;
         public ExportToExchange m_objExportToExchange;
+        public ExportToOffice365 m_objExportToOffice365;
         public bool m_ISOffice365UserImpersonation;
         public string m_Office365AdminUserID;
         public string m_Office365AdminPassword;
@@ -62,7 +63,7 @@ namespace MailMigrationWizard.View
         /// </summary>
         public void LoadSelectedFiles()
         {
-            m_ISDominoMailBoxSelected = m_objExportToPST.m_IsDominoMailBoxSelected = m_objExportToExchange.m_IsDominoMailBoxSelected = m_objMainForm.m_objNSFSourceView.RdBtnDominoServer.Checked;
+            m_ISDominoMailBoxSelected = m_objExportToPST.m_IsDominoMailBoxSelected = m_objExportToExchange.m_IsDominoMailBoxSelected = m_objExportToOffice365.m_IsDominoMailBoxSelected = m_objMainForm.m_objNSFSourceView.RdBtnDominoServer.Checked;
             m_objSelNSFDataTable = m_objExportToExchange.m_objSelNSFDataTable = new DataTable();
             m_objSelNSFDataTable.Columns.Add("NSF File");
             m_objSelNSFDataTable.Columns.Add("NSF Name");
@@ -73,6 +74,7 @@ namespace MailMigrationWizard.View
                 string strPath = objRow.Cells[0].Value.ToString();
                 m_objSelNSFDataTable.Rows.Add(strPath, Path.GetFileNameWithoutExtension(strPath), "", "");
             }
+            m_objExportToOffice365.ShowFiles(m_objSelNSFDataTable);
         }
 
         private void rdBtnTarget_CheckedChanged(object sender, EventArgs e)
@@ -80,7 +82,7 @@ namespace MailMigrationWizard.View
             m_objMainForm.TargetType = rdBtnMBOX.Checked ? Target.MBOX : rdBtnExchange.Checked ? Target.EXCHANGE : rdBtnOffice365.Checked ? Target.OFFICE365 : Target.PST;
             m_objExportToPST.Visible = rdBtnPST.Checked || rdBtnMBOX.Checked;
             m_objExportToExchange.Visible = rdBtnExchange.Checked;
-            btnExport.Enabled = !rdBtnOffice365.Checked;
+            m_objExportToOffice365.Visible = rdBtnOffice365.Checked;
             m_objExportToPST.pnlSplitPST.Visible = rdBtnPST.Checked;
         }
 
@@ -107,11 +109,22 @@ namespace MailMigrationWizard.View
                 SysUtil.ShowAlert(ResourceFile.APP_NAME, "Please connect to Exchange and give every NSF file a mailbox that is found (a tick).", Choice.OK, IconType.WARNING);
                 return;
             }
+            ExportToOffice365 o365 = m_objExportToOffice365;
+            if (rdBtnOffice365.Checked && !o365.TakeUsers())
+            {
+                SysUtil.ShowAlert(ResourceFile.APP_NAME, "Please give every NSF file its Office 365 user and password, or with impersonation its user and the admin's user and password.", Choice.OK, IconType.WARNING);
+                return;
+            }
+            m_ISOffice365UserImpersonation = o365.chkImpersonation.Checked;
+            m_Office365AdminUserID = o365.txtAdminUser.Text.Trim();
+            m_Office365AdminPassword = o365.txtAdminPassword.Text;
             m_objExchUsrCredentials = m_objExportToExchange.m_objExchUsrCredentials;
             m_objExportInfo.ExpAs = (ExportAS)Enum.Parse(typeof(ExportAS), m_objMainForm.TargetType.ToString());
             m_objExportInfo.DestFolderPath = txtBoxDestPath.Text;
             m_IsMaintainFoldHierarchy = chkMaintainFoldHierarchy.Checked;
-            m_objFilterOptions = rdBtnExchange.Checked ? GetFilterOptions(m_objExportToExchange) : GetFilterOptions(m_objExportToPST);
+            m_objFilterOptions = rdBtnExchange.Checked ? GetFilterOptions(m_objExportToExchange, m_objExportToExchange.chkAdvOptions)
+                : rdBtnOffice365.Checked ? GetFilterOptions(o365, o365.chkAdvOptions, o365.rdBtnMailFilters, o365.rdBtnCalFilters, o365.rdBtnTaskFilters, o365.rdBtnJournalFilters, o365.chkBoxExcldDupContacts)
+                : GetFilterOptions(m_objExportToPST);
             m_objExpReport.dtGrdVwFinalReport.Rows.Clear();
             m_objExpReport.FinalProgress.Value = 0;
             m_objExpReport.lblPercent.Text = "0 %";
@@ -122,33 +135,27 @@ namespace MailMigrationWizard.View
 
         private FilterOptions GetFilterOptions(ExportToPST v)
         {
-            bool bAdv = v.chkAdvSettings.Checked;
-            return new FilterOptions
-            {
-                MailSelected = v.chkMail.Checked, CalendarSelected = v.chkCalendar.Checked, ContactSelected = v.chkContacts.Checked,
-                TaskSelected = v.chkTasks.Checked, JournalSelected = v.chkJournals.Checked,
-                AllDocs = bAdv && v.m_ISAllDocs, InetHeader = bAdv && v.m_ISInetHeader, RemoveEncryption = bAdv && v.m_ISRemoveEncryption,
-                HTMLFormatting = bAdv && v.m_ISHTMLFormatting, DockLinks = bAdv && v.m_ISDockLink,
-                SetSMTP = bAdv && v.m_ISSetSMTP, SMTPFormat = v.m_StrSMTPFormat, DomainName = v.m_StrDomainName,
-                AddCSV = bAdv && v.m_ISAddCSV, CSVFilePath = v.m_StrCSVFilePath, CSVDictionary = v.CSVDictionary,
-                FolderMapping = bAdv && v.m_ISFolderMapping, objMapFoldDictionary = v.objMapFoldDictionary,
-                bIsIncludeFold = bAdv && v.m_ISIncludeFoldList, IncludeFolderList = v.m_IncludeFoldList,
-                EmailDateFilter = v.rdBtnMailFilters.Checked, EmailFrom = v.EmailFrom, EmailTo = v.EmailTo,
-                CalendarDateFilter = v.rdBtnCalFilters.Checked, CalFrom = v.CalFrom, CalTo = v.CalTo,
-                TaskDateFilter = v.rdBtnTaskFilters.Checked, TaskFrom = v.TaskFrom, TaskTo = v.TaskTo,
-                JournalDateFilter = v.rdBtnJournalFilters.Checked, JournalFrom = v.JournalFrom, JournalTo = v.JournalTo,
-                IsExcludDupContacts = v.chkBoxExcldDupContacts.Checked, DupContactFields = v.m_objDupContFields,
-                ISSplitPST = m_objMainForm.TargetType == Target.PST && v.chkSplitPST.Checked,
-                SplitType = v.cmbSplitType.Text, Splitlimit = (long)v.numSplitSize.Value
-            };
+            FilterOptions objOptions = GetFilterOptions(v, v.chkAdvSettings, v.rdBtnMailFilters, v.rdBtnCalFilters, v.rdBtnTaskFilters, v.rdBtnJournalFilters, v.chkBoxExcldDupContacts);
+            objOptions.MailSelected = v.chkMail.Checked;
+            objOptions.CalendarSelected = v.chkCalendar.Checked;
+            objOptions.ContactSelected = v.chkContacts.Checked;
+            objOptions.TaskSelected = v.chkTasks.Checked;
+            objOptions.JournalSelected = v.chkJournals.Checked;
+            objOptions.ISSplitPST = m_objMainForm.TargetType == Target.PST && v.chkSplitPST.Checked;
+            objOptions.SplitType = v.cmbSplitType.Text;
+            objOptions.Splitlimit = (long)v.numSplitSize.Value;
+            return objOptions;
         }
 
         /// <summary>
-        /// Every item type, with the Exchange view's advanced settings.
+        /// Every item type, with a view's options as its presenter keeps them: the advanced settings when p_chkAdv is checked, and the
+        /// mail, calendar, task and journal date filters and the duplicate-contact fields whose boxes (p_Boxes in that order; the
+        /// Exchange view has none) are checked.
         /// </summary>
-        private FilterOptions GetFilterOptions(ExportToExchange v)
+        private static FilterOptions GetFilterOptions(ExportOptions v, CheckBox p_chkAdv, params CheckBox[] p_Boxes)
         {
-            bool bAdv = v.chkAdvOptions.Checked;
+            bool bAdv = p_chkAdv.Checked;
+            Func<int, bool> on = i => i < p_Boxes.Length && p_Boxes[i].Checked;
             return new FilterOptions
             {
                 MailSelected = true, CalendarSelected = true, ContactSelected = true, TaskSelected = true, JournalSelected = true,
@@ -157,7 +164,12 @@ namespace MailMigrationWizard.View
                 SetSMTP = bAdv && v.m_ISSetSMTP, SMTPFormat = v.m_StrSMTPFormat, DomainName = v.m_StrDomainName,
                 AddCSV = bAdv && v.m_ISAddCSV, CSVFilePath = v.m_StrCSVFilePath, CSVDictionary = v.CSVDictionary,
                 FolderMapping = bAdv && v.m_ISFolderMapping, objMapFoldDictionary = v.objMapFoldDictionary,
-                bIsIncludeFold = bAdv && v.m_ISIncludeFoldList, IncludeFolderList = v.m_IncludeFoldList
+                bIsIncludeFold = bAdv && v.m_ISIncludeFoldList, IncludeFolderList = v.m_IncludeFoldList,
+                EmailDateFilter = on(0), EmailFrom = v.EmailFrom, EmailTo = v.EmailTo,
+                CalendarDateFilter = on(1), CalFrom = v.CalFrom, CalTo = v.CalTo,
+                TaskDateFilter = on(2), TaskFrom = v.TaskFrom, TaskTo = v.TaskTo,
+                JournalDateFilter = on(3), JournalFrom = v.JournalFrom, JournalTo = v.JournalTo,
+                IsExcludDupContacts = on(4), DupContactFields = v.m_objDupContFields
             };
         }
 
