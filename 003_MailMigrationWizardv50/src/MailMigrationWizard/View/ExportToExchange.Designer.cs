@@ -72,7 +72,6 @@ namespace MailMigrationWizard.View
             this.chkAdvOptions.Location = new System.Drawing.Point(555, 5);
             this.chkAdvOptions.Name = "chkAdvOptions";
             this.chkAdvOptions.Text = "Advanced settings...";
-            this.chkAdvOptions.CheckedChanged += new System.EventHandler(this.chkAdvOptions_CheckedChanged);
             // 
             // lblADAddress
             // 

@@ -29,14 +29,7 @@ namespace MailMigrationWizard.View
             cmbExchVersion.Items.AddRange(Enum.GetNames(typeof(ExchangeVer)));
             cmbExchVersion.SelectedIndex = 0;
             m_objPresenter = new ExportToExchangePresenter(this);
-        }
-
-        private void chkAdvOptions_CheckedChanged(object sender, EventArgs e)
-        {
-            if (chkAdvOptions.Checked)
-            {
-                m_objPresenter.AdvSettings();
-            }
+            OnChecked(chkAdvOptions, m_objPresenter.AdvSettings);
         }
 
         /// <summary>

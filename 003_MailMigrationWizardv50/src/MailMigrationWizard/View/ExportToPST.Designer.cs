@@ -105,7 +105,6 @@ namespace MailMigrationWizard.View
             this.rdBtnMailFilters.Location = new System.Drawing.Point(130, 38);
             this.rdBtnMailFilters.Name = "rdBtnMailFilters";
             this.rdBtnMailFilters.Text = "Mail date filter...";
-            this.rdBtnMailFilters.CheckedChanged += new System.EventHandler(this.rdBtnMailFilters_CheckedChanged);
             // 
             // rdBtnCalFilters
             // 
@@ -113,7 +112,6 @@ namespace MailMigrationWizard.View
             this.rdBtnCalFilters.Location = new System.Drawing.Point(310, 38);
             this.rdBtnCalFilters.Name = "rdBtnCalFilters";
             this.rdBtnCalFilters.Text = "Calendar date filter...";
-            this.rdBtnCalFilters.CheckedChanged += new System.EventHandler(this.rdBtnCalFilters_CheckedChanged);
             // 
             // rdBtnTaskFilters
             // 
@@ -121,7 +119,6 @@ namespace MailMigrationWizard.View
             this.rdBtnTaskFilters.Location = new System.Drawing.Point(490, 38);
             this.rdBtnTaskFilters.Name = "rdBtnTaskFilters";
             this.rdBtnTaskFilters.Text = "Task date filter...";
-            this.rdBtnTaskFilters.CheckedChanged += new System.EventHandler(this.rdBtnTaskFilters_CheckedChanged);
             // 
             // rdBtnJournalFilters
             // 
@@ -129,7 +126,6 @@ namespace MailMigrationWizard.View
             this.rdBtnJournalFilters.Location = new System.Drawing.Point(130, 66);
             this.rdBtnJournalFilters.Name = "rdBtnJournalFilters";
             this.rdBtnJournalFilters.Text = "Journal date filter...";
-            this.rdBtnJournalFilters.CheckedChanged += new System.EventHandler(this.rdBtnJournalFilters_CheckedChanged);
             // 
             // chkBoxExcldDupContacts
             // 
@@ -137,7 +133,6 @@ namespace MailMigrationWizard.View
             this.chkBoxExcldDupContacts.Location = new System.Drawing.Point(310, 66);
             this.chkBoxExcldDupContacts.Name = "chkBoxExcldDupContacts";
             this.chkBoxExcldDupContacts.Text = "Exclude duplicate contacts...";
-            this.chkBoxExcldDupContacts.CheckedChanged += new System.EventHandler(this.chkBoxExcldDupContacts_CheckedChanged);
             // 
             // lblOptions
             // 
@@ -152,7 +147,6 @@ namespace MailMigrationWizard.View
             this.chkAdvSettings.Location = new System.Drawing.Point(130, 102);
             this.chkAdvSettings.Name = "chkAdvSettings";
             this.chkAdvSettings.Text = "Advanced settings...";
-            this.chkAdvSettings.CheckedChanged += new System.EventHandler(this.chkAdvSettings_CheckedChanged);
             // 
             // pnlSplitPST
             // 

@@ -1,7 +1,5 @@
 namespace MailMigrationWizard.View
 {
-    using System;
-    using System.Windows.Forms;
     using MailMigrationWizard.Presenter;
 
     /// <summary>
@@ -19,54 +17,12 @@ namespace MailMigrationWizard.View
             InitializeComponent();
             cmbSplitType.SelectedIndex = 1;
             m_objPresenter = new ExportToPSTPresenter(this);
-        }
-
-        private void chkAdvSettings_CheckedChanged(object sender, EventArgs e)
-        {
-            if (chkAdvSettings.Checked)
-            {
-                m_objPresenter.AdvSettings();
-            }
-        }
-
-        private void rdBtnMailFilters_CheckedChanged(object sender, EventArgs e)
-        {
-            if (rdBtnMailFilters.Checked)
-            {
-                m_objPresenter.SetMailFilter();
-            }
-        }
-
-        private void rdBtnCalFilters_CheckedChanged(object sender, EventArgs e)
-        {
-            if (rdBtnCalFilters.Checked)
-            {
-                m_objPresenter.SetCalFilter();
-            }
-        }
-
-        private void rdBtnTaskFilters_CheckedChanged(object sender, EventArgs e)
-        {
-            if (rdBtnTaskFilters.Checked)
-            {
-                m_objPresenter.SetTaskFilter();
-            }
-        }
-
-        private void rdBtnJournalFilters_CheckedChanged(object sender, EventArgs e)
-        {
-            if (rdBtnJournalFilters.Checked)
-            {
-                m_objPresenter.SetJournalFilter();
-            }
-        }
-
-        private void chkBoxExcldDupContacts_CheckedChanged(object sender, EventArgs e)
-        {
-            if (chkBoxExcldDupContacts.Checked)
-            {
-                m_objPresenter.SetContFilter();
-            }
+            OnChecked(chkAdvSettings, m_objPresenter.AdvSettings);
+            OnChecked(rdBtnMailFilters, m_objPresenter.SetMailFilter);
+            OnChecked(rdBtnCalFilters, m_objPresenter.SetCalFilter);
+            OnChecked(rdBtnTaskFilters, m_objPresenter.SetTaskFilter);
+            OnChecked(rdBtnJournalFilters, m_objPresenter.SetJournalFilter);
+            OnChecked(chkBoxExcldDupContacts, m_objPresenter.SetContFilter);
         }
     }
 }
