@@ -30,17 +30,14 @@ namespace MailMigrationWizard.Tests
             Directory.CreateDirectory(store);
             File.WriteAllText(Path.Combine(store, "accounts.txt"), "# user password mailbox\nadmin " + AdminPassword + " admin@corp.local\nanna Anna#1 anna.berg@corp.local\n");
             Environment.SetEnvironmentVariable("EWS_STORE", store);
-            MessageClass.ReaderXmlFilePath = MessageClass.WriterXmlFilePath = "MailMigrationWizard.xml";
             var credentials = new ExchangeUserCredentials
             {
                 UserAdmin = new Credentials("admin", p_strPassword), SamAccountName = "anna.berg@corp.local",
                 ExchangeServerIP = "exch01.corp.local", ExchangeVersion = ExchangeVer.Exchange_Server_2016, UseImpersonation = true
             };
-            bool completed = false;
-            var manager = new Manager(Source.NSF, Target.EXCHANGE, false);
-            manager.eUpdateFileRecord += (file, seconds, size) => completed = true;
-            manager.StartMigration(new ExportThreadParams { SourceFilePath = MigrationTests.SampleNsf, DestFolderPath = store, FilterOptions = MigrationTests.AllItems(), m_objExchUsrCredentials = credentials });
-            p_bCompleted = completed;
+            var counts = new System.Collections.Generic.Dictionary<string, int>();
+            MigrationTests.Migrate(Target.EXCHANGE, MigrationTests.AllItems(), counts, false, credentials);
+            p_bCompleted = counts.ContainsKey("Completed");
             return Path.Combine(store, "anna.berg@corp.local");
         }
 
@@ -109,13 +106,6 @@ namespace MailMigrationWizard.Tests
             return store;
         }
 
-        private static void Pump(Func<bool> p_Done)
-        {
-            for (var watch = Stopwatch.StartNew(); !p_Done() && watch.Elapsed.TotalSeconds < 60; System.Threading.Thread.Sleep(10))
-                Application.DoEvents();
-            Assert.True(p_Done());
-        }
-
         /// <summary>Types a mailbox into a row of the grid, as a person does, and waits for its tick or cross.</summary>
         private static object Check(ExchangeUsrCntrl p_Control, int p_iRow, string p_strMailbox)
         {
@@ -125,7 +115,7 @@ namespace MailMigrationWizard.Tests
             grid.EditingControl.Text = p_strMailbox;
             grid.EndEdit();
             DataGridViewCell tick = grid.Rows[p_iRow].Cells["Authentication"];
-            Pump(() => tick.Value == Resources.Complete || tick.Value == Resources.cancel1);
+            WizardUi.Pump(() => tick.Value == Resources.Complete || tick.Value == Resources.cancel1);
             return tick.Value;
         }
 
@@ -178,7 +168,7 @@ namespace MailMigrationWizard.Tests
                 string alert = null;
                 WizardUi.Answer(box => alert = WizardUi.CloseAlert(box));
                 view.btnExport.PerformClick();
-                Pump(() => view.btnOk.Enabled && alert != null);
+                WizardUi.Pump(() => view.btnOk.Enabled && alert != null);
                 Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, alert);
                 Assert.Contains("Subject: Project kick-off", Item(Path.Combine(store, "john.doe@corp.local"), "Project kick-off.eml"));
             }

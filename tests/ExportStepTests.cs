@@ -31,16 +31,6 @@ namespace MailMigrationWizard.Tests
         }
 
         /// <summary>
-        /// Pumps the window's events until p_Done holds (at most a minute).
-        /// </summary>
-        private static void Pump(Func<bool> p_Done)
-        {
-            for (var watch = Stopwatch.StartNew(); !p_Done() && watch.Elapsed.TotalSeconds < 60; System.Threading.Thread.Sleep(10))
-                Application.DoEvents();
-            Assert.True(p_Done());
-        }
-
-        /// <summary>
         /// Exports and waits for the end of the run; returns the closing message.
         /// </summary>
         internal static string Export(SecondStepUserControl p_View)
@@ -48,7 +38,7 @@ namespace MailMigrationWizard.Tests
             string alert = null;
             WizardUi.Answer(box => alert = WizardUi.CloseAlert(box));
             p_View.btnExport.PerformClick();
-            Pump(() => p_View.btnOk.Enabled && alert != null);
+            WizardUi.Pump(() => p_View.btnOk.Enabled && alert != null);
             return alert;
         }
 
@@ -121,10 +111,10 @@ namespace MailMigrationWizard.Tests
             {
                 SecondStepUserControl view = OpenStep2(form, form.m_objSecondStepView.rdBtnMBOX, files);
                 view.btnExport.PerformClick();
-                Pump(() => view.m_objExpReport.dtGrdVwFinalReport.Rows.Count > 0);
+                WizardUi.Pump(() => view.m_objExpReport.dtGrdVwFinalReport.Rows.Count > 0);
                 WizardUi.Answer(box => WizardUi.Click(box, "Yes"));
                 view.btnStop.PerformClick();
-                Pump(() => view.btnOk.Enabled);
+                WizardUi.Pump(() => view.btnOk.Enabled);
                 int rows = view.m_objExpReport.dtGrdVwFinalReport.Rows.Count;
                 Assert.InRange(rows, 1, files.Length - 1);
                 Assert.Equal("Stopped", Row(view, rows - 1).Last());

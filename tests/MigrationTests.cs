@@ -6,6 +6,7 @@ using System.Linq;
 using MailMigrationWizard.Classes;
 using MailMigrationWizard.Model;
 using MimeKit;
+using TORTEZA.Writer.SysWriterCommon;
 using Xunit;
 
 namespace MailMigrationWizard.Tests
@@ -25,7 +26,8 @@ namespace MailMigrationWizard.Tests
         /// <summary>
         /// Migrates the sample into a new destination folder; p_Counts gets the last count of each report column.
         /// </summary>
-        internal static string Migrate(Target p_Target, FilterOptions p_Options, Dictionary<string, int> p_Counts, bool p_bKeepHierarchy = false)
+        internal static string Migrate(Target p_Target, FilterOptions p_Options, Dictionary<string, int> p_Counts, bool p_bKeepHierarchy = false,
+            ExchangeUserCredentials p_objCredentials = null, bool p_bImpersonate = false)
         {
             MessageClass.ReaderXmlFilePath = MessageClass.WriterXmlFilePath = "MailMigrationWizard.xml";
             string dest = Path.Combine(Path.GetTempPath(), "mmw-" + Guid.NewGuid().ToString("N"));
@@ -33,7 +35,11 @@ namespace MailMigrationWizard.Tests
             var manager = new Manager(Source.NSF, p_Target, false);
             manager.eUpdateCount += (count, column, file, seconds) => p_Counts[column] = count;
             manager.eUpdateFileRecord += (file, seconds, size) => p_Counts["Completed"] = 1;
-            manager.StartMigration(new ExportThreadParams { SourceFilePath = SampleNsf, DestFolderPath = dest, FilterOptions = p_Options, m_ISMaintainFolderHierarchy = p_bKeepHierarchy });
+            manager.StartMigration(new ExportThreadParams
+            {
+                SourceFilePath = SampleNsf, DestFolderPath = dest, FilterOptions = p_Options, m_ISMaintainFolderHierarchy = p_bKeepHierarchy,
+                m_objExchUsrCredentials = p_objCredentials, m_ISOffice365UserImpersonation = p_bImpersonate
+            });
             return dest;
         }
 

@@ -35,16 +35,8 @@ namespace MailMigrationWizard.Tests
         /// <summary>Runs the export as SecondStepPresenter does; returns the destination folder (the reports).</summary>
         private static string Migrate(string p_User, string p_Password, string p_Impersonate)
         {
-            MessageClass.ReaderXmlFilePath = MessageClass.WriterXmlFilePath = "MailMigrationWizard.xml";
-            string dest = Path.Combine(Path.GetTempPath(), "mmw-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dest);
-            new Manager(Source.NSF, Target.OFFICE365, false).StartMigration(new ExportThreadParams
-            {
-                SourceFilePath = MigrationTests.SampleNsf, DestFolderPath = dest, FilterOptions = MigrationTests.AllItems(),
-                m_ISOffice365UserImpersonation = p_Impersonate != null,
-                m_objExchUsrCredentials = new ExchangeUserCredentials { UserAdmin = new Credentials(p_User, p_Password), SamAccountName = p_Impersonate }
-            });
-            return dest;
+            return MigrationTests.Migrate(Target.OFFICE365, MigrationTests.AllItems(), new Dictionary<string, int>(), false,
+                new ExchangeUserCredentials { UserAdmin = new Credentials(p_User, p_Password), SamAccountName = p_Impersonate }, p_Impersonate != null);
         }
 
         private static string[] Items(string p_Folder, string p_Ext)

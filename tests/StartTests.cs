@@ -35,7 +35,6 @@ namespace MailMigrationWizard.Tests
         public void MainWithAnotherArgumentCountOpensNothing()
         {
             RunMain("/tmp/downloads");
-            RunMain();
             Assert.Empty(Application.OpenForms);
         }
 

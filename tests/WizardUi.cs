@@ -29,6 +29,16 @@ namespace MailMigrationWizard.Tests
             timer.Start();
         }
 
+        /// <summary>
+        /// Pumps the window's events until p_Done holds (at most a minute).
+        /// </summary>
+        public static void Pump(Func<bool> p_Done)
+        {
+            for (var watch = System.Diagnostics.Stopwatch.StartNew(); !p_Done() && watch.Elapsed.TotalSeconds < 60; System.Threading.Thread.Sleep(10))
+                Application.DoEvents();
+            Assert.True(p_Done());
+        }
+
         public static IEnumerable<T> All<T>(Control p_Parent) where T : Control
         {
             foreach (Control child in p_Parent.Controls)

@@ -491,7 +491,8 @@ namespace TORTEZA.NSFReader
         }
 
         /// <summary>
-        /// True when a contact with the same values in the chosen fields (FullName or ContactItem property names) came before.
+        /// True when a contact with the same values in the chosen fields (FullName or ContactItem property names) came before;
+        /// a contact with none of those fields filled is no duplicate.
         /// </summary>
         private bool isDuplicate(ContactItem p_objContact)
         {
@@ -500,7 +501,7 @@ namespace TORTEZA.NSFReader
             string strKey = string.Join("\u0001", m_objFilter.DupContactFields.Select(f => f == "FullName"
                 ? fullName(p_objContact)
                 : Convert.ToString(typeof(ContactItem).GetProperty(f)?.GetValue(p_objContact), CultureInfo.InvariantCulture)).Select(s => (s ?? "").Trim()));
-            return !m_objContactKeys.Add(strKey);
+            return strKey.Trim('\u0001').Length > 0 && !m_objContactKeys.Add(strKey);
         }
 
         private static string fullName(ContactItem p_objContact)

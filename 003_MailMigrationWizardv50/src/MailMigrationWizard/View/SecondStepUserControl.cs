@@ -133,17 +133,17 @@ namespace MailMigrationWizard.View
             new Thread(m_objPresenter.Export) { IsBackground = true }.Start(m_objSelNSFDataTable);
         }
 
-        private FilterOptions GetFilterOptions(ExportToPST v)
+        private FilterOptions GetFilterOptions(ExportToPST p_objView)
         {
-            FilterOptions objOptions = GetFilterOptions(v, v.chkAdvSettings, v.rdBtnMailFilters, v.rdBtnCalFilters, v.rdBtnTaskFilters, v.rdBtnJournalFilters, v.chkBoxExcldDupContacts);
-            objOptions.MailSelected = v.chkMail.Checked;
-            objOptions.CalendarSelected = v.chkCalendar.Checked;
-            objOptions.ContactSelected = v.chkContacts.Checked;
-            objOptions.TaskSelected = v.chkTasks.Checked;
-            objOptions.JournalSelected = v.chkJournals.Checked;
-            objOptions.ISSplitPST = m_objMainForm.TargetType == Target.PST && v.chkSplitPST.Checked;
-            objOptions.SplitType = v.cmbSplitType.Text;
-            objOptions.Splitlimit = (long)v.numSplitSize.Value;
+            FilterOptions objOptions = GetFilterOptions(p_objView, p_objView.chkAdvSettings, p_objView.rdBtnMailFilters, p_objView.rdBtnCalFilters, p_objView.rdBtnTaskFilters, p_objView.rdBtnJournalFilters, p_objView.chkBoxExcldDupContacts);
+            objOptions.MailSelected = p_objView.chkMail.Checked;
+            objOptions.CalendarSelected = p_objView.chkCalendar.Checked;
+            objOptions.ContactSelected = p_objView.chkContacts.Checked;
+            objOptions.TaskSelected = p_objView.chkTasks.Checked;
+            objOptions.JournalSelected = p_objView.chkJournals.Checked;
+            objOptions.ISSplitPST = m_objMainForm.TargetType == Target.PST && p_objView.chkSplitPST.Checked;
+            objOptions.SplitType = p_objView.cmbSplitType.Text;
+            objOptions.Splitlimit = (long)p_objView.numSplitSize.Value;
             return objOptions;
         }
 
@@ -152,24 +152,24 @@ namespace MailMigrationWizard.View
         /// mail, calendar, task and journal date filters and the duplicate-contact fields whose boxes (p_Boxes in that order; the
         /// Exchange view has none) are checked.
         /// </summary>
-        private static FilterOptions GetFilterOptions(ExportOptions v, CheckBox p_chkAdv, params CheckBox[] p_Boxes)
+        private static FilterOptions GetFilterOptions(ExportOptions p_objView, CheckBox p_chkAdv, params CheckBox[] p_Boxes)
         {
             bool bAdv = p_chkAdv.Checked;
-            Func<int, bool> on = i => i < p_Boxes.Length && p_Boxes[i].Checked;
+            Func<int, bool> bChecked = i => i < p_Boxes.Length && p_Boxes[i].Checked;
             return new FilterOptions
             {
                 MailSelected = true, CalendarSelected = true, ContactSelected = true, TaskSelected = true, JournalSelected = true,
-                AllDocs = bAdv && v.m_ISAllDocs, InetHeader = bAdv && v.m_ISInetHeader, RemoveEncryption = bAdv && v.m_ISRemoveEncryption,
-                HTMLFormatting = bAdv && v.m_ISHTMLFormatting, DockLinks = bAdv && v.m_ISDockLink,
-                SetSMTP = bAdv && v.m_ISSetSMTP, SMTPFormat = v.m_StrSMTPFormat, DomainName = v.m_StrDomainName,
-                AddCSV = bAdv && v.m_ISAddCSV, CSVFilePath = v.m_StrCSVFilePath, CSVDictionary = v.CSVDictionary,
-                FolderMapping = bAdv && v.m_ISFolderMapping, objMapFoldDictionary = v.objMapFoldDictionary,
-                bIsIncludeFold = bAdv && v.m_ISIncludeFoldList, IncludeFolderList = v.m_IncludeFoldList,
-                EmailDateFilter = on(0), EmailFrom = v.EmailFrom, EmailTo = v.EmailTo,
-                CalendarDateFilter = on(1), CalFrom = v.CalFrom, CalTo = v.CalTo,
-                TaskDateFilter = on(2), TaskFrom = v.TaskFrom, TaskTo = v.TaskTo,
-                JournalDateFilter = on(3), JournalFrom = v.JournalFrom, JournalTo = v.JournalTo,
-                IsExcludDupContacts = on(4), DupContactFields = v.m_objDupContFields
+                AllDocs = bAdv && p_objView.m_ISAllDocs, InetHeader = bAdv && p_objView.m_ISInetHeader, RemoveEncryption = bAdv && p_objView.m_ISRemoveEncryption,
+                HTMLFormatting = bAdv && p_objView.m_ISHTMLFormatting, DockLinks = bAdv && p_objView.m_ISDockLink,
+                SetSMTP = bAdv && p_objView.m_ISSetSMTP, SMTPFormat = p_objView.m_StrSMTPFormat, DomainName = p_objView.m_StrDomainName,
+                AddCSV = bAdv && p_objView.m_ISAddCSV, CSVFilePath = p_objView.m_StrCSVFilePath, CSVDictionary = p_objView.CSVDictionary,
+                FolderMapping = bAdv && p_objView.m_ISFolderMapping, objMapFoldDictionary = p_objView.objMapFoldDictionary,
+                bIsIncludeFold = bAdv && p_objView.m_ISIncludeFoldList, IncludeFolderList = p_objView.m_IncludeFoldList,
+                EmailDateFilter = bChecked(0), EmailFrom = p_objView.EmailFrom, EmailTo = p_objView.EmailTo,
+                CalendarDateFilter = bChecked(1), CalFrom = p_objView.CalFrom, CalTo = p_objView.CalTo,
+                TaskDateFilter = bChecked(2), TaskFrom = p_objView.TaskFrom, TaskTo = p_objView.TaskTo,
+                JournalDateFilter = bChecked(3), JournalFrom = p_objView.JournalFrom, JournalTo = p_objView.JournalTo,
+                IsExcludDupContacts = bChecked(4), DupContactFields = p_objView.m_objDupContFields
             };
         }
 

@@ -823,7 +823,7 @@ namespace TORTEZA.ICSWriter
                             {
                                 FileInfo fi = new FileInfo(m_objAppoitment.Attachments[i].FileName);
 
-                                if (m_objAppoitment.Attachments[i].AsArray != null)
+                                if (fi != null)
                                 {
                                     strAttachment += "ATTACH;ENCODING=BASE64;VALUE=BINARY;X-FILENAME=\"" + fi.Name + "\":";
                                     byte[] content = m_objAppoitment.Attachments[i].AsArray;
