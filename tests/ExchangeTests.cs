@@ -165,11 +165,7 @@ namespace MailMigrationWizard.Tests
                 exchange.txtAdminPassword.Text = AdminPassword;
                 exchange.btnConnect.PerformClick();
                 Assert.Same(Resources.Complete, Check(exchange.m_objExchUsrCntrl, 0, "john.doe@corp.local"));
-                string alert = null;
-                WizardUi.Answer(box => alert = WizardUi.CloseAlert(box));
-                view.btnExport.PerformClick();
-                WizardUi.Pump(() => view.btnOk.Enabled && alert != null);
-                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, alert);
+                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, ExportStepTests.Export(view));
                 Assert.Contains("Subject: Project kick-off", Item(Path.Combine(store, "john.doe@corp.local"), "Project kick-off.eml"));
             }
         }

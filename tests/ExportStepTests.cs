@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Windows.Forms;
 using MailMigrationWizard.View;
@@ -31,15 +32,27 @@ namespace MailMigrationWizard.Tests
         }
 
         /// <summary>
-        /// Exports and waits for the end of the run; returns the closing message.
+        /// Exports, answering the demo message first, and waits for the end of the run; returns the closing message.
         /// </summary>
         internal static string Export(SecondStepUserControl p_View)
         {
-            string alert = null;
-            WizardUi.Answer(box => alert = WizardUi.CloseAlert(box));
+            string demo = null, alert = null;
+            WizardUi.Answer(box => { demo = WizardUi.CloseAlert(box); WizardUi.Answer(last => alert = WizardUi.CloseAlert(last)); });
             p_View.btnExport.PerformClick();
             WizardUi.Pump(() => p_View.btnOk.Enabled && alert != null);
+            Assert.Equal(ResourceFile.DEMO_VERSION_LIMITATION, demo);
             return alert;
+        }
+
+        /// <summary>
+        /// Writes an .nsf of p_iFolders folders of p_iMails mails each.
+        /// </summary>
+        private static string MakeNsf(int p_iFolders, int p_iMails)
+        {
+            string file = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nsf-" + Guid.NewGuid().ToString("N"))).FullName, "Large.nsf");
+            File.WriteAllText(file, "<database>" + string.Concat(Enumerable.Range(0, p_iFolders).Select(f => "<folder name='F" + f + "'>"
+                + string.Concat(Enumerable.Range(0, p_iMails).Select(m => "<document form='Memo'><item name='Subject'><text>Mail " + m + "</text></item></document>")) + "</folder>")) + "</database>");
+            return file;
         }
 
         private static int MboxMails(SecondStepUserControl p_View)
@@ -79,6 +92,30 @@ namespace MailMigrationWizard.Tests
         }
 
         [Fact]
+        public void TheDemoExportsTheFirst25MailsOfAFolder()
+        {
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
+            {
+                SecondStepUserControl view = OpenStep2(form, null, MakeNsf(1, 30));
+                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, Export(view));
+                Assert.Equal("25", Row(view)[1]);
+                using (ZipArchive pst = ZipFile.OpenRead(Path.Combine(view.txtBoxDestPath.Text, "Large.pst")))
+                    Assert.Equal(25, pst.Entries.Count(e => e.Name.EndsWith(".eml")));
+            }
+        }
+
+        [Fact]
+        public void ALargeMailboxExportsToItsEnd()
+        {
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
+            {
+                SecondStepUserControl view = OpenStep2(form, null, MakeNsf(120, 25));
+                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, Export(view));
+                Assert.Equal(new[] { "3000", "Completed" }, new[] { Row(view)[1], Row(view).Last() });
+            }
+        }
+
+        [Fact]
         public void MailDateFilterKeepsOutOfRangeMailsOut()
         {
             using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
@@ -110,6 +147,7 @@ namespace MailMigrationWizard.Tests
             using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
             {
                 SecondStepUserControl view = OpenStep2(form, form.m_objSecondStepView.rdBtnMBOX, files);
+                WizardUi.Answer(box => WizardUi.CloseAlert(box));
                 view.btnExport.PerformClick();
                 WizardUi.Pump(() => view.m_objExpReport.dtGrdVwFinalReport.Rows.Count > 0);
                 WizardUi.Answer(box => WizardUi.Click(box, "Yes"));

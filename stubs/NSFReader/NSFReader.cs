@@ -27,6 +27,8 @@ namespace TORTEZA.NSFReader
     {
         private static readonly ILog m_objLogFile = LogManager.GetLogger("NSFReader");
         private const string ALL_DOCUMENTS = "All Documents";
+        /// <summary>The demo (CreateParam.m_IsDemoVersion) raises only this many items of each folder.</summary>
+        private const int DEMO_ITEMS = 25;
 
         /// <summary>Notes items of a Person document and the ContactItem properties they fill.</summary>
         private static readonly Dictionary<string, string> m_objContactItems = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
@@ -163,7 +165,7 @@ namespace TORTEZA.NSFReader
                     break;
                 try
                 {
-                    if (readDocument(objDocument, objFolder))
+                    if ((!m_objParam.m_IsDemoVersion || uiCount < DEMO_ITEMS) && readDocument(objDocument, objFolder))
                         uiCount++;
                 }
                 catch (Exception objEx)

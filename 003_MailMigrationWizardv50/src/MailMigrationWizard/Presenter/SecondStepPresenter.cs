@@ -216,6 +216,11 @@ namespace MailMigrationWizard.Presenter
 
             try
             {
+                if (m_objScndStepView.InvokeRequired)
+                {
+                    m_objScndStepView.Invoke(new Manager.UpdateFileRecord(f_objManager_eUpdateFileRecord), p_strFilePath, p_TimeInSeconds, p_SizeInMB);
+                    return;
+                }
                 foreach (DataGridViewRow objDrValues in m_objScndStepView.m_objExpReport.dtGrdVwFinalReport.Rows)
                 {
                     if (objDrValues.Cells["FinalRepFilePath"].Value.ToString() == p_strFilePath)
@@ -288,6 +293,11 @@ namespace MailMigrationWizard.Presenter
             String strMethodName = "objManager_eUpdateCount";
             try
             {
+                if (m_objScndStepView.InvokeRequired)
+                {
+                    m_objScndStepView.Invoke(new Manager.UpdateCountDelegate(f_objManager_eUpdateCount), p_MailCount, p_ItemColName, p_SourceFilePath, p_TimeInSeconds);
+                    return;
+                }
                 foreach (DataGridViewRow objRow in m_objScndStepView.m_objExpReport.dtGrdVwFinalReport.Rows)
                 {
                     if (objRow.Cells["FinalRepFilePath"].Value.Equals(p_SourceFilePath))

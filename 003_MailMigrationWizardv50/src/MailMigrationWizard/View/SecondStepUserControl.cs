@@ -16,7 +16,8 @@ namespace MailMigrationWizard.View
     public partial class SecondStepUserControl : UserControl
     {
         public MainForm m_objMainForm;
-        public bool m_IsDemoVersion = false;
+        // Nothing in the program registers a licence, so it runs as its demo.
+        public bool m_IsDemoVersion = true;
 
         /// <summary>
         /// Domino server mailboxes, as chosen on step 1.
