@@ -58,8 +58,10 @@ namespace MailMigrationWizard.Tests
                 .First(f => File.ReadAllText(f).Contains("Email1Address: maria.lopez@acme.com")));
             Assert.Contains("ItemClass: Contact", contact);
             Assert.Contains("Surname: Lopez", contact);
+            Assert.Contains("Importance: Normal", contact);
             string meeting = Item(mailbox, "Team meeting.txt");
             Assert.Contains("ItemClass: Appointment", meeting);
+            Assert.Contains("Importance: Normal", meeting);
             Assert.Matches("Recurrence: every 1 week\\(s\\) on .+; from .+, 10 occurrences", meeting);
             Assert.Contains("ItemClass: Task", Item(mailbox, "Prepare slides.txt"));
             Assert.Equal("IPF.Appointment", File.ReadAllText(Path.Combine(Path.GetDirectoryName(Directory.GetFiles(mailbox, "* Team meeting.txt", SearchOption.AllDirectories)[0]), ".folderclass")));

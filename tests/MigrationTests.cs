@@ -48,11 +48,15 @@ namespace MailMigrationWizard.Tests
         public void NsfToMboxWritesEachFolderAndBothReports()
         {
             var counts = new Dictionary<string, int>();
-            string dest = Migrate(Target.MBOX, AllItems(), counts);
+            FilterOptions options = AllItems();
+            options.InetHeader = true;
+            string dest = Migrate(Target.MBOX, options, counts);
             string mbox = Path.Combine(dest, "Sample", "Sample.mbox");
             List<MimeMessage> inbox = ReadMbox(Path.Combine(mbox, "Inbox.mbox"));
             Assert.Equal(new[] { "Project kick-off", "Quarterly report", "Salaries 2024" }, inbox.Select(m => m.Subject));
             Assert.Equal("report.txt", inbox[1].Attachments.Single().ContentDisposition.FileName);
+            Assert.Contains("smtp.acme.com", inbox[1].Headers[HeaderId.Received]);
+            Assert.Equal(MessageImportance.High, inbox[1].Importance);
             Assert.Contains("kick-off is on", inbox[0].TextBody);
             Assert.Equal("Spec review", ReadMbox(Path.Combine(mbox, "Inbox", "Projects.mbox")).Single().Subject);
             Assert.Equal(2, ReadMbox(Path.Combine(mbox, "Sent.mbox")).Count);
@@ -70,7 +74,9 @@ namespace MailMigrationWizard.Tests
         public void NsfToPstWritesEveryItemIntoThePstFile()
         {
             var counts = new Dictionary<string, int>();
-            string dest = Migrate(Target.PST, AllItems(), counts);
+            FilterOptions options = AllItems();
+            options.InetHeader = true;
+            string dest = Migrate(Target.PST, options, counts);
             using (ZipArchive pst = ZipFile.OpenRead(Path.Combine(dest, "Sample.pst")))
             {
                 var names = pst.Entries.Select(e => e.FullName).ToList();
@@ -79,6 +85,11 @@ namespace MailMigrationWizard.Tests
                 Assert.Equal(2, names.Count(n => n.StartsWith("Calendar/") && n.EndsWith(".ics")));
                 using (Stream eml = pst.Entries.Single(e => e.FullName.StartsWith("Inbox/Projects/") && e.Name.EndsWith(".eml")).Open())
                     Assert.Equal("Spec review", MimeMessage.Load(eml).Subject);
+                MimeMessage report = MimeMessage.Load(pst.Entries.Single(e => e.Name.EndsWith(" Quarterly report.eml")).Open());
+                Assert.Contains("smtp.acme.com", report.Headers[HeaderId.Received]);
+                Assert.Equal(MessageImportance.High, report.Importance);
+                using (StreamReader task = new StreamReader(pst.Entries.Single(e => e.Name.EndsWith(" Prepare slides.ics")).Open()))
+                    Assert.Contains("RRULE:FREQ=WEEKLY;INTERVAL=1;COUNT=4;BYDAY=FR", task.ReadToEnd());
             }
             Assert.Equal(new[] { 6, 4, 2, 2, 1 }, new[] { "FinalRepMails", "FinalRepContacts", "FinalRepCalendars", "FinalRepTasks", "FinalRepJournals" }.Select(c => counts[c]));
         }

@@ -60,6 +60,7 @@ namespace MailMigrationWizard.Tests
             string[] cards = Items(Path.Combine(p_Mailbox, "Contacts"), ".vcf").Select(File.ReadAllText).ToArray();
             Assert.Equal(3, cards.Length);
             Assert.Contains(cards, c => c.Contains("FN:John Smith") && c.Contains("EMAIL;TYPE=INTERNET,PREF:john.smith@acme.com") && c.Contains("TITLE:Engineer"));
+            Assert.DoesNotContain(cards, c => c.Contains("X-IMPORTANCE"));
             string group = File.ReadAllText(Items(Path.Combine(p_Mailbox, "Contacts"), ".txt").Single());
             Assert.Contains("Contact group: Project Team", group);
             Assert.Contains("peter.lang@example.org", group);
@@ -68,6 +69,7 @@ namespace MailMigrationWizard.Tests
             Assert.Equal(2, events.Length);
             Assert.Contains(events, e => e.Contains("SUMMARY:Dentist") && e.Contains("LOCATION:Main Street 5"));
             Assert.Contains(events, e => e.Contains("SUMMARY:Team meeting") && e.Contains("FREQ=WEEKLY"));
+            Assert.DoesNotContain(events, e => e.Contains("PRIORITY"));
 
             string[] tasks = Items(Path.Combine(p_Mailbox, "Tasks"), ".txt").Select(File.ReadAllText).ToArray();
             Assert.Contains(tasks, t => t.Contains("Task: Prepare slides") && t.Contains("Due date: 2024-01-10")

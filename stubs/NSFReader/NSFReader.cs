@@ -304,6 +304,7 @@ namespace TORTEZA.NSFReader
                 EndTimeZone = "UTC",
                 StartTimeZoneOffset = "+0000",
                 EndTimeZoneOffset = "+0000",
+                Importance = importance(text(p_objDocument, "Importance")),
                 Attachments = attachments(p_objDocument)
             };
             // ConvertToICS writes the attendees from To and CC.
@@ -401,6 +402,7 @@ namespace TORTEZA.NSFReader
                 objContact.Email1AddressType = "SMTP";
             }
             objContact.Birthday = date(p_objDocument, "Birthday");
+            objContact.Importance = importance(text(p_objDocument, "Importance"));
             objContact.Subject = fullName(objContact);
             objContact.Size = p_objDocument.OuterXml.Length;
             if (isDuplicate(objContact))

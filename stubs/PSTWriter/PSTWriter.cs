@@ -12,6 +12,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using log4net;
+using TORTEZA.ICSWriter;
 using TORTEZA.MailExaminerCommon;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;
@@ -233,6 +234,8 @@ namespace TORTEZA.PSTWriter
                 date(objText, "DTSTART", objTask.StartDate);
                 date(objText, "DUE", objTask.DueDate);
                 date(objText, "COMPLETED", objTask.DateCompleted);
+                if (objTask.IsRecurring)
+                    objText.Append(new ConvertToICS(new AppointmentItem { IsRecurring = true, RecurrenceObject = objTask.ObjectRecurrence }).getReccurringData().TrimStart());
                 objText.Append("STATUS:").Append(objTask.Status == Status.Completed ? "COMPLETED"
                     : objTask.Status == Status.NotStarted ? "NEEDS-ACTION" : "IN-PROCESS").Append("\r\n");
                 objText.Append("PRIORITY:").Append(objTask.Priority > 0 ? 1 : objTask.Priority < 0 ? 9 : 5).Append("\r\n");

@@ -252,11 +252,11 @@ namespace TORTEZA.ExchangeEwsWriter
                             break;
 
                         case 1:
-                            objEwsContact.Importance = Importance.Low;
+                            objEwsContact.Importance = Importance.Normal;
                             break;
 
                         case 0:
-                            objEwsContact.Importance = Importance.Normal;
+                            objEwsContact.Importance = Importance.Low;
                             break;
                         default:
                             objEwsContact.Importance = Importance.None;

@@ -92,6 +92,20 @@ namespace TORTEZA.MessagingHelper
             objMessage.Subject = p_objMail.Subject ?? "";
             if (p_objMail.SentOn > DateTime.MinValue)
                 objMessage.Date = p_objMail.SentOn;
+            // Mail.Importance 0 low, 1 normal, 2 high, as MessageImportance.
+            objMessage.Importance = (MessageImportance)p_objMail.Importance;
+            // The transport headers; a field named there replaces the one MimeMessage set (its own Message-Id).
+            if (!string.IsNullOrEmpty(p_objMail.TransportMessageHeader))
+            {
+                Dictionary<string, ArrayList> objHeaders;
+                new MailManipulator().getInternetHeaderProps(p_objMail.TransportMessageHeader, out objHeaders, true);
+                foreach (KeyValuePair<string, ArrayList> objPair in objHeaders)
+                {
+                    objMessage.Headers.RemoveAll(objPair.Key);
+                    foreach (string strValue in objPair.Value)
+                        objMessage.Headers.Add(objPair.Key, strValue);
+                }
+            }
 
             BodyBuilder objBody = new BodyBuilder { TextBody = p_objMail.Body, HtmlBody = p_objMail.HTMLBody };
             if (string.IsNullOrEmpty(objBody.HtmlBody) && !string.IsNullOrEmpty(p_objMail.RTFBody))

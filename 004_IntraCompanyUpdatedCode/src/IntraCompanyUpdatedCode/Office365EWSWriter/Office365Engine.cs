@@ -601,7 +601,7 @@ namespace Office365EWSWriter
             return l_RetVal;
         }
 
-        private bool InternetConnection()
+        internal bool InternetConnection()
         {
             try
             {

@@ -516,9 +516,7 @@ namespace Office365EWSWriter
         {
             try
             {
-                System.Net.IPHostEntry objHost = Dns.GetHostEntry("www.google.com");
-
-                return true;
+                return m_objOffice365Engine.InternetConnection();
             }
             catch (Exception )
             {

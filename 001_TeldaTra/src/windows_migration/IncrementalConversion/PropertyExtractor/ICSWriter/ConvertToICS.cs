@@ -451,7 +451,7 @@ namespace TORTEZA.ICSWriter
         /// Gets the Recurring Appoitment data
         /// </summary>
         /// <returns></returns>
-        private string getReccurringData()
+        public string getReccurringData()
         {
             METHOD_NAME = "getRecurringData";
             Recurrence recurrence = m_objAppoitment.RecurrenceObject;
