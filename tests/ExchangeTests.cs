@@ -97,13 +97,33 @@ namespace MailMigrationWizard.Tests
             Assert.Equal("EXCH02", operations.getExchServerName(sam));
         }
     
-        /// <summary>A new EWS store (EWS_STORE) with the directory's admin and John Doe's mailbox as accounts.</summary>
+        /// <summary>A new EWS store (EWS_STORE) with the directory's admin and the mailboxes of John Doe and Mary Major as accounts.</summary>
         private static string DirectoryStore()
         {
             string store = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ews-" + Guid.NewGuid().ToString("N"))).FullName;
-            File.WriteAllText(Path.Combine(store, "accounts.txt"), Admin + " " + AdminPassword + " admin@corp.local\njdoe John#1 john.doe@corp.local\n");
+            File.WriteAllText(Path.Combine(store, "accounts.txt"), Admin + " " + AdminPassword + " admin@corp.local\njdoe John#1 john.doe@corp.local\nmmajor Mary#1 mary.major@corp.local\n");
             Environment.SetEnvironmentVariable("EWS_STORE", store);
             return store;
+        }
+
+        [Fact]
+        public void Exchange2003ExportFillsTheAccountsMailboxNotTheAdminsAndAWrongAdminPasswordFailsTheFile()
+        {
+            bool Export2003(string p_strPassword)
+            {
+                var counts = new System.Collections.Generic.Dictionary<string, int>();
+                MigrationTests.Migrate(Target.EXCHANGE, MigrationTests.AllItems(), counts, false, new ExchangeUserCredentials
+                    { UserAdmin = new Credentials(Admin, p_strPassword), SamAccountName = "mmajor", ExchangeVersion = ExchangeVer.Exchange_Server_2003 });
+                return counts.ContainsKey("Completed");
+            }
+            string store = DirectoryStore();
+            Assert.True(Export2003(AdminPassword));
+            Assert.Contains("Subject: Project kick-off", Item(Path.Combine(store, "mary.major@corp.local"), "Project kick-off.eml"));
+            Assert.Contains("ItemClass: Appointment", Item(Path.Combine(store, "mary.major@corp.local"), "Team meeting.txt"));
+            Assert.False(Directory.Exists(Path.Combine(store, "admin@corp.local")));
+            store = DirectoryStore();
+            Assert.False(Export2003("wrong"));
+            Assert.False(Directory.Exists(Path.Combine(store, "mary.major@corp.local")));
         }
 
         /// <summary>Types a mailbox into a row of the grid, as a person does, and waits for its tick or cross.</summary>
