@@ -56,6 +56,25 @@ namespace MailMigrationWizard.Tests
         }
 
         [Fact]
+        public void ADominoServerExportHandsTheServerAndTheNotesPasswordToTheReader()
+        {
+            string server = "Mail-" + System.Guid.NewGuid().ToString("N") + "/Acme";
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
+            {
+                form.Show();
+                NSFSourceView source = form.m_objNSFSourceView;
+                source.RdBtnDominoServer.Checked = true;
+                Assert.True(source.txtDominoServer.Enabled);
+                source.txtDominoServer.Text = server;
+                source.txtNotesPassword.Text = "Notes#1";
+                SecondStepUserControl view = ExportStepTests.OpenStep2(form, form.m_objSecondStepView.rdBtnMBOX);
+                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, ExportStepTests.Export(view));
+            }
+            using (var log = new StreamReader(new FileStream(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "MailMigrationWizard.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                Assert.Contains("NSFReader: opens " + server + "!!" + MigrationTests.SampleNsf + " with a Notes password", log.ReadToEnd());
+        }
+
+        [Fact]
         public void RemovingEveryFileEmptiesTheGridAndDisablesRemove()
         {
             string root = MakeNsfTree();

@@ -107,6 +107,11 @@ namespace TORTEZA.NSFReader
                 m_objCSV = readCSV();
                 m_objContactKeys = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
+                NSFCreateParam objNSFParam = m_objParam as NSFCreateParam;
+                if (objNSFParam != null && objNSFParam.m_IsDominoServer)
+                    // There is no Domino server here: the mailbox <server>!!<file> is read from this machine.
+                    m_objLogFile.Info("NSFReader: opens " + objNSFParam.DominoServerName + "!!" + m_objParam.m_strSourcePath
+                        + (string.IsNullOrEmpty(objNSFParam.DominoClientPassword) ? " without" : " with") + " a Notes password, from this machine");
                 XmlDocument objDxl = new XmlDocument { PreserveWhitespace = true, XmlResolver = null };
                 using (XmlReader objReader = XmlReader.Create(m_objParam.m_strSourcePath, new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore }))
                 {

@@ -26,6 +26,10 @@ namespace MailMigrationWizard.View
             this.lblTitle = new System.Windows.Forms.Label();
             this.RdBtnNSFFiles = new System.Windows.Forms.RadioButton();
             this.RdBtnDominoServer = new System.Windows.Forms.RadioButton();
+            this.lblDominoServer = new System.Windows.Forms.Label();
+            this.txtDominoServer = new System.Windows.Forms.TextBox();
+            this.lblNotesPassword = new System.Windows.Forms.Label();
+            this.txtNotesPassword = new System.Windows.Forms.TextBox();
             this.NSFGridView = new System.Windows.Forms.DataGridView();
             this.NsfFile = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.btnAddFiles = new System.Windows.Forms.Button();
@@ -59,6 +63,35 @@ namespace MailMigrationWizard.View
             this.RdBtnDominoServer.Location = new System.Drawing.Point(180, 40);
             this.RdBtnDominoServer.Name = "RdBtnDominoServer";
             this.RdBtnDominoServer.Text = "NSF file(s) on the Domino server";
+            this.RdBtnDominoServer.CheckedChanged += new System.EventHandler(this.RdBtnDominoServer_CheckedChanged);
+            // 
+            // lblDominoServer
+            // 
+            this.lblDominoServer.AutoSize = true;
+            this.lblDominoServer.Location = new System.Drawing.Point(420, 42);
+            this.lblDominoServer.Name = "lblDominoServer";
+            this.lblDominoServer.Text = "Server:";
+            // 
+            // txtDominoServer
+            // 
+            this.txtDominoServer.Enabled = false;
+            this.txtDominoServer.Location = new System.Drawing.Point(470, 38);
+            this.txtDominoServer.Name = "txtDominoServer";
+            this.txtDominoServer.Size = new System.Drawing.Size(120, 23);
+            // 
+            // lblNotesPassword
+            // 
+            this.lblNotesPassword.AutoSize = true;
+            this.lblNotesPassword.Location = new System.Drawing.Point(600, 42);
+            this.lblNotesPassword.Name = "lblNotesPassword";
+            this.lblNotesPassword.Text = "Password:";
+            // 
+            // txtNotesPassword
+            // 
+            this.txtNotesPassword.Location = new System.Drawing.Point(665, 38);
+            this.txtNotesPassword.Name = "txtNotesPassword";
+            this.txtNotesPassword.Size = new System.Drawing.Size(90, 23);
+            this.txtNotesPassword.UseSystemPasswordChar = true;
             // 
             // NSFGridView
             // 
@@ -138,6 +171,10 @@ namespace MailMigrationWizard.View
             this.Controls.Add(this.lblTitle);
             this.Controls.Add(this.RdBtnNSFFiles);
             this.Controls.Add(this.RdBtnDominoServer);
+            this.Controls.Add(this.lblDominoServer);
+            this.Controls.Add(this.txtDominoServer);
+            this.Controls.Add(this.lblNotesPassword);
+            this.Controls.Add(this.txtNotesPassword);
             this.Controls.Add(this.NSFGridView);
             this.Controls.Add(this.btnAddFiles);
             this.Controls.Add(this.btnAddFolder);
@@ -161,6 +198,14 @@ namespace MailMigrationWizard.View
         /// Choice of NSF files on the Domino server.
         /// </summary>
         public System.Windows.Forms.RadioButton RdBtnDominoServer;
+        private System.Windows.Forms.Label lblDominoServer;
+
+        /// <summary>
+        /// The Domino server of the mailboxes (enabled while the Domino choice is on) and the Notes password.
+        /// </summary>
+        public System.Windows.Forms.TextBox txtDominoServer;
+        private System.Windows.Forms.Label lblNotesPassword;
+        public System.Windows.Forms.TextBox txtNotesPassword;
 
         /// <summary>
         /// Grid of the selected NSF files, column 0 the path.

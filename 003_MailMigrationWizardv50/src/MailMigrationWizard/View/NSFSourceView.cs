@@ -39,5 +39,10 @@ namespace MailMigrationWizard.View
         {
             m_objPresenter.AddNamesFile();
         }
+
+        private void RdBtnDominoServer_CheckedChanged(object sender, EventArgs e)
+        {
+            txtDominoServer.Enabled = RdBtnDominoServer.Checked;
+        }
     }
 }

@@ -65,6 +65,8 @@ namespace MailMigrationWizard.View
         public void LoadSelectedFiles()
         {
             m_ISDominoMailBoxSelected = m_objExportToPST.m_IsDominoMailBoxSelected = m_objExportToExchange.m_IsDominoMailBoxSelected = m_objExportToOffice365.m_IsDominoMailBoxSelected = m_objMainForm.m_objNSFSourceView.RdBtnDominoServer.Checked;
+            m_DominoServerName = m_objMainForm.m_objNSFSourceView.txtDominoServer.Text.Trim();
+            m_DominoClientPassword = m_objMainForm.m_objNSFSourceView.txtNotesPassword.Text;
             m_objSelNSFDataTable = m_objExportToExchange.m_objSelNSFDataTable = new DataTable();
             m_objSelNSFDataTable.Columns.Add("NSF File");
             m_objSelNSFDataTable.Columns.Add("NSF Name");
