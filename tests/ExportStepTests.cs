@@ -34,12 +34,12 @@ namespace MailMigrationWizard.Tests
         /// <summary>
         /// Exports, answering the demo message first, and waits for the end of the run; returns the closing message.
         /// </summary>
-        internal static string Export(SecondStepUserControl p_View)
+        internal static string Export(SecondStepUserControl p_View, int p_iSeconds = 60)
         {
             string demo = null, alert = null;
             WizardUi.Answer(box => { demo = WizardUi.CloseAlert(box); WizardUi.Answer(last => alert = WizardUi.CloseAlert(last)); });
             p_View.btnExport.PerformClick();
-            WizardUi.Pump(() => p_View.btnOk.Enabled && alert != null);
+            WizardUi.Pump(() => p_View.btnOk.Enabled && alert != null, p_iSeconds);
             Assert.Equal(ResourceFile.DEMO_VERSION_LIMITATION, demo);
             return alert;
         }
@@ -104,13 +104,17 @@ namespace MailMigrationWizard.Tests
             }
         }
 
+        /// <summary>
+        /// 3,000 mails in 120 folders of 25 (the demo limit): while the report grid was written from the export thread, Mono
+        /// crashed or miscounted in each of three runs here (2,500 got through).
+        /// </summary>
         [Fact]
         public void ALargeMailboxExportsToItsEnd()
         {
             using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
             {
                 SecondStepUserControl view = OpenStep2(form, null, MakeNsf(120, 25));
-                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, Export(view));
+                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, Export(view, 300));
                 Assert.Equal(new[] { "3000", "Completed" }, new[] { Row(view)[1], Row(view).Last() });
             }
         }

@@ -30,11 +30,11 @@ namespace MailMigrationWizard.Tests
         }
 
         /// <summary>
-        /// Pumps the window's events until p_Done holds (at most a minute).
+        /// Pumps the window's events until p_Done holds (at most p_iSeconds, a minute by default).
         /// </summary>
-        public static void Pump(Func<bool> p_Done)
+        public static void Pump(Func<bool> p_Done, int p_iSeconds = 60)
         {
-            for (var watch = System.Diagnostics.Stopwatch.StartNew(); !p_Done() && watch.Elapsed.TotalSeconds < 60; System.Threading.Thread.Sleep(10))
+            for (var watch = System.Diagnostics.Stopwatch.StartNew(); !p_Done() && watch.Elapsed.TotalSeconds < p_iSeconds; System.Threading.Thread.Sleep(10))
                 Application.DoEvents();
             Assert.True(p_Done());
         }
