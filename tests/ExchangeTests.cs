@@ -24,7 +24,7 @@ namespace MailMigrationWizard.Tests
         private const string Admin = "cn=Administrator,cn=Users,dc=corp,dc=local", AdminPassword = "Admin#2016";
 
         /// <summary>Exports the sample as the admin into Anna's mailbox of a new store; returns the mailbox folder.</summary>
-        private static string Export(string p_strPassword, out bool p_bCompleted)
+        private static string Export(string p_strPassword, out bool p_bCompleted, string p_strSource = null)
         {
             string store = Path.Combine(Path.GetTempPath(), "ews-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(store);
@@ -36,7 +36,7 @@ namespace MailMigrationWizard.Tests
                 ExchangeServerIP = "exch01.corp.local", ExchangeVersion = ExchangeVer.Exchange_Server_2016, UseImpersonation = true
             };
             var counts = new System.Collections.Generic.Dictionary<string, int>();
-            MigrationTests.Migrate(Target.EXCHANGE, MigrationTests.AllItems(), counts, false, credentials);
+            MigrationTests.Migrate(Target.EXCHANGE, MigrationTests.AllItems(), counts, false, credentials, false, p_strSource);
             p_bCompleted = counts.ContainsKey("Completed");
             return Path.Combine(store, "anna.berg@corp.local");
         }

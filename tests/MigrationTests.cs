@@ -27,7 +27,7 @@ namespace MailMigrationWizard.Tests
         /// Migrates the sample into a new destination folder; p_Counts gets the last count of each report column.
         /// </summary>
         internal static string Migrate(Target p_Target, FilterOptions p_Options, Dictionary<string, int> p_Counts, bool p_bKeepHierarchy = false,
-            ExchangeUserCredentials p_objCredentials = null, bool p_bImpersonate = false)
+            ExchangeUserCredentials p_objCredentials = null, bool p_bImpersonate = false, string p_strSource = null)
         {
             MessageClass.ReaderXmlFilePath = MessageClass.WriterXmlFilePath = "MailMigrationWizard.xml";
             string dest = Path.Combine(Path.GetTempPath(), "mmw-" + Guid.NewGuid().ToString("N"));
@@ -37,12 +37,22 @@ namespace MailMigrationWizard.Tests
             manager.eUpdateFileRecord += (file, seconds, size) => p_Counts["Completed"] = 1;
             manager.StartMigration(new ExportThreadParams
             {
-                SourceFilePath = SampleNsf, DestFolderPath = dest, FilterOptions = p_Options, m_ISMaintainFolderHierarchy = p_bKeepHierarchy,
+                SourceFilePath = p_strSource ?? SampleNsf, DestFolderPath = dest, FilterOptions = p_Options, m_ISMaintainFolderHierarchy = p_bKeepHierarchy,
                 m_objExchUsrCredentials = p_objCredentials, m_ISOffice365UserImpersonation = p_bImpersonate
             });
             return dest;
         }
 
+
+        /// <summary>
+        /// Writes p_strFolders (the folder and document elements of the reader stand-in's DXL subset) as &lt;p_strName&gt;.nsf in a new folder.
+        /// </summary>
+        internal static string WriteNsf(string p_strName, string p_strFolders)
+        {
+            string file = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nsf-" + Guid.NewGuid().ToString("N"))).FullName, p_strName + ".nsf");
+            File.WriteAllText(file, "<database title='" + p_strName + "'>" + p_strFolders + "</database>");
+            return file;
+        }
 
         [Fact]
         public void NsfToMboxWritesEachFolderAndBothReports()

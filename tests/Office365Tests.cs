@@ -33,10 +33,10 @@ namespace MailMigrationWizard.Tests
         }
 
         /// <summary>Runs the export as SecondStepPresenter does; returns the destination folder (the reports).</summary>
-        private static string Migrate(string p_User, string p_Password, string p_Impersonate)
+        private static string Migrate(string p_User, string p_Password, string p_Impersonate, string p_strSource = null)
         {
             return MigrationTests.Migrate(Target.OFFICE365, MigrationTests.AllItems(), new Dictionary<string, int>(), false,
-                new ExchangeUserCredentials { UserAdmin = new Credentials(p_User, p_Password), SamAccountName = p_Impersonate }, p_Impersonate != null);
+                new ExchangeUserCredentials { UserAdmin = new Credentials(p_User, p_Password), SamAccountName = p_Impersonate }, p_Impersonate != null, p_strSource);
         }
 
         private static string[] Items(string p_Folder, string p_Ext)
