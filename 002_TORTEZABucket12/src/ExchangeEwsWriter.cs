@@ -209,7 +209,7 @@ namespace TORTEZA.ExchangeEwsWriter
             name = name.Trim();
             if (name.Contains("Greenwich"))
             {
-                name = "Chennai";
+                name = "London";
             }
             try
             {
