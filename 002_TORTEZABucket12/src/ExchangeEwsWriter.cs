@@ -312,7 +312,7 @@ namespace TORTEZA.ExchangeEwsWriter
                     {
                         RichTextBox rtbx = new RichTextBox();
                         rtbx.Rtf = p_sysDistListItem.RTFBody;
-                        ewsDistributionlist.Body = new Independentsoft.Exchange.Body(rtbx.Text, BodyType.HTML);
+                        ewsDistributionlist.Body = new Independentsoft.Exchange.Body(rtbx.Text, BodyType.Text);
                         rtbx.Dispose();
                     }
                 }
@@ -322,7 +322,7 @@ namespace TORTEZA.ExchangeEwsWriter
                 }
                 if (p_sysDistListItem.Subject != null && p_sysDistListItem.Subject != "")
                 {
-                    ewsDistributionlist.Subject = regEx.Replace(p_sysDistListItem.DLName, "");
+                    ewsDistributionlist.Subject = regEx.Replace(p_sysDistListItem.Subject, "");
                 }
                 #region Member/Entries related properties
 
@@ -417,7 +417,7 @@ namespace TORTEZA.ExchangeEwsWriter
 
                         RichTextBox rtbx = new RichTextBox();
                         rtbx.Rtf = p_sysNoteItem.RTFBody;
-                        ewsNote.Body = new Independentsoft.Exchange.Body(rtbx.Text, BodyType.HTML);
+                        ewsNote.Body = new Independentsoft.Exchange.Body(rtbx.Text, BodyType.Text);
                         rtbx.Dispose();
                     }
                 }
@@ -537,7 +537,7 @@ namespace TORTEZA.ExchangeEwsWriter
                     {
                         RichTextBox rtbx = new RichTextBox();
                         rtbx.Rtf = p_sysJournalItem.RTFBody;
-                        ewsJournal.Body = new Independentsoft.Exchange.Body(rtbx.Text, BodyType.HTML);
+                        ewsJournal.Body = new Independentsoft.Exchange.Body(rtbx.Text, BodyType.Text);
                         rtbx.Dispose();
                     }
 
@@ -655,13 +655,19 @@ namespace TORTEZA.ExchangeEwsWriter
                     {
                         ewsJournal.Contacts.Add(p_sysJournalItem.Contacts);
                     }
+                    else
+                    {
+                        foreach (string contactName in p_sysJournalItem.Contacts.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                            ewsJournal.Contacts.Add(contactName.Trim());
+                    }
                 }
 
                 //# Type
                 if (p_sysJournalItem.Type != null && p_sysJournalItem.Type != "")
                 {
                     ewsJournal.Type = regEx.Replace(p_sysJournalItem.Type, replacement);
-                    ewsJournal.TypeDescription = ewsJournal.Type;
+                    if (string.IsNullOrEmpty(ewsJournal.TypeDescription))
+                        ewsJournal.TypeDescription = ewsJournal.Type;
                 }
 
                 #region Categories

@@ -292,7 +292,7 @@ namespace TORTEZA.ExchangeEwsWriter
                                         RichTextBox rtf = new RichTextBox();
                                         rtf.Rtf = p_tempMail.RTFBody;
 
-                                        newMessage.Body = new Body(rtf.Text, BodyType.Html);
+                                        newMessage.Body = new Body(rtf.Text, BodyType.Text);
                                         rtf.Dispose();
                                     }
                                 }

@@ -47,7 +47,7 @@ namespace TORTEZA.ExchangeEwsWriter
                         RichTextBox rtBox = new RichTextBox();
                         rtBox.Rtf = f_sysContactItem.RTFBody;
 
-                        objEwsContact.Body = new Body(rtBox.Text, BodyType.HTML);
+                        objEwsContact.Body = new Body(rtBox.Text, BodyType.Text);
                         rtBox.Dispose();
                     }
                 }
@@ -586,7 +586,6 @@ namespace TORTEZA.ExchangeEwsWriter
                     {
                         m_objLogFile.LogError("EwsEngine", "convertContactItemToEwsContact", "URL is not valid : " + f_sysContactItem.WebPage);
                         uriresult = null;
-                        objEwsContact.BusinessHomePage = null;
                     }
                     else
                     {

@@ -85,7 +85,7 @@ namespace TORTEZA.ExchangeEwsWriter
                         {
                             l_rtfBox.Text = l_rtfBox.Text.Replace(ch, ' ');
                         }
-                        l_ewsTask.Body = new Body(l_rtfBox.Text, BodyType.HTML);
+                        l_ewsTask.Body = new Body(l_rtfBox.Text, BodyType.Text);
                         l_rtfBox.Dispose();
                     }
                 }

@@ -487,8 +487,10 @@ namespace TORTEZA.ExchangeEwsWriter
                     }
                 }
             }
-            catch (Exception)
-            {                
+            catch (Exception ex)
+            {
+                m_objLogFile.LogError("EwsEngine", "LoadEmlFromFile", ex.Message);
+                m_objLogFile.LogError("EwsEngine", "LoadEmlFromFile", ex.StackTrace);
             }
             return loadMessageItem;
         }

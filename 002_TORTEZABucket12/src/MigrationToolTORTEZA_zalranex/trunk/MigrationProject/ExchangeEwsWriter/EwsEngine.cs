@@ -57,7 +57,7 @@ namespace TORTEZA.ExchangeEwsWriter
                     {
                         RichTextBox richTextBox = new RichTextBox();
                         richTextBox.Rtf = p_sysAppointmentItem.RTFBody;
-                        appointment.Body = new Body(richTextBox.Text, BodyType.HTML);
+                        appointment.Body = new Body(richTextBox.Text, BodyType.Text);
                         richTextBox.Dispose();
                     }
                 }

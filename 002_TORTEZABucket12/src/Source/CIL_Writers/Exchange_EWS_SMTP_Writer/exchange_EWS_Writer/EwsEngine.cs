@@ -256,7 +256,7 @@ namespace TORTEZA.ExchangeEwsWriter
                     ResultPropertyValueCollection proxyAdd = fields["proxyAddresses"];
                     ResultPropertyValueCollection exchAdd = fields["legacyExchangeDN"];
                     ResultPropertyValueCollection sAMAcctname = fields["samaccountname"];
-                    if (String.Compare(("SMTP:" + UserName), proxyAdd[0].ToString(),true)==0)
+                    if (proxyAdd.Count > 0 && String.Compare(("SMTP:" + UserName), proxyAdd[0].ToString(),true)==0)
                     {
                         for (int i = 0; i < proxyAdd.Count; i++)
                         {
@@ -403,6 +403,7 @@ namespace TORTEZA.ExchangeEwsWriter
                         {
                             m_objLogFile.LogError("EwsEngine", "getFolder", ex.Message);
                             m_objLogFile.LogError("EwsEngine", "getFolder", ex.StackTrace);
+                            return null;
                         }
                     }
                     else
@@ -415,6 +416,7 @@ namespace TORTEZA.ExchangeEwsWriter
                         {
                             m_objLogFile.LogError("EwsEngine", "getFolder", ex.Message);
                             m_objLogFile.LogError("EwsEngine", "getFolder", ex.StackTrace);
+                            return null;
                         }
                     }
                     char[] invalids = System.IO.Path.GetInvalidPathChars();
@@ -538,6 +540,8 @@ namespace TORTEZA.ExchangeEwsWriter
                                             }
                                             catch (Exception ex)
                                             {
+                                                m_objLogFile.LogError("EwsEngine", "getFolder", ex.Message);
+                                                m_objLogFile.LogError("EwsEngine", "getFolder", ex.StackTrace);
                                             }
                                         }
                                     }

@@ -58,6 +58,7 @@ namespace TORTEZA.ExchangeEwsWriter
                                             bool bExcahngeMailBoxCreateFinished = false;
                                             CreateExchangeMailBox objExchangMailBox = new CreateExchangeMailBox();
                                             string adPath = dirEntry.Path;
+                                            dirEntry.Dispose();
                                             string mailAlias = createExchMailUser.UserObj.SamAccountName + "@" + createExchMailUser.UserObj.domainName;
                                             objExchangMailBox.CreateMailBoxForUser(createExchMailUser.UserAdmin.UserName, createExchMailUser.UserAdmin.Password,
                                                 adPath, createExchMailUser.UserObj.SamAccountName, mailAlias, createExchMailUser.UserObj.pathOfMailStore,
