@@ -22,6 +22,8 @@ namespace MailMigrationWizard.Tests
                 .Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
             Assert.All(lines, l => Assert.Matches(new Regex("^[A-Z][A-Z-]*(;[^:]+)?:"), l));
             Assert.Equal("BEGIN:VCALENDAR", lines.First());
+            // A UTC time (Z) takes no TZID (RFC 5545 3.3.5): readers reject such a line or read it in the zone.
+            Assert.DoesNotContain(lines, l => l.Contains(";TZID=") && l.EndsWith("Z"));
             var open = new Stack<string>();
             foreach (string line in lines.Where(l => l.StartsWith("BEGIN:") || l.StartsWith("END:")))
                 if (line.StartsWith("BEGIN:")) open.Push(line.Substring(6)); else Assert.Equal(open.Pop(), line.Substring(4));
@@ -48,8 +50,8 @@ namespace MailMigrationWizard.Tests
             Assert.Equal(new[] { "Review" }, Values(ics, "SUMMARY;LANGUAGE=en-us"));
             Assert.Equal(new[] { "Room 4" }, Values(ics, "LOCATION"));
             Assert.Equal(new[] { "mailto:boss@example.com" }, Values(ics, "ORGANIZER;CN=boss@example.com"));
-            Assert.Equal(new[] { "20240305T100000Z" }, Values(ics, "DTSTART;TZID=UTC"));
-            Assert.Equal(new[] { "20240305T110000Z" }, Values(ics, "DTEND;TZID=UTC"));
+            Assert.Equal(new[] { "16010101T000000", "20240305T100000Z" }, Values(ics, "DTSTART")); // the time zone's, then the event's
+            Assert.Equal(new[] { "20240305T110000Z" }, Values(ics, "DTEND"));
             Assert.Equal(@"Agenda\r\nNotes", Values(ics, "DESCRIPTION").First());
             Assert.Equal(new[] { "2" }, Values(ics, "X-MICROSOFT-CDO-IMPORTANCE"));
             Assert.Equal(new[] { "-PT15M" }, Values(ics, "TRIGGER"));
@@ -66,7 +68,7 @@ namespace MailMigrationWizard.Tests
             var ics = WriteAndRead(item);
             Assert.Equal(new[] { "20240305" }, Values(ics, "DTSTART;VALUE=DATE"));
             Assert.Equal(new[] { "20240306" }, Values(ics, "DTEND;VALUE=DATE"));
-            Assert.Empty(Values(ics, "DTSTART;TZID=UTC"));
+            Assert.Equal(new[] { "16010101T000000" }, Values(ics, "DTSTART")); // the time zone's only
         }
 
         [Fact]

@@ -363,11 +363,11 @@ namespace TORTEZA.ICSWriter
                 DateTime dtStartTime = m_objAppoitment.Start.ToUniversalTime();
                 DateTime dtEndTime = m_objAppoitment.End.ToUniversalTime();
 
-                timeData += "DTEND;TZID=" + m_objAppoitment.EndTimeZone + ":" + changeDatetimeFormat(dtEndTime, false) + "Z\r\n";
+                timeData += "DTEND:" + changeDatetimeFormat(dtEndTime, false) + "Z\r\n";
 
                 timeData += "DTSTAMP:" + changeDatetimeFormat(dtStartTime, false) + "Z\r\n";
 
-                timeData += "DTSTART;TZID=" + m_objAppoitment.StartTimeZone + ":" + changeDatetimeFormat(dtStartTime, false) + "Z\r\n";
+                timeData += "DTSTART:" + changeDatetimeFormat(dtStartTime, false) + "Z\r\n";
             }
             return timeData;
         }
