@@ -40,6 +40,17 @@ namespace ICSWriter
         }
 
         /// <summary>
+        /// Gets the Writer Exception Message as the exception's message
+        /// </summary>
+        public override string Message
+        {
+            get
+            {
+                return f_Message ?? base.Message;
+            }
+        }
+
+        /// <summary>
         /// ICS Writer Exception Overload
         /// </summary>
         /// <param name="p_Message">The Message string</param>
