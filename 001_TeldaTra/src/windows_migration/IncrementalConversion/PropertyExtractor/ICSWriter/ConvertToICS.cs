@@ -180,10 +180,12 @@ namespace TORTEZA.ICSWriter
             METHOD_NAME = "addToFile";
             try
             {
-                StreamWriter objStreamWrite = new StreamWriter(f_FileName, true, Encoding.Unicode);
-                objStreamWrite.Write(f_IcsText);
-                objStreamWrite.Flush();
-                objStreamWrite.Close();
+                using (StreamWriter objStreamWrite = new StreamWriter(f_FileName, true, Encoding.Unicode))
+                {
+                    objStreamWrite.Write(f_IcsText);
+                    objStreamWrite.Flush();
+                    objStreamWrite.Close();
+                }
             }
             catch (Exception Ex)
             {
