@@ -165,6 +165,7 @@ namespace TORTEZA.ICSWriter
             {
                 m_objLogFile.LogError(CLASS_NAME, METHOD_NAME, "ConvertToICS class -> CreateICSText(): " + Ex.Message);
                 m_objLogFile.LogError(CLASS_NAME, METHOD_NAME, "Stack Strace :: " + Ex.StackTrace);
+                strFileName = null;
             }
 
             return strFileName;
@@ -191,6 +192,7 @@ namespace TORTEZA.ICSWriter
             {
                 m_objLogFile.LogError(CLASS_NAME, METHOD_NAME, "ConvertToICS class -> SaveIcs() : " + Ex.Message);
                 m_objLogFile.LogError(CLASS_NAME, METHOD_NAME, "Stack Strace :: " + Ex.StackTrace);
+                throw;
             }
         }
 
