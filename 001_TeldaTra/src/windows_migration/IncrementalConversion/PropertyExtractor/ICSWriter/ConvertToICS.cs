@@ -234,6 +234,7 @@ namespace TORTEZA.ICSWriter
             catch (Exception Ex)
             {
                 m_objLogFile.LogError(CLASS_NAME, METHOD_NAME, Ex);
+                strFileName = null;
             }
 
             return strFileName;
