@@ -78,7 +78,6 @@ namespace TORTEZA.ICSWriter
                         strICSText = "BEGIN:VCALENDAR" + "\r\n"
                               + "PRODID:-//Microsoft Corporation//Outlook 12.0 MIMEDIR//EN" + "\r\n"
                               + "VERSION:2.0" + "\r\n"
-                              + "\n"
                               + "METHOD:PUBLISH" + "\r\n"
                               + "X-MS-OLK-FORCEINSPECTOROPEN:TRUE" + "\r\n"
                               + "BEGIN:VTIMEZONE" + "\r\n"
@@ -442,7 +441,7 @@ namespace TORTEZA.ICSWriter
                 strBodyText = m_objAppoitment.Body;
                 strBodyText = strBodyText.Replace("\r", "\\r");
                 strBodyText = strBodyText.Replace("\n", "\\n");
-                strICSText = strICSText + "DESCRIPTION:" + strBodyText + "\n" + "\r\n";
+                strICSText = strICSText + "DESCRIPTION:" + strBodyText + "\r\n";
             }
             catch (Exception Ex)
             {
@@ -466,7 +465,7 @@ namespace TORTEZA.ICSWriter
             {
                 if (m_objAppoitment.IsRecurring)
                 {
-                    strReccurring = "\r\n";
+                    strReccurring = string.Empty;
 
                     switch (recurrence.m_RecurrencePattern)
                     {
@@ -728,7 +727,7 @@ namespace TORTEZA.ICSWriter
             METHOD_NAME = "getAttendeeData";
             string strAttendeesCollection = string.Empty;
             string strTemp = null;
-            strTemp = "\r\n";
+            strTemp = string.Empty;
 
             #region TO Recepients
             if (!string.IsNullOrEmpty(m_objAppoitment.To))
@@ -742,7 +741,7 @@ namespace TORTEZA.ICSWriter
                     {
                         strName = strName + "ATTENDEE;CN=" + part + ";RSVP=TRUE:mailto:" + part + "\r\n";
                     }
-                    strTemp = strName + "\r\n";
+                    strTemp = strName;
                     strName = null;
                     Parts = null;
                 }
@@ -770,7 +769,7 @@ namespace TORTEZA.ICSWriter
                         strCCNames = strCCNames + "ATTENDEE;CN=" + part
                                 + ";ROLE=OPT-PARTICIPANT;RSVP=TRUE:mailto:" + part + "\r\n";
                     }
-                    strTemp = strTemp + strCCNames + "\r\n";
+                    strTemp = strTemp + strCCNames;
                     strCCNames = null;
                     PartsCC = null;
                 }
