@@ -78,7 +78,6 @@ namespace TORTEZA.ICSWriter
                         strICSText = "BEGIN:VCALENDAR" + "\r\n"
                               + "PRODID:-//Microsoft Corporation//Outlook 12.0 MIMEDIR//EN" + "\r\n"
                               + "VERSION:2.0" + "\r\n"
-                              + "\n"
                               + "METHOD:PUBLISH" + "\r\n"
                               + "X-MS-OLK-FORCEINSPECTOROPEN:TRUE" + "\r\n"
                               + "BEGIN:VTIMEZONE" + "\r\n"
@@ -165,6 +164,7 @@ namespace TORTEZA.ICSWriter
             {
                 m_objLogFile.LogError(CLASS_NAME, METHOD_NAME, "ConvertToICS class -> CreateICSText(): " + Ex.Message);
                 m_objLogFile.LogError(CLASS_NAME, METHOD_NAME, "Stack Strace :: " + Ex.StackTrace);
+                strFileName = null;
             }
 
             return strFileName;
@@ -180,15 +180,18 @@ namespace TORTEZA.ICSWriter
             METHOD_NAME = "addToFile";
             try
             {
-                StreamWriter objStreamWrite = new StreamWriter(f_FileName, true, Encoding.Unicode);
-                objStreamWrite.Write(f_IcsText);
-                objStreamWrite.Flush();
-                objStreamWrite.Close();
+                using (StreamWriter objStreamWrite = new StreamWriter(f_FileName, true, Encoding.Unicode))
+                {
+                    objStreamWrite.Write(f_IcsText);
+                    objStreamWrite.Flush();
+                    objStreamWrite.Close();
+                }
             }
             catch (Exception Ex)
             {
                 m_objLogFile.LogError(CLASS_NAME, METHOD_NAME, "ConvertToICS class -> SaveIcs() : " + Ex.Message);
                 m_objLogFile.LogError(CLASS_NAME, METHOD_NAME, "Stack Strace :: " + Ex.StackTrace);
+                throw;
             }
         }
 
@@ -230,6 +233,7 @@ namespace TORTEZA.ICSWriter
             catch (Exception Ex)
             {
                 m_objLogFile.LogError(CLASS_NAME, METHOD_NAME, Ex);
+                strFileName = null;
             }
 
             return strFileName;
@@ -363,11 +367,11 @@ namespace TORTEZA.ICSWriter
                 DateTime dtStartTime = m_objAppoitment.Start.ToUniversalTime();
                 DateTime dtEndTime = m_objAppoitment.End.ToUniversalTime();
 
-                timeData += "DTEND;TZID=" + m_objAppoitment.EndTimeZone + ":" + changeDatetimeFormat(dtEndTime, false) + "Z\r\n";
+                timeData += "DTEND:" + changeDatetimeFormat(dtEndTime, false) + "Z\r\n";
 
                 timeData += "DTSTAMP:" + changeDatetimeFormat(dtStartTime, false) + "Z\r\n";
 
-                timeData += "DTSTART;TZID=" + m_objAppoitment.StartTimeZone + ":" + changeDatetimeFormat(dtStartTime, false) + "Z\r\n";
+                timeData += "DTSTART:" + changeDatetimeFormat(dtStartTime, false) + "Z\r\n";
             }
             return timeData;
         }
@@ -437,7 +441,7 @@ namespace TORTEZA.ICSWriter
                 strBodyText = m_objAppoitment.Body;
                 strBodyText = strBodyText.Replace("\r", "\\r");
                 strBodyText = strBodyText.Replace("\n", "\\n");
-                strICSText = strICSText + "DESCRIPTION:" + strBodyText + "\n" + "\r\n";
+                strICSText = strICSText + "DESCRIPTION:" + strBodyText + "\r\n";
             }
             catch (Exception Ex)
             {
@@ -461,7 +465,7 @@ namespace TORTEZA.ICSWriter
             {
                 if (m_objAppoitment.IsRecurring)
                 {
-                    strReccurring = "\r\n";
+                    strReccurring = string.Empty;
 
                     switch (recurrence.m_RecurrencePattern)
                     {
@@ -723,7 +727,7 @@ namespace TORTEZA.ICSWriter
             METHOD_NAME = "getAttendeeData";
             string strAttendeesCollection = string.Empty;
             string strTemp = null;
-            strTemp = "\r\n";
+            strTemp = string.Empty;
 
             #region TO Recepients
             if (!string.IsNullOrEmpty(m_objAppoitment.To))
@@ -737,7 +741,7 @@ namespace TORTEZA.ICSWriter
                     {
                         strName = strName + "ATTENDEE;CN=" + part + ";RSVP=TRUE:mailto:" + part + "\r\n";
                     }
-                    strTemp = strName + "\r\n";
+                    strTemp = strName;
                     strName = null;
                     Parts = null;
                 }
@@ -765,7 +769,7 @@ namespace TORTEZA.ICSWriter
                         strCCNames = strCCNames + "ATTENDEE;CN=" + part
                                 + ";ROLE=OPT-PARTICIPANT;RSVP=TRUE:mailto:" + part + "\r\n";
                     }
-                    strTemp = strTemp + strCCNames + "\r\n";
+                    strTemp = strTemp + strCCNames;
                     strCCNames = null;
                     PartsCC = null;
                 }
