@@ -76,6 +76,19 @@ namespace MailMigrationWizard.Tests
         }
 
         [Fact]
+        public void ContactBirthdayAndAnniversaryWithATimeOfDayKeepTheirDay()
+        {
+            string nsf = MigrationTests.WriteNsf("Dates", "<folder name='Contacts'><document form='Person'>"
+                + "<item name='FirstName'><text>Eva</text></item><item name='LastName'><text>Lind</text></item>"
+                + "<item name='Birthday'><datetime>19800315T090000</datetime></item><item name='Anniversary'><datetime>20050610T170000</datetime></item>"
+                + "</document></folder>");
+            string contact = Item(Export(AdminPassword, out bool completed, nsf), "Eva Lind.txt");
+            Assert.True(completed);
+            Assert.Contains("Birthday: 1980-03-15 09:00:00", contact);
+            Assert.Contains("WeddingAnniversary: 2005-06-10 17:00:00", contact);
+        }
+
+        [Fact]
         public void ADOperationsFindAndCreateUsersInTheDirectory()
         {
             var operations = new ADOperations();

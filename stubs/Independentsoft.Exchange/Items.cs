@@ -23,6 +23,7 @@ namespace Independentsoft.Exchange
         public int ReminderMinutesBeforeStart { get; set; }
         public bool ReminderPlaySound { get; set; }
         public string ReminderSoundFile { get; set; }
+        public Flag Flag { get; set; }
         public IList<ExtendedProperty> ExtendedProperties { get; } = new List<ExtendedProperty>();
         public IList<Attachment> Attachments { get; } = new List<Attachment>();
 
@@ -229,6 +230,11 @@ namespace Independentsoft.Exchange
     {
         public FlagStatus Status { get; set; }
         public DateTime DueDate { get; set; }
+
+        public override string ToString()
+        {
+            return Status + (DueDate == DateTime.MinValue ? "" : ", due " + Item.Format(DueDate));
+        }
     }
 
     public enum MessageFlag

@@ -409,6 +409,7 @@ namespace TORTEZA.NSFReader
                 objContact.Email1AddressType = "SMTP";
             }
             objContact.Birthday = date(p_objDocument, "Birthday");
+            objContact.Anniversary = date(p_objDocument, "Anniversary");
             objContact.Importance = importance(text(p_objDocument, "Importance"));
             objContact.Subject = fullName(objContact);
             objContact.Size = p_objDocument.OuterXml.Length;

@@ -380,7 +380,7 @@ namespace TORTEZA.ExchangeEwsWriter
                     if (f_sysContactItem.Birthday != DateTime.MaxValue &&
                         f_sysContactItem.Birthday != DateTime.MinValue)
                     {
-                        if (objEwsContact.Birthday.TimeOfDay == DateTime.MinValue.TimeOfDay)
+                        if (f_sysContactItem.Birthday.TimeOfDay == DateTime.MinValue.TimeOfDay)
                         {
                             objEwsContact.Birthday = f_sysContactItem.Birthday;
                             objEwsContact.Birthday = objEwsContact.Birthday.AddDays(1);
@@ -397,7 +397,7 @@ namespace TORTEZA.ExchangeEwsWriter
                     if (f_sysContactItem.Anniversary != DateTime.MaxValue &&
                         f_sysContactItem.Anniversary != DateTime.MinValue)
                     {
-                        if (objEwsContact.WeddingAnniversary.TimeOfDay == DateTime.MinValue.TimeOfDay)
+                        if (f_sysContactItem.Anniversary.TimeOfDay == DateTime.MinValue.TimeOfDay)
                         {
                             objEwsContact.WeddingAnniversary = f_sysContactItem.Anniversary;
                             objEwsContact.WeddingAnniversary = objEwsContact.WeddingAnniversary.AddDays(1);
@@ -603,19 +603,21 @@ namespace TORTEZA.ExchangeEwsWriter
                     switch (f_sysContactItem.FlagStatus)
                     {
                         case 1:
-                            objFlag.Status = FlagStatus.Flagged;
+                            objFlag.Status = FlagStatus.Complete;
                             break;
                         case 2:
-                            objFlag.Status = FlagStatus.Complete;
+                            objFlag.Status = FlagStatus.Flagged;
                             break;
                         default:
                             objFlag.Status = FlagStatus.None;
                             break;
                     }
+                    objEwsContact.Flag = objFlag;
                 }
                 if (f_sysContactItem.FlagDueBy > DateTime.MinValue)
                 {
                     objFlag.DueDate = f_sysContactItem.FlagDueBy;
+                    objEwsContact.Flag = objFlag;
                 }
             }
             catch (Exception e_Excep)
