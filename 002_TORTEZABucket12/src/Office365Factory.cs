@@ -67,8 +67,14 @@ namespace TORTEZA.ExchangeEwsWriter
                                     String UserDN = p_objUserEntry.Path;
                                     String UserPFFN = MBoxData.UserObj.SamAccountName + "@" + MBoxData.UserObj.domainName;
                                     objPSData.CreateMailBoxForUser(MBoxData.UserAdmin.UserName, MBoxData.UserAdmin.Password, UserDN, MBoxData.UserObj.SamAccountName, UserPFFN, MBoxData.UserObj.pathOfMailStore, MBoxData.UserObj.MSExchangeServerPath, out blnStatus);
+                                    if (blnStatus)
+                                    {
+                                        return objEwsWriter;
+                                    }
                                 }
                             }
+                            objEwsWriter = null;
+                            m_objLogFile.LogError("ExchangeFactory", "CreateInstance", "Create mailbox failed");
                             break;
                         case "TORTEZA.WRITER.SYSWRITERCOMMON.EXCHANGEUSERCREDENTIALS":
                             ExchangeUserCredentials objUserCred = p_objCreateParam.userInfo as ExchangeUserCredentials;
@@ -92,6 +98,7 @@ namespace TORTEZA.ExchangeEwsWriter
             {
                 m_objLogFile.LogError("ExchangeFactory", "CreateInstance", e.Message);
                 m_objLogFile.LogError("ExchangeFactory", "CreateInstance", e.StackTrace);
+                objEwsWriter = null;
             }
             return objEwsWriter;
         }

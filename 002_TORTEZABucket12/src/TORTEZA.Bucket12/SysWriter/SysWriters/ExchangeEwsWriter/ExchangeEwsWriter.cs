@@ -89,6 +89,10 @@ namespace TORTEZA.ExchangeEwsWriter
                         }
                     }
                 }
+                if (folder == null)
+                {
+                    return false;
+                }
             }
             catch (Exception exe)
             {
@@ -121,7 +125,7 @@ namespace TORTEZA.ExchangeEwsWriter
                         foreach (CreateParams item in p_objParams)
                         {
                             ItemInfo objItemInfo = new ItemInfo();
-                            objItemInfo.FolderPath = folderPath;
+                            objItemInfo.FolderPath = folder.DisplayName;
                             objItemInfo.ReaderID = m_writerGUID.ToString();
                             if (m_ewsEngine.addItem(folder.FolderId, item.objGenericMsgItem, ref objItemInfo))
                             {
@@ -134,6 +138,10 @@ namespace TORTEZA.ExchangeEwsWriter
 
                         }
                     }
+                }
+                if (folder == null)
+                {
+                    return false;
                 }
             }
             catch (Exception exe)

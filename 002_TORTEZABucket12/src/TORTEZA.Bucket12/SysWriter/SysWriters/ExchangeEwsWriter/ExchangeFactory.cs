@@ -62,9 +62,13 @@ namespace TORTEZA.ExchangeEwsWriter
                                             objExchangMailBox.CreateMailBoxForUser(createExchMailUser.UserAdmin.UserName, createExchMailUser.UserAdmin.Password,
                                                 adPath, createExchMailUser.UserObj.SamAccountName, mailAlias, createExchMailUser.UserObj.pathOfMailStore,
                                                 createExchMailUser.UserObj.MSExchangeServerPath, out bExcahngeMailBoxCreateFinished);
+                                            if (bExcahngeMailBoxCreateFinished)
+                                                return writer;
                                         }
                                     }
                                 }
+                                writer = null;
+                                m_objLogFile.LogError("ExchangeFactory", "CreateInstance", "Create mailbox failed");
                             }
                             break;
                         case "TORTEZA.WRITER.SYSWRITERCOMMON.EXCHANGEUSERCREDENTIALS":
@@ -92,6 +96,7 @@ namespace TORTEZA.ExchangeEwsWriter
                 
                 m_objLogFile.LogError("ExchangeFactory", "CreateInstance", exe.Message);
                 m_objLogFile.LogError("ExchangeFactory", "CreateInstance", exe.StackTrace);
+                writer = null;
             }
             return writer;
         }
