@@ -331,12 +331,12 @@ namespace TORTEZA.ExchangeEwsWriter
                     foreach (DistListEntry p_sysDistListEntry in p_sysDistListItem.Members)
                     {
                         DistributionListMember ewsDLMember = null;
-                        if (!String.IsNullOrEmpty(p_sysDistListEntry.Name) && !String.IsNullOrEmpty(p_sysDistListEntry.EmailID))
+                        if (!String.IsNullOrEmpty(p_sysDistListEntry.EmailID))
                         {
                             bool Matched = Regex.IsMatch(p_sysDistListEntry.EmailID, @"\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\Z", RegexOptions.IgnoreCase);
                             if(Matched)
                             {
-                                ewsDLMember = new DistributionListMember(new Mailbox(regEx.Replace(p_sysDistListEntry.EmailID, ""), regEx.Replace(p_sysDistListEntry.Name, "")));
+                                ewsDLMember = new DistributionListMember(new Mailbox(regEx.Replace(p_sysDistListEntry.EmailID, ""), regEx.Replace(p_sysDistListEntry.Name ?? "", "")));
                             }
                             else
                             {
@@ -558,10 +558,10 @@ namespace TORTEZA.ExchangeEwsWriter
 
                 if (p_sysJournalItem.Companies != null && p_sysJournalItem.Companies != "")
                 {
-                    string[] companies = p_sysJournalItem.Companies.Split(new Char[] { ':', ' ' });
+                    string[] companies = p_sysJournalItem.Companies.Split(new Char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (string companyName in companies)
                     {
-                        ewsJournal.Companies.Add(regEx.Replace(companyName, replacement));
+                        ewsJournal.Companies.Add(regEx.Replace(companyName.Trim(), replacement));
                     }
                 }
 

@@ -220,7 +220,14 @@ namespace TORTEZA.ExchangeEwsWriter
                                     {
                                         encode = encode.Substring(0, encodeEnd);
                                     }
-                                    htmlBody = System.Text.Encoding.GetEncoding(encode).GetString(temp);
+                                    try
+                                    {
+                                        htmlBody = System.Text.Encoding.GetEncoding(encode).GetString(temp);
+                                    }
+                                    catch (ArgumentException)
+                                    {
+                                        //An unknown charset keeps the body as decoded above
+                                    }
                                 }
 
                                 htmlBody = regEx.Replace(htmlBody, replacement);
@@ -526,6 +533,7 @@ namespace TORTEZA.ExchangeEwsWriter
 				if (m_folder != null)
 				{
 					m_DestinationFolderID = parentId;
+					currentFolderID = parentId;
 				}
 			}
 			catch (Exception)

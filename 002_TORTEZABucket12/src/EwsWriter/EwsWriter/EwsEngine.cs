@@ -196,11 +196,11 @@ namespace TORTEZA.ExchangeEwsWriter
 
                     if (p_sysTaskItem.Subject.Contains("\0"))
                     {
-                        l_ewsTask.Subject = p_sysTaskItem.Subject.TrimEnd('\0');
+                        l_ewsTask.Subject = l_strSubject.TrimEnd('\0');
                     }
                     else
                     {
-                        l_ewsTask.Subject = p_sysTaskItem.Subject;
+                        l_ewsTask.Subject = l_strSubject;
                     }
                 }
 
@@ -423,7 +423,7 @@ namespace TORTEZA.ExchangeEwsWriter
 						}
 						else if (p_sysTaskItem.ObjectRecurrence.RecurrenceEndDate > DateTime.MinValue)
 						{
-							l_objTaskRecurrence.Range = new EndDateRecurrenceRange(p_sysTaskItem.ObjectRecurrence.RecurrenceStartDate, p_sysTaskItem.DueDate);
+							l_objTaskRecurrence.Range = new EndDateRecurrenceRange(p_sysTaskItem.ObjectRecurrence.RecurrenceStartDate, p_sysTaskItem.ObjectRecurrence.RecurrenceEndDate);
 						}
 						break;
 				}
@@ -608,6 +608,10 @@ namespace TORTEZA.ExchangeEwsWriter
 							if (l_sysAttachment.AsArray != null)
 							{
 								l_ewsFileAttachment = new FileAttachment(l_sysAttachment.AsArray, l_sysAttachment.FileName);
+							}
+							else
+							{
+								continue;
 							}
 							if (l_sysAttachment.AttachmentContactPhoto == true && m_services.RequestServerVersion != RequestServerVersion.V2007 && m_services.RequestServerVersion != RequestServerVersion.V2007_SP1)
 							{

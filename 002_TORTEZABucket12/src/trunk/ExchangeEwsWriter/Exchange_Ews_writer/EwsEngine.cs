@@ -28,6 +28,7 @@ namespace TORTEZA.ExchangeEwsWriter
 
             FileAttachment objFileAttachment = null;
             ItemAttachment objItemAttachment = default(ItemAttachment);
+            AttachmentId objParentId = ID;
 
             try
             {
@@ -61,6 +62,10 @@ namespace TORTEZA.ExchangeEwsWriter
                                         if (attchItem.AsArray != null)
                                         {
                                             objFileAttachment = new Independentsoft.Exchange.FileAttachment(attchItem.AsArray, attchItem.FileName);
+                                        }
+                                        else
+                                        {
+                                            continue;
                                         }
                                         if (attchItem.ContentID != null)
                                         {
@@ -105,6 +110,10 @@ namespace TORTEZA.ExchangeEwsWriter
                                         {
                                             objFileAttachment = new Independentsoft.Exchange.FileAttachment(attchItem.AsArray, attchItem.FileName);
                                         }
+                                        else
+                                        {
+                                            continue;
+                                        }
                                         if (attchItem.ContentID != null)
                                         {
 
@@ -148,6 +157,10 @@ namespace TORTEZA.ExchangeEwsWriter
                                         {
                                             objFileAttachment = new Independentsoft.Exchange.FileAttachment(attchItem.AsArray, attchItem.FileName);
                                         }
+                                        else
+                                        {
+                                            continue;
+                                        }
                                         if (attchItem.ContentID != null)
                                         {
 
@@ -189,6 +202,10 @@ namespace TORTEZA.ExchangeEwsWriter
                                         if (attchItem.AsArray != null)
                                         {
                                             objFileAttachment = new Independentsoft.Exchange.FileAttachment(attchItem.AsArray, attchItem.FileName);
+                                        }
+                                        else
+                                        {
+                                            continue;
                                         }
                                         if (attchItem.ContentID != null)
                                         {
@@ -233,6 +250,10 @@ namespace TORTEZA.ExchangeEwsWriter
                                         {
                                             objFileAttachment = new Independentsoft.Exchange.FileAttachment(attchItem.AsArray, attchItem.FileName);
                                         }
+                                        else
+                                        {
+                                            continue;
+                                        }
                                         if (attchItem.ContentID != null)
                                         {
 
@@ -276,6 +297,10 @@ namespace TORTEZA.ExchangeEwsWriter
                                         {
                                             objFileAttachment = new Independentsoft.Exchange.FileAttachment(attchItem.AsArray, attchItem.FileName);
                                         }
+                                        else
+                                        {
+                                            continue;
+                                        }
 
                                         objFileAttachment.ContentId = attchItem.ContentID;
                                         m_services.CreateAttachment(objFileAttachment, ID.ToString());
@@ -315,6 +340,10 @@ namespace TORTEZA.ExchangeEwsWriter
                                             {
                                                 objFileAttachment = new Independentsoft.Exchange.FileAttachment(attchItem.AsArray, attchItem.FileName);
                                             }
+                                            else
+                                            {
+                                                continue;
+                                            }
 
                                             objFileAttachment.ContentId = attchItem.ContentID;
                                             m_services.CreateAttachment(objFileAttachment, ID.ToString());
@@ -350,7 +379,8 @@ namespace TORTEZA.ExchangeEwsWriter
                 if (ex.Message.Contains("The server cannot service this request right now. Try again later."))
                 {
                     Thread.Sleep(60000);
-                        if (m_RetryCount == 1)
+                        //the retry runs the whole method again, so only while no item attachment was created (ID unchanged)
+                        if (m_RetryCount == 1 && ID == objParentId)
                         {
                             try
                             {
@@ -403,7 +433,7 @@ namespace TORTEZA.ExchangeEwsWriter
                             {
                                 m_RetryCount = 1;
                                 //recursive function to everytime call on the attachment type
-                                this.addEmbededAttachment(null, attch,ID);
+                                this.addEmbededAttachment(new ItemId(ID.ToString()), attch,ID);
                             }
                         }
                         break;
@@ -422,7 +452,7 @@ namespace TORTEZA.ExchangeEwsWriter
                             {
                                 m_RetryCount = 1;
                                 //recursive function to everytime call on the attachment type
-                                this.addEmbededAttachment(null, Attch,ID);
+                                this.addEmbededAttachment(new ItemId(ID.ToString()), Attch,ID);
                             }
                         }
                         break;
@@ -461,7 +491,7 @@ namespace TORTEZA.ExchangeEwsWriter
                             {
                                 m_RetryCount = 1;
                                 //recursive function to everytime call on the attachment type
-                                this.addEmbededAttachment(null, Attch,ID);
+                                this.addEmbededAttachment(new ItemId(ID.ToString()), Attch,ID);
                             }
                         }
                         break;
@@ -480,7 +510,7 @@ namespace TORTEZA.ExchangeEwsWriter
                             {
                                 m_RetryCount = 1;
                                 //recursive function to everytime call on the attachment type
-                                this.addEmbededAttachment(null, Attch,ID);
+                                this.addEmbededAttachment(new ItemId(ID.ToString()), Attch,ID);
                             }
                         }
                         break;

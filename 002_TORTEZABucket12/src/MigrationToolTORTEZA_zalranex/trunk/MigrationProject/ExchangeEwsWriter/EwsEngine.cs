@@ -138,7 +138,7 @@ namespace TORTEZA.ExchangeEwsWriter
                     }
                     appointment.StartTimeZone = tz;
                 }
-                else if ((m_services.RequestServerVersion != Independentsoft.Exchange.RequestServerVersion.Exchange2013) ||
+                else if ((m_services.RequestServerVersion != Independentsoft.Exchange.RequestServerVersion.Exchange2013) &&
                     (m_services.RequestServerVersion != Independentsoft.Exchange.RequestServerVersion.Exchange2013_SP1))
                 {
                     appointment.MeetingTimeZone = new Independentsoft.Exchange.TimeZone(StandardTimeZone.UtcIwr);

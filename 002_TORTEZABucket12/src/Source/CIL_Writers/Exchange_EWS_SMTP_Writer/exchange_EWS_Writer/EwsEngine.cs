@@ -183,7 +183,6 @@ namespace TORTEZA.ExchangeEwsWriter
             m_bExchLogon = false;
             try
             {
-                if (!p_ISOffice365UserImpersonation)
                 {
                     string UserName = p_ExchangeUserCredentials.UserAdmin.UserName;
                     string Password = p_ExchangeUserCredentials.UserAdmin.Password;
@@ -209,7 +208,7 @@ namespace TORTEZA.ExchangeEwsWriter
                             m_services = new Service("https://outlook.office365.com/EWS/Exchange.asmx", m_networkCredentials);
                             if (p_ISOffice365UserImpersonation)
                             {
-                                m_services.ExchangeImpersonation = new Independentsoft.Exchange.Identity(UserName);
+                                m_services.ExchangeImpersonation = new Independentsoft.Exchange.Identity(p_ExchangeUserCredentials.SamAccountName);
                             }
                             m_services.RequestServerVersion = Independentsoft.Exchange.RequestServerVersion.Exchange2013;
                             try
