@@ -487,12 +487,14 @@ namespace TORTEZA.ExchangeEwsWriter
                             ewsFlag.Status = FlagStatus.NoFlag;
                             break;
                     }
+                    ewsNote.Flag = ewsFlag;
                 }
                 #endregion
 
                 if (p_sysNoteItem.FlagDueBy > DateTime.MinValue)
                 {
                     ewsFlag.DueDate = p_sysNoteItem.FlagDueBy;
+                    ewsNote.Flag = ewsFlag;
                 }
             }
             catch (Exception ex)
@@ -629,12 +631,14 @@ namespace TORTEZA.ExchangeEwsWriter
                             ewsFlag.Status = FlagStatus.NoFlag;
                             break;
                     }
+                    ewsJournal.Flag = ewsFlag;
                 }
                 #endregion
 
                 if (p_sysJournalItem.FlagDueBy > DateTime.MinValue)
                 {
                     ewsFlag.DueDate = p_sysJournalItem.FlagDueBy;
+                    ewsJournal.Flag = ewsFlag;
                 }
                 if (p_sysJournalItem.Type != null && p_sysJournalItem.Type != "")
                 {

@@ -258,6 +258,7 @@ namespace TORTEZA.ExchangeEwsWriter
                             flag.Status = FlagStatus.None;
                             break;
                     }
+                    appointment.Flag = flag;
                 }
 
                 if (p_sysAppointmentItem.OptionalAttendees != null)
