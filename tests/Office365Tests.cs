@@ -152,5 +152,28 @@ namespace MailMigrationWizard.Tests
                 Assert.False(Directory.Exists(Path.Combine(store, ADMIN)));
             }
         }
+
+        private static void MigrateInDomain()
+        {
+            Migrate(ANNA, "Secret1", null, (string)AppDomain.CurrentDomain.GetData("nsf"));
+        }
+
+        [Fact]
+        public void ExportOnThreadsWritesEveryItemOnce()
+        {
+            // MaxThreadCount in the program's config turns on the writer's thread-pool path; an AppDomain runs the export with it.
+            string store = NewStore(new[] { ANNA + ",Secret1" }, ANNA);
+            string[] names = Enumerable.Range(0, 100).Select(i => "Person" + i).ToArray();
+            string nsf = MigrationTests.WriteNsf("Threads", string.Concat(Enumerable.Range(0, 4).Select(f => "<folder name='Contacts" + f + "'>"
+                + string.Concat(names.Skip(f * 25).Take(25).Select(n => "<document form='Person'><item name='LastName'><text>" + n + "</text></item></document>")) + "</folder>")));
+            File.WriteAllText(nsf + ".config", File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile)
+                .Replace("<appSettings>", "<appSettings><add key='MaxThreadCount' value='5' />"));
+            AppDomain domain = AppDomain.CreateDomain("Threads", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = nsf + ".config" });
+            domain.SetData("nsf", nsf);
+            domain.DoCallBack(MigrateInDomain);
+            AppDomain.Unload(domain);
+            Assert.Equal(names.OrderBy(n => n), Directory.GetFiles(Path.Combine(store, ANNA), "*.vcf", SearchOption.AllDirectories)
+                .Select(f => File.ReadAllLines(f).Single(l => l.StartsWith("FN:")).Substring(3)).OrderBy(n => n));
+        }
     }
 }

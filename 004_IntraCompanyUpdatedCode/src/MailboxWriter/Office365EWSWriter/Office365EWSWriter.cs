@@ -385,6 +385,7 @@ namespace Office365EWSWriter
                            
                             if(m_intFlag==0)
                             {
+                                m_objArrParams[0] = new ThreadParams { f_objExchangeService = m_objArrParams[0].f_objExchangeService };
                                 m_objArrParams[0].f_Folder = p_objFolder;
                                 m_objArrParams[0].f_objCreateParams = objCreateParams;
                                 System.Threading.ThreadPool.QueueUserWorkItem(ThreadPoolCallBack, m_objArrParams[0]);
@@ -392,6 +393,7 @@ namespace Office365EWSWriter
                             }
                             else
                             {
+                                m_objArrParams[1] = new ThreadParams { f_objExchangeService = m_objArrParams[1].f_objExchangeService };
                                 m_objArrParams[1].f_Folder = p_objFolder;
                                 m_objArrParams[1].f_objCreateParams = objCreateParams;
                                 System.Threading.ThreadPool.QueueUserWorkItem(ThreadPoolCallBack, m_objArrParams[1]);
@@ -622,6 +624,10 @@ namespace Office365EWSWriter
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Release()
         {
+            while (Thread.VolatileRead(ref m_intThreadCount) > 0) //Wait for the items still being written by the thread pool
+            {
+                Thread.Sleep(100);
+            }
             if (m_objFolderColl != null)
             {
                 m_objFolderColl.Clear();
