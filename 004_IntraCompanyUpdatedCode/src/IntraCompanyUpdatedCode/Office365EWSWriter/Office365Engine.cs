@@ -101,6 +101,8 @@ namespace Office365EWSWriter
             m_replacementString = "";
             m_strInvalidCharacters = m_strInvalidCharacters.Replace("<", "");
             m_strInvalidCharacters = m_strInvalidCharacters.Replace(">", "");
+            m_strInvalidCharacters = m_strInvalidCharacters.Replace("\"", "");
+            m_strInvalidCharacters = m_strInvalidCharacters.Replace("\t", "").Replace("\r", "").Replace("\n", "");
             m_strInvalidCharacters = "[" + m_strInvalidCharacters + "]";
             m_regEx = new Regex(m_strInvalidCharacters);
         }
@@ -1042,6 +1044,7 @@ namespace Office365EWSWriter
                                     {
                                         l_charset = l_charset.Replace("\"", "");
                                     }
+                                    l_charset = l_charset.Split(new char[] {' ', '\t', '\r', '\n', '/', ';', '\''}, StringSplitOptions.RemoveEmptyEntries)[0];
                                     l_strMessageBody = Encoding.GetEncoding(l_charset).GetString(l_ByArr);
                                 }
                                 l_strMessageBody = m_regEx.Replace(l_strMessageBody,m_replacementString);
@@ -3304,7 +3307,8 @@ namespace Office365EWSWriter
             }
             finally
             {
-                fStream.Close();
+                if (fStream != null)
+                    fStream.Close();
                 if (System.IO.File.Exists(SerializeobjPath))
                 {
                     System.IO.File.Delete(SerializeobjPath);
@@ -3358,7 +3362,8 @@ namespace Office365EWSWriter
             }
             finally
             {
-                fStream.Close();
+                if (fStream != null)
+                    fStream.Close();
             }
             return result;
         }

@@ -438,7 +438,7 @@ namespace Office365EWSWriter
                     status = m_objOffice365Engine.addItem(objEWSFolder, objMail, ref objItemInfo, objThreadParams.f_objExchangeService);
                     if (m_objOffice365Engine.m_isItemDeSerialised == true)
                     {
-                        m_noOfExpoertedSerItem++;
+                        Interlocked.Increment(ref m_noOfExpoertedSerItem);
                     }
                 }
 
