@@ -1091,7 +1091,7 @@ namespace Office365EWSWriter
                                     if (!String.IsNullOrEmpty(l_oRichText.Rtf))
                                     {
                                         Byte[] l_utfbytes = System.Text.Encoding.UTF8.GetBytes(l_oRichText.Rtf);
-                                        l_objEWSEmail.Body = l_oRichText.Rtf;
+                                        l_objEWSEmail.Body = l_oRichText.Text;
                                     }
                                     l_oRichText.Dispose();
                                 }

@@ -157,6 +157,7 @@ namespace Office365EWSWriter
             {
                 if (m_isItemSerialised)
                 {
+                    m_objOffice365Engine.eve_ExportDeserialisedObj -= ExportSerializdsItem;
                     m_objOffice365Engine.eve_ExportDeserialisedObj += ExportSerializdsItem;
                     m_noOfSerItem = m_objOffice365Engine.m_noOfSerItem;
                     status = m_objOffice365Engine.DeSerializeObjects(SerializeobjPath);
@@ -286,7 +287,7 @@ namespace Office365EWSWriter
 
                         }
 
-                        if (objNewFoldr != null)
+                        if (objParentFolderID != null)
                             status = true;
                     }
                     catch(ServerBusyException objBusyEx)
@@ -424,6 +425,8 @@ namespace Office365EWSWriter
                 FolderId objEWSFolder = GetFolderID(objThreadParams.f_Folder.m_folderPath);
                 if (objEWSFolder == null)
                 {
+                    m_objLogFile.LogError("Office365EWSWriter", "p_objFolder.m_folderPath is getting null at writer side " + objThreadParams.f_Folder.m_folderPath, "");
+                    RaiseOnExportFailure(new ItemInfo { ReaderID = m_writerGUID.ToString() });
                     return;
                 }
                 if (m_objOffice365Engine.m_CurrentFolderID == null)
