@@ -157,6 +157,7 @@ namespace Office365EWSWriter
             {
                 if (m_isItemSerialised)
                 {
+                    m_objOffice365Engine.eve_ExportDeserialisedObj -= ExportSerializdsItem;
                     m_objOffice365Engine.eve_ExportDeserialisedObj += ExportSerializdsItem;
                     m_noOfSerItem = m_objOffice365Engine.m_noOfSerItem;
                     status = m_objOffice365Engine.DeSerializeObjects(SerializeobjPath);
@@ -286,7 +287,7 @@ namespace Office365EWSWriter
 
                         }
 
-                        if (objNewFoldr != null)
+                        if (objParentFolderID != null)
                             status = true;
                     }
                     catch(ServerBusyException objBusyEx)
@@ -385,6 +386,7 @@ namespace Office365EWSWriter
                            
                             if(m_intFlag==0)
                             {
+                                m_objArrParams[0] = new ThreadParams { f_objExchangeService = m_objArrParams[0].f_objExchangeService };
                                 m_objArrParams[0].f_Folder = p_objFolder;
                                 m_objArrParams[0].f_objCreateParams = objCreateParams;
                                 System.Threading.ThreadPool.QueueUserWorkItem(ThreadPoolCallBack, m_objArrParams[0]);
@@ -392,6 +394,7 @@ namespace Office365EWSWriter
                             }
                             else
                             {
+                                m_objArrParams[1] = new ThreadParams { f_objExchangeService = m_objArrParams[1].f_objExchangeService };
                                 m_objArrParams[1].f_Folder = p_objFolder;
                                 m_objArrParams[1].f_objCreateParams = objCreateParams;
                                 System.Threading.ThreadPool.QueueUserWorkItem(ThreadPoolCallBack, m_objArrParams[1]);
@@ -422,6 +425,8 @@ namespace Office365EWSWriter
                 FolderId objEWSFolder = GetFolderID(objThreadParams.f_Folder.m_folderPath);
                 if (objEWSFolder == null)
                 {
+                    m_objLogFile.LogError("Office365EWSWriter", "p_objFolder.m_folderPath is getting null at writer side " + objThreadParams.f_Folder.m_folderPath, "");
+                    RaiseOnExportFailure(new ItemInfo { ReaderID = m_writerGUID.ToString() });
                     return;
                 }
                 if (m_objOffice365Engine.m_CurrentFolderID == null)
@@ -436,7 +441,7 @@ namespace Office365EWSWriter
                     status = m_objOffice365Engine.addItem(objEWSFolder, objMail, ref objItemInfo, objThreadParams.f_objExchangeService);
                     if (m_objOffice365Engine.m_isItemDeSerialised == true)
                     {
-                        m_noOfExpoertedSerItem++;
+                        Interlocked.Increment(ref m_noOfExpoertedSerItem);
                     }
                 }
 
@@ -622,6 +627,10 @@ namespace Office365EWSWriter
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Release()
         {
+            while (Thread.VolatileRead(ref m_intThreadCount) > 0) //Wait for the items still being written by the thread pool
+            {
+                Thread.Sleep(100);
+            }
             if (m_objFolderColl != null)
             {
                 m_objFolderColl.Clear();
