@@ -166,6 +166,70 @@ namespace MailMigrationWizard.Tests
             }
         }
 
+        /// <summary>Three mailboxes typed one after another, so that their checks run at once, in a grid sorted before and while they run.</summary>
+        [Fact]
+        public void MailboxesTypedAtOnceInASortedGridAreCheckedAndTakenForTheirOwnFiles()
+        {
+            DirectoryStore();
+            var files = new DataTable();
+            foreach (string column in new[] { "NSF File", "NSF Name", "UserId", "Password" }) files.Columns.Add(column);
+            foreach (string name in new[] { "Mary", "Nobody", "John" }) files.Rows.Add("/tmp/" + name + ".nsf", name, "", "");
+            var mailboxes = new System.Collections.Generic.Dictionary<string, string> { { "John", "jdoe" }, { "Mary", "mmajor" }, { "Nobody", "nobody" } };
+            using (var form = new Form())
+            {
+                var exchange = new ExportToExchange { Dock = DockStyle.Fill, m_objSelNSFDataTable = files };
+                form.Controls.Add(exchange);
+                form.Show();
+                exchange.txtExchServer.Text = "exch01.corp.local";
+                exchange.txtADAddress.Text = "127.0.0.1:3389";
+                exchange.txtAdminUser.Text = Admin;
+                exchange.txtAdminPassword.Text = AdminPassword;
+                exchange.btnConnect.PerformClick();
+                DataGridView grid = exchange.m_objExchUsrCntrl.MailboxGridView;
+                grid.Sort(grid.Columns["NsfFile"], System.ComponentModel.ListSortDirection.Descending);
+                foreach (DataGridViewRow row in grid.Rows)
+                {
+                    grid.CurrentCell = row.Cells["ExchangeMailbox"];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = mailboxes[(string)row.Cells["NsfFile"].Value];
+                    grid.EndEdit();
+                }
+                grid.Sort(grid.Columns["NsfFile"], System.ComponentModel.ListSortDirection.Ascending);
+                WizardUi.Pump(() => grid.Rows.Cast<DataGridViewRow>().All(r => r.Cells["Authentication"].Value == Resources.Complete || r.Cells["Authentication"].Value == Resources.cancel1));
+                Assert.Equal(new[] { "John:True", "Mary:True", "Nobody:False" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["NsfFile"].Value + ":" + (r.Cells["Authentication"].Value == Resources.Complete)));
+                Assert.Null(exchange.m_objExchUsrCredentials.SamAccountName); // no check writes its account into the connection the others read
+                Assert.False(exchange.TakeMailboxes());
+                Assert.Equal(new[] { "mmajor", "nobody", "jdoe" }, files.Rows.Cast<DataRow>().Select(r => r["UserId"]));
+            }
+        }
+
+        /// <summary>Exchange 2003 through the window for an account whose name has parentheses, as account names may.</summary>
+        [Fact]
+        public void AnAccountNameWithParenthesesIsCheckedAndExportedOnExchange2003()
+        {
+            string alias = "u" + Guid.NewGuid().ToString("N").Substring(0, 8), sam = alias + "(old)";
+            var user = new CreateExchUserAndMailbox { UserAdmin = new Credentials(Admin, AdminPassword), UserObj = new UserObj { SamAccountName = sam, domainName = "corp.local" } };
+            Assert.True(new ADOperations().AddUser(user, out DirectoryEntry entry));
+            new CreateExchangeMailBox().CreateMailBoxForUser(Admin, AdminPassword, entry.Path, alias, alias + "@corp.local",
+                "CN=DB2,CN=InformationStore,CN=EXCH02,CN=Servers,DC=corp,DC=local", "EXCH02", out bool finished);
+            string store = DirectoryStore();
+            File.AppendAllText(Path.Combine(store, "accounts.txt"), sam + " Old#1 " + alias + "@corp.local\n");
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
+            {
+                SecondStepUserControl view = ExportStepTests.OpenStep2(form, form.m_objSecondStepView.rdBtnExchange);
+                ExportToExchange exchange = view.m_objExportToExchange;
+                exchange.txtExchServer.Text = "exch01.corp.local";
+                exchange.txtADAddress.Text = "127.0.0.1:3389";
+                exchange.txtAdminUser.Text = Admin;
+                exchange.txtAdminPassword.Text = AdminPassword;
+                exchange.cmbExchVersion.SelectedItem = ExchangeVer.Exchange_Server_2003.ToString();
+                exchange.btnConnect.PerformClick();
+                Assert.Same(Resources.Complete, Check(exchange.m_objExchUsrCntrl, 0, sam));
+                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, ExportStepTests.Export(view));
+                Assert.Contains("Subject: Project kick-off", Item(Path.Combine(store, alias + "@corp.local"), "Project kick-off.eml"));
+            }
+        }
+
         [Fact]
         public void ExchangeStepChecksTheMailboxAndExportsIntoIt()
         {

@@ -163,6 +163,47 @@ namespace MailMigrationWizard.Tests
             }
         }
 
+        /// <summary>
+        /// Checks p_chkAdv and answers the advanced settings with p_strCsv as the external-contacts file; returns the alert that follows (when p_bAlert).
+        /// </summary>
+        private static string AdvancedSettings(CheckBox p_chkAdv, string p_strCsv, bool p_bAlert = false)
+        {
+            string alert = null;
+            p_chkAdv.Checked = false;
+            WizardUi.Answer(dialog =>
+            {
+                ((AdvanceSettings)dialog).txtBoxCSVFilePath.Text = p_strCsv;
+                if (p_bAlert) WizardUi.Answer(box => alert = WizardUi.CloseAlert(box));
+                WizardUi.Click(dialog, "OK");
+            });
+            p_chkAdv.Checked = true;
+            return alert;
+        }
+
+        [Fact]
+        public void AdvancedSettingsTakeTheLastCsvChosenAndTellWhenItCannotBeRead()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "csv-" + Guid.NewGuid().ToString("N"))).FullName;
+            File.WriteAllText(Path.Combine(dir, "first.csv"), "Name,Address\nJohn Smith,john@old.example\nPeter Lang,peter@old.example\n");
+            File.WriteAllText(Path.Combine(dir, "second.csv"), "Name,Address\nJohn Smith,john.smith@acme.com\n");
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
+            {
+                SecondStepUserControl view = OpenStep2(form, null);
+                foreach (var (target, options, chkAdv) in new (RadioButton, ExportOptions, CheckBox)[] { (view.rdBtnPST, view.m_objExportToPST, view.m_objExportToPST.chkAdvSettings),
+                    (view.rdBtnExchange, view.m_objExportToExchange, view.m_objExportToExchange.chkAdvOptions), (view.rdBtnOffice365, view.m_objExportToOffice365, view.m_objExportToOffice365.chkAdvOptions) })
+                {
+                    target.PerformClick();
+                    Assert.Null(AdvancedSettings(chkAdv, Path.Combine(dir, "first.csv")));
+                    Assert.Null(AdvancedSettings(chkAdv, Path.Combine(dir, "second.csv")));
+                    Assert.Equal(new[] { "John Smith=john.smith@acme.com" }, options.CSVDictionary.Select(p => p.Key + "=" + p.Value));
+                    string alert = AdvancedSettings(chkAdv, Path.Combine(dir, "missing.csv"), true);
+                    Assert.StartsWith(ResourceFile.ADV_SETTINGS_NOT_APPLIED, alert);
+                    Assert.Contains("missing.csv", alert);
+                    Assert.False(chkAdv.Checked);
+                }
+            }
+        }
+
         [Fact]
         public void SaveReportWritesTheGridAsCsv()
         {

@@ -115,9 +115,9 @@ namespace MailMigrationWizard.Tests
         }
 
         /// <summary>Types p_strText into a cell of the Office 365 view's grid, as a person does.</summary>
-        private static void Type(DataGridView p_Grid, string p_strColumn, string p_strText)
+        private static void Type(DataGridView p_Grid, string p_strColumn, string p_strText, int p_iRow = 0)
         {
-            p_Grid.CurrentCell = p_Grid.Rows[0].Cells[p_strColumn];
+            p_Grid.CurrentCell = p_Grid.Rows[p_iRow].Cells[p_strColumn];
             p_Grid.BeginEdit(true);
             p_Grid.EditingControl.Text = p_strText;
             p_Grid.EndEdit();
@@ -150,6 +150,30 @@ namespace MailMigrationWizard.Tests
                 Assert.Equal("Secret1", view.m_objSelNSFDataTable.Rows[0]["Password"]);
                 Assert.Equal(6, Items(Path.Combine(store, ANNA, "Sample.nsf", "Inbox"), ".eml").Length);
                 Assert.False(Directory.Exists(Path.Combine(store, ADMIN)));
+            }
+        }
+
+        [Fact]
+        public void EachFileGoesIntoItsOwnUsersMailboxAfterTheGridIsSorted()
+        {
+            const string BOB = "bob.kent@acme.com";
+            string store = NewStore(new[] { ANNA + ",Secret1", BOB + ",Secret2" }, ANNA, BOB);
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nsf-" + Guid.NewGuid().ToString("N"))).FullName;
+            string[] files = { Path.Combine(dir, "Anna.nsf"), Path.Combine(dir, "Bob.nsf") };
+            foreach (string file in files) File.Copy(MigrationTests.SampleNsf, file);
+            using (var form = new MainForm("/tmp/downloads", "MailMigrationWizard.xml"))
+            {
+                SecondStepUserControl view = ExportStepTests.OpenStep2(form, form.m_objSecondStepView.rdBtnOffice365, files);
+                DataGridView grid = view.m_objExportToOffice365.dtGridVwUsers;
+                grid.Sort(grid.Columns["NsfFile"], System.ComponentModel.ListSortDirection.Descending);
+                Assert.Equal(new[] { "Bob", "Anna" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["NsfFile"].Value));
+                Type(grid, "UserId", BOB, 0);
+                Type(grid, "Password", "Secret2", 0);
+                Type(grid, "UserId", ANNA, 1);
+                Type(grid, "Password", "Secret1", 1);
+                Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, ExportStepTests.Export(view));
+                Assert.Equal(new[] { "Anna.nsf" }, Directory.GetDirectories(Path.Combine(store, ANNA)).Select(Path.GetFileName));
+                Assert.Equal(new[] { "Bob.nsf" }, Directory.GetDirectories(Path.Combine(store, BOB)).Select(Path.GetFileName));
             }
         }
     }

@@ -13,5 +13,6 @@ namespace MailMigrationWizard
         public const string MIGRATION_COMPLETED_SUCCESSFULLY = "Migration completed successfully.";
         public const string UNABLE_TO_EXPORT_NSF_FILES = "Unable to export the NSF file(s). Please see the report for details.";
         public const string STOP_EXPORTING_PROCESS = "Do you want to stop the export process?";
+        public const string ADV_SETTINGS_NOT_APPLIED = "The advanced settings were not applied: ";
     }
 }

@@ -18,9 +18,17 @@ namespace TORTEZA.ADExchangeManager
         private DirectoryEntry FindUser(string p_strSamAccountName)
         {
             DirectorySearcher searcher = new DirectorySearcher(new DirectoryEntry());
-            searcher.Filter = "(&(objectClass=user)(sAMAccountName=" + p_strSamAccountName + "))";
+            searcher.Filter = "(&(objectClass=user)(sAMAccountName=" + EscapeFilterValue(p_strSamAccountName) + "))";
             SearchResult result = searcher.FindOne();
             return result == null ? null : result.GetDirectoryEntry();
+        }
+
+        /// <summary>
+        /// Escapes a value for an LDAP search filter (RFC 4515: \ * ( ) and NUL as \5c \2a \28 \29 \00).
+        /// </summary>
+        private static string EscapeFilterValue(string p_strValue)
+        {
+            return Regex.Replace(p_strValue, @"[\\*()\0]", m => "\\" + ((int)m.Value[0]).ToString("x2"));
         }
 
         /// <summary>
@@ -71,7 +79,7 @@ namespace TORTEZA.ADExchangeManager
         {
             try
             {
-                string name = Regex.Replace(p_objCredentials.SamAccountName, @"[\\*()\0]", m => "\\" + ((int)m.Value[0]).ToString("x2"));
+                string name = EscapeFilterValue(p_objCredentials.SamAccountName);
                 DirectoryEntry root = new DirectoryEntry("LDAP://" + p_objCredentials.ExchangeActDirIP, p_objCredentials.UserAdmin.UserName, p_objCredentials.UserAdmin.Password);
                 DirectorySearcher searcher = new DirectorySearcher(root, "(&(objectClass=user)(|(sAMAccountName=" + name + ")(userPrincipalName=" + name + ")(mail=" + name + ")))");
                 searcher.SearchScope = SearchScope.Subtree;

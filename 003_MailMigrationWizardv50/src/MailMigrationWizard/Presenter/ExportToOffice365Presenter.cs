@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using log4net;
 using MailMigrationWizard.Options;
 using MailMigrationWizard.View;
+using SysFramework.Tools;
 
 namespace MailMigrationWizard.Presenter
 {
@@ -66,6 +67,7 @@ namespace MailMigrationWizard.Presenter
                     {
                         m_objExpToOffice365.m_StrCSVFilePath = m_objAdvSetting.txtBoxCSVFilePath.Text;
                         m_objExpToOffice365.m_ISAddCSV = true;
+                        m_objExpToOffice365.CSVDictionary.Clear();
                         ReadCSVFile(m_objExpToOffice365.m_StrCSVFilePath);
                     }
                     else
@@ -116,9 +118,12 @@ namespace MailMigrationWizard.Presenter
                     m_objExpToOffice365.chkAdvOptions.Checked = false;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                m_objLogFile.Error(CLASS_NAME + "->AdvSettings(): ", ex);
+                SysUtil.ShowAlert(ResourceFile.APP_NAME, ResourceFile.ADV_SETTINGS_NOT_APPLIED + ex.Message, Choice.OK, IconType.WARNING);
+                m_objExpToOffice365.m_ISAdvSettings = false;
+                m_objExpToOffice365.chkAdvOptions.Checked = false;
             }
         }
 

@@ -145,6 +145,9 @@ namespace MailMigrationWizard.Presenter
             {
                 m_objLogFile.Error(CLASS_NAME + "->" + strMethodName + ": " + objEx.Message);
                 m_objLogFile.Error("Stack Trace: " + objEx.StackTrace);
+                m_objScndStepView.Invoke(new enableOkButton(EnableOkButton));
+                m_objScndStepView.UpdatePendingRowsToError();
+                m_objScndStepView.Invoke(new ShowPopupMessage(ShowPopupMsg), ResourceFile.UNABLE_TO_EXPORT_NSF_FILES);
             }
         }
 

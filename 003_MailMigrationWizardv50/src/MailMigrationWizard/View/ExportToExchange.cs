@@ -64,7 +64,7 @@ namespace MailMigrationWizard.View
             bool bAllChecked = true;
             foreach (DataGridViewRow objRow in m_objExchUsrCntrl.MailboxGridView.Rows)
             {
-                m_objSelNSFDataTable.Rows[objRow.Index]["UserId"] = Convert.ToString(objRow.Cells["ExchangeMailbox"].Value).Trim();
+                ((DataRow)objRow.Tag)["UserId"] = Convert.ToString(objRow.Cells["ExchangeMailbox"].Value).Trim();
                 m_objExchUsrCntrl.m_objAuthorisedMailbox.TryGetValue(Convert.ToString(objRow.Cells["NsfFile"].Value), out bool bChecked);
                 bAllChecked &= bChecked;
             }

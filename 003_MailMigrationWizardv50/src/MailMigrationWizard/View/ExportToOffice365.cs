@@ -39,7 +39,7 @@ namespace MailMigrationWizard.View
             dtGridVwUsers.Rows.Clear();
             foreach (DataRow objRow in p_objFiles.Rows)
             {
-                dtGridVwUsers.Rows.Add(objRow["NSF Name"], objRow["UserId"], objRow["Password"]);
+                dtGridVwUsers.Rows[dtGridVwUsers.Rows.Add(objRow["NSF Name"], objRow["UserId"], objRow["Password"])].Tag = objRow;
             }
         }
 
@@ -55,8 +55,8 @@ namespace MailMigrationWizard.View
             foreach (DataGridViewRow objRow in dtGridVwUsers.Rows)
             {
                 string strUser = Convert.ToString(objRow.Cells["UserId"].Value).Trim(), strPassword = Convert.ToString(objRow.Cells["Password"].Value);
-                m_objSelNSFDataTable.Rows[objRow.Index]["UserId"] = strUser;
-                m_objSelNSFDataTable.Rows[objRow.Index]["Password"] = strPassword;
+                ((DataRow)objRow.Tag)["UserId"] = strUser;
+                ((DataRow)objRow.Tag)["Password"] = strPassword;
                 bComplete &= strUser.Length > 0 && (bImpersonate || strPassword.Length > 0);
             }
             return bComplete;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using log4net;
+using SysFramework.Tools;
 
 namespace MailMigrationWizard.Presenter
 {
@@ -56,6 +57,7 @@ namespace MailMigrationWizard.Presenter
                     {
                         m_objExportToPST.m_StrCSVFilePath = objAdvSetting.txtBoxCSVFilePath.Text;
                         m_objExportToPST.m_ISAddCSV = true;
+                        m_objExportToPST.CSVDictionary.Clear();
                         ReadCSVFile(m_objExportToPST.m_StrCSVFilePath);
                     }
                     else
@@ -104,8 +106,13 @@ namespace MailMigrationWizard.Presenter
                     m_objExportToPST.chkAdvSettings.Checked = false;
                 }
             }
-            catch (Exception)
-            { }  
+            catch (Exception ex)
+            {
+                m_objLogFile.Error(CLASS_NAME + "->AdvSettings(): ", ex);
+                SysUtil.ShowAlert(ResourceFile.APP_NAME, ResourceFile.ADV_SETTINGS_NOT_APPLIED + ex.Message, Choice.OK, IconType.WARNING);
+                m_objExportToPST.m_ISAdvSettings = false;
+                m_objExportToPST.chkAdvSettings.Checked = false;
+            }  
         }
         private void ReadCSVFile(string p_StrCSVPath)
         {

@@ -194,7 +194,7 @@ namespace MailMigrationWizard.View
                 this.MailboxGridView.Rows.Clear();
                 foreach (DataRow item in this.m_objSelNSFDataTable.Rows)
                 {
-                    this.MailboxGridView.Rows.Add(item["NSF Name"], string.Empty);
+                    this.MailboxGridView.Rows[this.MailboxGridView.Rows.Add(item["NSF Name"], string.Empty)].Tag = item;
                 }
             }
             catch (Exception)
@@ -233,7 +233,7 @@ namespace MailMigrationWizard.View
                         List<object> lstArgs = new List<object>();
 
                         lstArgs.Add(SMTPAddress);
-                        lstArgs.Add(this.MailboxGridView.CurrentCell.RowIndex);
+                        lstArgs.Add(currentRow);
 
                         objBG.RunWorkerAsync(lstArgs);
                     }
@@ -261,18 +261,16 @@ namespace MailMigrationWizard.View
             {
                List<object> lstResult = e.Result as List<object>;
 
-               int rowIndex = (int)lstResult[0];
+               var currentRow = (DataGridViewRow)lstResult[0];
                bool authentication = (bool)lstResult[1];
-
-               var currentRow = this.MailboxGridView.Rows[rowIndex];
 
                if (authentication)
                {
-                   this.MailboxGridView.Rows[rowIndex].Cells["Authentication"].Value = Resources.Complete;
+                   currentRow.Cells["Authentication"].Value = Resources.Complete;
                }
                else
                {
-                   this.MailboxGridView.Rows[rowIndex].Cells["Authentication"].Value = Resources.cancel1;
+                   currentRow.Cells["Authentication"].Value = Resources.cancel1;
                }
 
                if (this.m_objAuthorisedMailbox.ContainsKey(currentRow.Cells["NsfFile"].Value.ToString()))
@@ -306,7 +304,7 @@ namespace MailMigrationWizard.View
             {
                 List<object> lstArgs = e.Argument as List<object>;
 
-                int rowIndex = (int)lstArgs[1];
+                var currentRow = lstArgs[1];
 
                 bool authentication = false;
 
@@ -319,7 +317,7 @@ namespace MailMigrationWizard.View
                     authentication = this.ValidateExchUser(lstArgs[0].ToString());
                 }
 
-                List<object> lstResult = new List<object>() { rowIndex, authentication };
+                List<object> lstResult = new List<object>() { currentRow, authentication };
                 e.Result = lstResult;
             }
             catch (Exception ex)
@@ -459,15 +457,17 @@ namespace MailMigrationWizard.View
                 }
 
                 ADOperations objADOperations = new ADOperations();
-                this.m_objExchUsrCredentials.SamAccountName = p_UserName;
-                bRet = objADOperations.SearchUser(ref this.m_objExchUsrCredentials, this.m_IsSearchInSubDomain);
+                // Each row is checked in a background worker of its own: the look-up fills a copy, not the credentials all rows share.
+                ExchangeUserCredentials objExchUsrCredentials = new ExchangeUserCredentials { UserAdmin = this.m_objExchUsrCredentials.UserAdmin, ExchangeActDirIP = this.m_objExchUsrCredentials.ExchangeActDirIP };
+                objExchUsrCredentials.SamAccountName = p_UserName;
+                bRet = objADOperations.SearchUser(ref objExchUsrCredentials, this.m_IsSearchInSubDomain);
 
                 if (!bRet)
                 {
                     return bRet;
                 }
 
-                strSMTPAddress = this.m_objExchUsrCredentials.UserSMTPAdd;
+                strSMTPAddress = objExchUsrCredentials.UserSMTPAdd;
                 string leadDomainAdminName = this.m_objExchUsrCredentials.UserAdmin.UserName;
                 string leadDomainAdminPass = this.m_objExchUsrCredentials.UserAdmin.Password;
                 string exchangeServerIP = this.m_objExchUsrCredentials.ExchangeServerIP;

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using MailMigrationWizard.View;
 using log4net;
 using System.IO;
+using SysFramework.Tools;
 
 namespace MailMigrationWizard.Presenter
 {
@@ -91,6 +92,7 @@ namespace MailMigrationWizard.Presenter
                     {
                         m_objExchView.m_StrCSVFilePath = objAdvSetting.txtBoxCSVFilePath.Text;
                         m_objExchView.m_ISAddCSV = true;
+                        m_objExchView.CSVDictionary.Clear();
                         ReadCSVFile(m_objExchView.m_StrCSVFilePath);
                     }
                     else
@@ -152,6 +154,9 @@ namespace MailMigrationWizard.Presenter
             {
                 m_objLogFile.Error(CLASS_NAME + "->AdvSettings :" + ex.Message);
                 m_objLogFile.Error("Stack Trace : " + ex.StackTrace);
+                SysUtil.ShowAlert(ResourceFile.APP_NAME, ResourceFile.ADV_SETTINGS_NOT_APPLIED + ex.Message, Choice.OK, IconType.WARNING);
+                m_objExchView.m_ISAdvSettings = false;
+                m_objExchView.chkAdvOptions.Checked = false;
             }
         }
 
