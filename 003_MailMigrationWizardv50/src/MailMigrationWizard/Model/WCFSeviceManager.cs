@@ -19,6 +19,7 @@ namespace TORTEZA.SYSLocalLibrary
 
         public void StartWCFService(string p_strHostFilePath)
         {
+            StopWCFService();
             if (File.Exists(p_strHostFilePath))
                 m_objHostProcess = Process.Start(p_strHostFilePath);
         }
@@ -27,6 +28,8 @@ namespace TORTEZA.SYSLocalLibrary
         {
             if (m_objHostProcess != null && !m_objHostProcess.HasExited)
                 m_objHostProcess.Kill();
+            if (m_objHostProcess != null)
+                m_objHostProcess.Dispose();
             m_objHostProcess = null;
         }
 

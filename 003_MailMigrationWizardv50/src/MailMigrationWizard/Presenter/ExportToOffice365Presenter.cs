@@ -143,11 +143,11 @@ namespace MailMigrationWizard.Presenter
 
             try
             {
-                while (!string.IsNullOrEmpty(m_StrLine))
+                while (m_StrLine != null)
                 {
                     #region Read CSV File content line by line
                     string[] m_StrArrLine = m_StrLine.Split(',');
-                    if (!string.IsNullOrEmpty(m_StrArrLine[0]) && !string.IsNullOrEmpty(m_StrArrLine[1]) && !m_objExpToOffice365.CSVDictionary.ContainsKey(m_StrArrLine[0]))
+                    if (m_StrArrLine.Length > 1 && !string.IsNullOrEmpty(m_StrArrLine[0]) && !string.IsNullOrEmpty(m_StrArrLine[1]) && !m_objExpToOffice365.CSVDictionary.ContainsKey(m_StrArrLine[0]))
                     {
                             m_objExpToOffice365.CSVDictionary.Add(m_StrArrLine[0], m_StrArrLine[1]);
                     }

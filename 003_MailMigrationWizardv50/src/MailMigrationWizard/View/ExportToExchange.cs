@@ -45,6 +45,10 @@ namespace MailMigrationWizard.View
                 ExchangeVersion = (ExchangeVer)Enum.Parse(typeof(ExchangeVer), cmbExchVersion.Text)
             };
             pnlMailboxes.Controls.Clear();
+            if (m_objExchUsrCntrl != null)
+            {
+                m_objExchUsrCntrl.Dispose();
+            }
             m_objExchUsrCntrl = m_objExchUsrCredentials.ExchangeVersion == ExchangeVer.Exchange_Server_2003
                 ? new ExchangeUsrCntrl(m_objSelNSFDataTable, true)
                 : new ExchangeUsrCntrl(m_objSelNSFDataTable, m_objExchUsrCredentials, m_IsSearchInSubDomain);

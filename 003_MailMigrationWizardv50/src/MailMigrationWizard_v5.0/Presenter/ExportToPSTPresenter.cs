@@ -122,10 +122,10 @@ namespace MailMigrationWizard.Presenter
             strLine = sr.ReadLine();  // Read the 1st entry
             try
             {
-                while (!String.IsNullOrEmpty(strLine))
+                while (strLine != null)
                 {
                     string[] strTemp = strLine.Split(',');
-                    if (!String.IsNullOrEmpty(strTemp[0]) && !String.IsNullOrEmpty(strTemp[1]))
+                    if (strTemp.Length > 1 && !String.IsNullOrEmpty(strTemp[0]) && !String.IsNullOrEmpty(strTemp[1]))
                     {
                         if (!m_objExportToPST.CSVDictionary.ContainsKey(strTemp[0]))
                         {
@@ -139,6 +139,10 @@ namespace MailMigrationWizard.Presenter
             {
                 m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
 
+            }
+            finally
+            {
+                sr.Close();
             }
         }
         private void ResetAdvSettingOptions(AdvanceSettings p_objAdvSetting)

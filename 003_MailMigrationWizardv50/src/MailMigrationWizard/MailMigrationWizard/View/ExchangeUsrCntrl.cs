@@ -519,8 +519,9 @@ namespace MailMigrationWizard.View
 
                 return bRet;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                m_objLogFile.Error(this.CLASS_NAME + "->ValidateExchUser(): ", ex);
             }
 
             return bRet;
@@ -672,7 +673,7 @@ namespace MailMigrationWizard.View
                 foreach (SearchResult result in ds.FindAll())
                 {
                     ResultPropertyCollection properties = result.Properties;
-                    ResultPropertyValueCollection ListProxyAddress = properties["userprincipalname"];
+                    ResultPropertyValueCollection ListProxyAddress = properties["proxyAddresses"];
                     ResultPropertyValueCollection sAMAccountName = properties["samaccountname"];
 
                     if (string.Compare(samAccountName, sAMAccountName[0].ToString(), true) == 0)

@@ -172,8 +172,10 @@ namespace MailMigrationWizard.Model
                 {
                     m_Reader2Obj.Reset();
                 }
-                catch (Exception)
-                { }
+                catch (Exception exp)
+                {
+                    m_objLogFile.Error(CLASS_NAME + "->" + METHOD_NAME + ": " + exp.Message);
+                }
             }
             catch (Exception exp)
             {
@@ -355,8 +357,9 @@ namespace MailMigrationWizard.Model
                 if (eveItemFound != null)
                     eveItemFound(p_obj);
             }
-            catch(Exception)
+            catch(Exception exp)
             {
+                m_objLogFile.Error(CLASS_NAME + "->p_objReader_eGetMail: " + exp.Message);
             }
         }
 

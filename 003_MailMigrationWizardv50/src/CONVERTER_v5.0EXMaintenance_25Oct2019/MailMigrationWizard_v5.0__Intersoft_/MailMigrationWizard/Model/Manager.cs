@@ -942,6 +942,10 @@ namespace MailMigrationWizard.Model
             }
             finally
             {
+                //Release reader and writer also when the writer failed to initialize or an error ended the scan
+                m_objReaderMgr.ReleaseReader();
+                m_objWriterMgr.Release();
+
                 if (m_objExportReport != null)
                 {
                     m_objExportReport.Close();

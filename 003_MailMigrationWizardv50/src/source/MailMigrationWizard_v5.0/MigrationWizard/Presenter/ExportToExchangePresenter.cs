@@ -178,7 +178,7 @@ namespace MailMigrationWizard.Presenter
        
             try
             {
-                while (!string.IsNullOrEmpty(line))
+                while (line != null)
                 {
                     string[] names = line.Split(',');
                     // <userName,NickName>
