@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using log4net;
 using MailMigrationWizard.Options;
 using MailMigrationWizard.View;
+using SysFramework.Tools;
 
 namespace MailMigrationWizard.Presenter
 {
@@ -66,6 +67,7 @@ namespace MailMigrationWizard.Presenter
                     {
                         m_objExpToOffice365.m_StrCSVFilePath = m_objAdvSetting.txtBoxCSVFilePath.Text;
                         m_objExpToOffice365.m_ISAddCSV = true;
+                        m_objExpToOffice365.CSVDictionary.Clear();
                         ReadCSVFile(m_objExpToOffice365.m_StrCSVFilePath);
                     }
                     else
@@ -116,9 +118,12 @@ namespace MailMigrationWizard.Presenter
                     m_objExpToOffice365.chkAdvOptions.Checked = false;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                m_objLogFile.Error(CLASS_NAME + "->AdvSettings(): ", ex);
+                SysUtil.ShowAlert(ResourceFile.APP_NAME, ResourceFile.ADV_SETTINGS_NOT_APPLIED + ex.Message, Choice.OK, IconType.WARNING);
+                m_objExpToOffice365.m_ISAdvSettings = false;
+                m_objExpToOffice365.chkAdvOptions.Checked = false;
             }
         }
 
@@ -138,11 +143,11 @@ namespace MailMigrationWizard.Presenter
 
             try
             {
-                while (!string.IsNullOrEmpty(m_StrLine))
+                while (m_StrLine != null)
                 {
                     #region Read CSV File content line by line
                     string[] m_StrArrLine = m_StrLine.Split(',');
-                    if (!string.IsNullOrEmpty(m_StrArrLine[0]) && !string.IsNullOrEmpty(m_StrArrLine[1]) && !m_objExpToOffice365.CSVDictionary.ContainsKey(m_StrArrLine[0]))
+                    if (m_StrArrLine.Length > 1 && !string.IsNullOrEmpty(m_StrArrLine[0]) && !string.IsNullOrEmpty(m_StrArrLine[1]) && !m_objExpToOffice365.CSVDictionary.ContainsKey(m_StrArrLine[0]))
                     {
                             m_objExpToOffice365.CSVDictionary.Add(m_StrArrLine[0], m_StrArrLine[1]);
                     }

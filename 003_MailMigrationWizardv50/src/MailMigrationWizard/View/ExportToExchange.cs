@@ -45,6 +45,10 @@ namespace MailMigrationWizard.View
                 ExchangeVersion = (ExchangeVer)Enum.Parse(typeof(ExchangeVer), cmbExchVersion.Text)
             };
             pnlMailboxes.Controls.Clear();
+            if (m_objExchUsrCntrl != null)
+            {
+                m_objExchUsrCntrl.Dispose();
+            }
             m_objExchUsrCntrl = m_objExchUsrCredentials.ExchangeVersion == ExchangeVer.Exchange_Server_2003
                 ? new ExchangeUsrCntrl(m_objSelNSFDataTable, true)
                 : new ExchangeUsrCntrl(m_objSelNSFDataTable, m_objExchUsrCredentials, m_IsSearchInSubDomain);
@@ -64,7 +68,7 @@ namespace MailMigrationWizard.View
             bool bAllChecked = true;
             foreach (DataGridViewRow objRow in m_objExchUsrCntrl.MailboxGridView.Rows)
             {
-                m_objSelNSFDataTable.Rows[objRow.Index]["UserId"] = Convert.ToString(objRow.Cells["ExchangeMailbox"].Value).Trim();
+                ((DataRow)objRow.Tag)["UserId"] = Convert.ToString(objRow.Cells["ExchangeMailbox"].Value).Trim();
                 m_objExchUsrCntrl.m_objAuthorisedMailbox.TryGetValue(Convert.ToString(objRow.Cells["NsfFile"].Value), out bool bChecked);
                 bAllChecked &= bChecked;
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using log4net;
+using SysFramework.Tools;
 
 namespace MailMigrationWizard.Presenter
 {
@@ -56,6 +57,7 @@ namespace MailMigrationWizard.Presenter
                     {
                         m_objExportToPST.m_StrCSVFilePath = objAdvSetting.txtBoxCSVFilePath.Text;
                         m_objExportToPST.m_ISAddCSV = true;
+                        m_objExportToPST.CSVDictionary.Clear();
                         ReadCSVFile(m_objExportToPST.m_StrCSVFilePath);
                     }
                     else
@@ -104,8 +106,13 @@ namespace MailMigrationWizard.Presenter
                     m_objExportToPST.chkAdvSettings.Checked = false;
                 }
             }
-            catch (Exception)
-            { }  
+            catch (Exception ex)
+            {
+                m_objLogFile.Error(CLASS_NAME + "->AdvSettings(): ", ex);
+                SysUtil.ShowAlert(ResourceFile.APP_NAME, ResourceFile.ADV_SETTINGS_NOT_APPLIED + ex.Message, Choice.OK, IconType.WARNING);
+                m_objExportToPST.m_ISAdvSettings = false;
+                m_objExportToPST.chkAdvSettings.Checked = false;
+            }  
         }
         private void ReadCSVFile(string p_StrCSVPath)
         {
@@ -115,10 +122,10 @@ namespace MailMigrationWizard.Presenter
             strLine = sr.ReadLine();  // Read the 1st entry
             try
             {
-                while (!String.IsNullOrEmpty(strLine))
+                while (strLine != null)
                 {
                     string[] strTemp = strLine.Split(',');
-                    if (!String.IsNullOrEmpty(strTemp[0]) && !String.IsNullOrEmpty(strTemp[1]))
+                    if (strTemp.Length > 1 && !String.IsNullOrEmpty(strTemp[0]) && !String.IsNullOrEmpty(strTemp[1]))
                     {
                         if (!m_objExportToPST.CSVDictionary.ContainsKey(strTemp[0]))
                         {
@@ -132,6 +139,10 @@ namespace MailMigrationWizard.Presenter
             {
                 m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
 
+            }
+            finally
+            {
+                sr.Close();
             }
         }
         private void ResetAdvSettingOptions(AdvanceSettings p_objAdvSetting)
