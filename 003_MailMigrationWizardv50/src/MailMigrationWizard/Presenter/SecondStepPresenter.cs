@@ -145,9 +145,12 @@ namespace MailMigrationWizard.Presenter
             {
                 m_objLogFile.Error(CLASS_NAME + "->" + strMethodName + ": " + objEx.Message);
                 m_objLogFile.Error("Stack Trace: " + objEx.StackTrace);
-                m_objScndStepView.Invoke(new enableOkButton(EnableOkButton));
-                m_objScndStepView.UpdatePendingRowsToError();
-                m_objScndStepView.Invoke(new ShowPopupMessage(ShowPopupMsg), ResourceFile.UNABLE_TO_EXPORT_NSF_FILES);
+                if (!m_objScndStepView.IsDisposed) //the window closed during the run is not told
+                {
+                    m_objScndStepView.Invoke(new enableOkButton(EnableOkButton));
+                    m_objScndStepView.UpdatePendingRowsToError();
+                    m_objScndStepView.Invoke(new ShowPopupMessage(ShowPopupMsg), ResourceFile.UNABLE_TO_EXPORT_NSF_FILES);
+                }
             }
         }
 
