@@ -141,6 +141,17 @@ namespace MailMigrationWizard.Tests
             Assert.False(Directory.Exists(Path.Combine(store, "mary.major@corp.local")));
         }
 
+        /// <summary>Fills in the Exchange server, the directory stand-in and its admin (and the version, when given), and presses Connect, as a person does.</summary>
+        private static void Connect(ExportToExchange p_Exchange, ExchangeVer? p_Version = null)
+        {
+            p_Exchange.txtExchServer.Text = "exch01.corp.local";
+            p_Exchange.txtADAddress.Text = "127.0.0.1:3389";
+            p_Exchange.txtAdminUser.Text = Admin;
+            p_Exchange.txtAdminPassword.Text = AdminPassword;
+            if (p_Version != null) p_Exchange.cmbExchVersion.SelectedItem = p_Version.ToString();
+            p_Exchange.btnConnect.PerformClick();
+        }
+
         /// <summary>Types a mailbox into a row of the grid, as a person does, and waits for its tick or cross.</summary>
         private static object Check(ExchangeUsrCntrl p_Control, int p_iRow, string p_strMailbox)
         {
@@ -193,11 +204,7 @@ namespace MailMigrationWizard.Tests
                 var exchange = new ExportToExchange { Dock = DockStyle.Fill, m_objSelNSFDataTable = files };
                 form.Controls.Add(exchange);
                 form.Show();
-                exchange.txtExchServer.Text = "exch01.corp.local";
-                exchange.txtADAddress.Text = "127.0.0.1:3389";
-                exchange.txtAdminUser.Text = Admin;
-                exchange.txtAdminPassword.Text = AdminPassword;
-                exchange.btnConnect.PerformClick();
+                Connect(exchange);
                 DataGridView grid = exchange.m_objExchUsrCntrl.MailboxGridView;
                 grid.Sort(grid.Columns["NsfFile"], System.ComponentModel.ListSortDirection.Descending);
                 foreach (DataGridViewRow row in grid.Rows)
@@ -231,12 +238,7 @@ namespace MailMigrationWizard.Tests
             {
                 SecondStepUserControl view = ExportStepTests.OpenStep2(form, form.m_objSecondStepView.rdBtnExchange);
                 ExportToExchange exchange = view.m_objExportToExchange;
-                exchange.txtExchServer.Text = "exch01.corp.local";
-                exchange.txtADAddress.Text = "127.0.0.1:3389";
-                exchange.txtAdminUser.Text = Admin;
-                exchange.txtAdminPassword.Text = AdminPassword;
-                exchange.cmbExchVersion.SelectedItem = ExchangeVer.Exchange_Server_2003.ToString();
-                exchange.btnConnect.PerformClick();
+                Connect(exchange, ExchangeVer.Exchange_Server_2003);
                 Assert.Same(Resources.Complete, Check(exchange.m_objExchUsrCntrl, 0, sam));
                 Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, ExportStepTests.Export(view));
                 Assert.Contains("Subject: Project kick-off", Item(Path.Combine(store, alias + "@corp.local"), "Project kick-off.eml"));
@@ -258,11 +260,7 @@ namespace MailMigrationWizard.Tests
                 Assert.True(view.btnExport.Enabled);
                 view.txtBoxDestPath.Text = store;
                 ExportToExchange exchange = view.m_objExportToExchange;
-                exchange.txtExchServer.Text = "exch01.corp.local";
-                exchange.txtADAddress.Text = "127.0.0.1:3389";
-                exchange.txtAdminUser.Text = Admin;
-                exchange.txtAdminPassword.Text = AdminPassword;
-                exchange.btnConnect.PerformClick();
+                Connect(exchange);
                 Assert.Same(Resources.Complete, Check(exchange.m_objExchUsrCntrl, 0, "john.doe@corp.local"));
                 Assert.Equal(ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY, ExportStepTests.Export(view));
                 Assert.Contains("Subject: Project kick-off", Item(Path.Combine(store, "john.doe@corp.local"), "Project kick-off.eml"));

@@ -49,10 +49,8 @@ namespace MailMigrationWizard.Tests
         /// </summary>
         private static string MakeNsf(int p_iFolders, int p_iMails)
         {
-            string file = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nsf-" + Guid.NewGuid().ToString("N"))).FullName, "Large.nsf");
-            File.WriteAllText(file, "<database>" + string.Concat(Enumerable.Range(0, p_iFolders).Select(f => "<folder name='F" + f + "'>"
-                + string.Concat(Enumerable.Range(0, p_iMails).Select(m => "<document form='Memo'><item name='Subject'><text>Mail " + m + "</text></item></document>")) + "</folder>")) + "</database>");
-            return file;
+            return MigrationTests.WriteNsf("Large", string.Concat(Enumerable.Range(0, p_iFolders).Select(f => "<folder name='F" + f + "'>"
+                + string.Concat(Enumerable.Range(0, p_iMails).Select(m => "<document form='Memo'><item name='Subject'><text>Mail " + m + "</text></item></document>")) + "</folder>")));
         }
 
         private static int MboxMails(SecondStepUserControl p_View)
