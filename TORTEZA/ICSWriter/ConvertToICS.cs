@@ -508,7 +508,7 @@ namespace TORTEZA.ICSWriter
                             else
                             {
                                 string[] arrSplit = monthlyRecurrence.Week_Day.Split('.');
-                                string strWeekDay = arrSplit[1].ToString();
+                                string strWeekDay = arrSplit[1];
                                 switch (Convert.ToInt32(strWeekDay))
                                 {
                                     case 1:
@@ -533,9 +533,9 @@ namespace TORTEZA.ICSWriter
                                         strReccurring += ";BYDAY=SU";
                                         break;
                                 }
-                                if (!string.IsNullOrEmpty(arrSplit[0].ToString()))
+                                if (!string.IsNullOrEmpty(arrSplit[0]))
                                 {
-                                    strReccurring += ";BYSETPOS=" + arrSplit[0].ToString();
+                                    strReccurring += ";BYSETPOS=" + arrSplit[0];
                                 }
                             }
                             strReccurring += "\r\n";
@@ -647,7 +647,7 @@ namespace TORTEZA.ICSWriter
                     int length = strSplit.Length;
                     for (int i = 0; i < length; i++)
                     {
-                        switch (Convert.ToInt32(strSplit[i].ToString()))
+                        switch (Convert.ToInt32(strSplit[i]))
                         {
                             case 1:
                                 recWeekDays += "MO,";
@@ -691,14 +691,12 @@ namespace TORTEZA.ICSWriter
             METHOD_NAME = "getChairData";
             string chairData = m_objAppoitment.Organizer;
             string strOrganaizer = string.Empty;
-            int iCount;
             try
             {
                 if (!string.IsNullOrEmpty(chairData))
                 {
                     try
                     {
-                        iCount = 0;
                         strOrganaizer = strOrganaizer + "ORGANIZER;CN=" + chairData + ":mailto:" + chairData + "\r\n";
                     }
                     catch (Exception Ex)
