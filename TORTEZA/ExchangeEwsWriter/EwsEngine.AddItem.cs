@@ -19,7 +19,7 @@ namespace TORTEZA.ExchangeEwsWriter
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool addItem(FolderId f_tempFolderID, GenericMessageItem f_genMsgItem, ref ItemInfo f_itemInfo)
         {
-            bool bFormConverted = false;
+            bool bEmlLoaded = false;
             bool bSaved = false;
 
             try
@@ -35,12 +35,12 @@ namespace TORTEZA.ExchangeEwsWriter
                             case "TORTEZA.SYSMESSAGINGITEMS.MAIL":
                                 Mail mailItem = f_genMsgItem as Mail;
 
-                                Message mail = LoadEml(mailItem, ref bFormConverted);
+                                Message mail = LoadEml(mailItem, ref bEmlLoaded);
                                 
-                                if (mail != null && bFormConverted)
+                                if (mail != null && bEmlLoaded)
                                 {
 									mail.MessageFlags.Add(MessageFlag.Transferred);
-									bSaved = saveItem(mail, m_DestinationFolderID, f_genMsgItem, bFormConverted);
+									bSaved = saveItem(mail, m_DestinationFolderID, f_genMsgItem, bEmlLoaded);
                                 }
                                 else
                                 {
@@ -48,20 +48,20 @@ namespace TORTEZA.ExchangeEwsWriter
 								
                                     mail.MessageFlags.Add(MessageFlag.Transferred);
 								
-                                    bSaved = saveItem(mail, m_DestinationFolderID, f_genMsgItem, bFormConverted);
+                                    bSaved = saveItem(mail, m_DestinationFolderID, f_genMsgItem, bEmlLoaded);
                                 }
 
 								if (!bSaved)
 								{
-									if (bFormConverted)
+									if (bEmlLoaded)
 									{
 										mail = null;
-										bFormConverted = false;
+										bEmlLoaded = false;
 										mail = convertGenericMessageToMessage(mailItem);
 										
 										mail.MessageFlags.Add(MessageFlag.Transferred);
 										
-										bSaved = saveItem(mail, m_DestinationFolderID, f_genMsgItem, bFormConverted);
+										bSaved = saveItem(mail, m_DestinationFolderID, f_genMsgItem, bEmlLoaded);
 
 									}
 								}

@@ -415,11 +415,11 @@ namespace TORTEZA.ExchangeEwsWriter
 
                                 foreach (string day in arbitraryWeekDay)
                                 {
-                                    string[] w = null;
+                                    string[] weekAndDay = null;
                                     if (day.Contains("."))
                                     {
-                                        w = day.Split('.');
-                                        weekDaysInNumbers += ";" + w[1];
+                                        weekAndDay = day.Split('.');
+                                        weekDaysInNumbers += ";" + weekAndDay[1];
                                     }
                                     else
                                     {
@@ -433,7 +433,7 @@ namespace TORTEZA.ExchangeEwsWriter
                                 weekDaysInNumbers = weekDaysInNumbers.Trim(';');
                                 string weekDay = "";
                                 weekDay = arbitraryWeekDay[0];
-                                dayOfWeekIndex = getDayOfWeek((Weeks)Int32.Parse((weekDay.Split('.'))[0]));
+                                dayOfWeekIndex = getDayOfWeekIndex((Weeks)Int32.Parse((weekDay.Split('.'))[0]));
                                 //getting allDays_in week
                                 m_days = getWeekDays(weekDaysInNumbers, p_sysAppointmentItem.RecurrenceObject);
                             }
@@ -446,7 +446,7 @@ namespace TORTEZA.ExchangeEwsWriter
                                 allDays = getWeekDays(p_sysAppointmentItem.RecurrenceObject.MonthlyRecurrence.WeekDaysInNumber.ToString(), p_sysAppointmentItem.RecurrenceObject);
 
                                 //getting days of weeks
-                                dayOfWeekIndex = getDayOfWeek((Weeks)p_sysAppointmentItem.RecurrenceObject.MonthlyRecurrence.Week);
+                                dayOfWeekIndex = getDayOfWeekIndex((Weeks)p_sysAppointmentItem.RecurrenceObject.MonthlyRecurrence.Week);
                             }
 
                             if (m_days.Count > 0)
@@ -493,7 +493,7 @@ namespace TORTEZA.ExchangeEwsWriter
                             month = setMonthForAppointment(p_sysAppointmentItem, month);
 
                             allDays = getWeekDays(p_sysAppointmentItem.RecurrenceObject.YearlyRecurrence.WeekDaysEnum.ToString(), p_sysAppointmentItem.RecurrenceObject);
-                            dayOfWeekIndex = getDayOfWeek(p_sysAppointmentItem.RecurrenceObject.YearlyRecurrence.WeekEnum);
+                            dayOfWeekIndex = getDayOfWeekIndex(p_sysAppointmentItem.RecurrenceObject.YearlyRecurrence.WeekEnum);
 
                             recurrence.Pattern = new RelativeYearlyRecurrencePattern(month, allDays, dayOfWeekIndex);
                         }
@@ -549,7 +549,7 @@ namespace TORTEZA.ExchangeEwsWriter
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private DayOfWeekIndex getDayOfWeek(Weeks weeks)
+        private DayOfWeekIndex getDayOfWeekIndex(Weeks weeks)
         {
             DayOfWeekIndex dayOfWeekIndex = DayOfWeekIndex.First; 
 

@@ -20,9 +20,9 @@ namespace TORTEZA.ExchangeEwsWriter
         #region Private Methods
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Month setMonthForTask(TaskItem p_sysAppointmentItem, Month p_month)
+        private static Month setMonthForTask(TaskItem p_sysTaskItem, Month p_month)
         {
-            switch (p_sysAppointmentItem.ObjectRecurrence.YearlyRecurrence.MonthOfYearEnum)
+            switch (p_sysTaskItem.ObjectRecurrence.YearlyRecurrence.MonthOfYearEnum)
             {
                 case Months.April:
                     p_month = Month.April;

@@ -17,7 +17,7 @@ namespace TORTEZA.ExchangeEwsWriter
     {
 
         /// <summary>
-        /// Added for embeded attachment
+        /// Adds an embedded attachment to the item.
         /// </summary>
         /// <param name="p_ItemId"></param>
         /// <param name="p_attachment"></param>

@@ -79,7 +79,7 @@ namespace TORTEZA.ExchangeEwsWriter
             string UserName = p_ExchangeUserCredentials.UserAdmin.UserName;
             string Password = p_ExchangeUserCredentials.UserAdmin.Password;
             string ExchIP = p_ExchangeUserCredentials.ExchangeServerIP;
-            string serverIP = p_ExchangeUserCredentials.ExchangeVersion.ToString();
+            string exchangeVersion = p_ExchangeUserCredentials.ExchangeVersion.ToString();
             m_networkCredentials = new System.Net.NetworkCredential(UserName, Password);
             m_exchangeLink = "https://";
             m_exchangeLink = m_exchangeLink + ExchIP + "/ews/Exchange.asmx";
@@ -90,7 +90,7 @@ namespace TORTEZA.ExchangeEwsWriter
                 {
                     m_services.ExchangeImpersonation = new Independentsoft.Exchange.Identity(f_userSMTPaddress);
                 }
-                switch (serverIP)
+                switch (exchangeVersion)
                 {
                     case "Exchange_Server_2013":
                         m_objLogFile.LogError("1 : Server Version 13", "","");
@@ -137,7 +137,7 @@ namespace TORTEZA.ExchangeEwsWriter
                 string UserName = p_ExchangeUserCredentials.UserAdmin.UserName;
                 string Password = p_ExchangeUserCredentials.UserAdmin.Password;
                 string ExchIP = p_ExchangeUserCredentials.ExchangeServerIP;
-                string serverIP = p_ExchangeUserCredentials.ExchangeVersion.ToString();
+                string exchangeVersion = p_ExchangeUserCredentials.ExchangeVersion.ToString();
                 m_networkCredentials = new System.Net.NetworkCredential(UserName, Password);
                 //request to find the external URL Autdiscover Service
                 Independentsoft.Exchange.Autodiscover.AutodiscoverService AutodiscoverService = new Independentsoft.Exchange.Autodiscover.AutodiscoverService("https://autodiscover-s.outlook.com/Autodiscover/Autodiscover.xml", m_networkCredentials);
@@ -187,7 +187,7 @@ namespace TORTEZA.ExchangeEwsWriter
                     string UserName = p_ExchangeUserCredentials.UserAdmin.UserName;
                     string Password = p_ExchangeUserCredentials.UserAdmin.Password;
                     string ExchIP = p_ExchangeUserCredentials.ExchangeServerIP;
-                    string serverIP = p_ExchangeUserCredentials.ExchangeVersion.ToString();
+                    string exchangeVersion = p_ExchangeUserCredentials.ExchangeVersion.ToString();
                     m_networkCredentials = new System.Net.NetworkCredential(UserName, Password);
 
                     //request to find the external URL Autdiscover Service
@@ -285,15 +285,15 @@ namespace TORTEZA.ExchangeEwsWriter
 
                     DirectorySearcher LookForUser = new System.DirectoryServices.DirectorySearcher(adRoot, "(&(objectClass=USER)(sAMAccountName=" + EscapeLdapFilterValue(UserName) + "))");
                     SearchResult Found = LookForUser.FindOne();
-                    DirectoryEntry df = Found.GetDirectoryEntry();
+                    DirectoryEntry userEntry = Found.GetDirectoryEntry();
                     String sam = null;
-                    if (df.Properties["sAMAccountName"].Value != null)
+                    if (userEntry.Properties["sAMAccountName"].Value != null)
                     {
-                        sam = df.Properties["sAMAccountName"].Value.ToString();
+                        sam = userEntry.Properties["sAMAccountName"].Value.ToString();
                     }
                     if (!String.IsNullOrEmpty(sam) && sam.ToUpper() == UserName.ToUpper())
                     {
-                        f_userSMTPaddress = df.Properties["mail"].Value.ToString();
+                        f_userSMTPaddress = userEntry.Properties["mail"].Value.ToString();
                     }
                 }
                 else
@@ -386,8 +386,7 @@ namespace TORTEZA.ExchangeEwsWriter
                     bFolderFound = false;
                     proFolderId = null;
 
-                    int iLen = strPFolder.Length;
-                    if (iLen > 255)
+                    if (strPFolder.Length > 255)
                     {
                         strPFolder = strPFolder.Substring(0, 255);
                     }
@@ -396,7 +395,7 @@ namespace TORTEZA.ExchangeEwsWriter
                     {
                         try
                         {
-                            m_objFoldrResp = m_services.FindFolder((Independentsoft.Exchange.FolderId)m_parentFolderId, Independentsoft.Exchange.FolderQueryTraversal.Shallow);
+                            m_objFoldrResp = m_services.FindFolder(m_parentFolderId, Independentsoft.Exchange.FolderQueryTraversal.Shallow);
                         }
                         catch (Exception ex)
                         {
@@ -458,11 +457,11 @@ namespace TORTEZA.ExchangeEwsWriter
                                         proFolder = new Independentsoft.Exchange.CalendarFolder(strFldrName);
                                         if (m_parentFolderId != null)
                                         {
-                                            proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, (Independentsoft.Exchange.FolderId)m_parentFolderId);
+                                            proFolderId = m_services.CreateFolder(proFolder, m_parentFolderId);
                                         }
                                         else
                                         {
-                                            proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, Independentsoft.Exchange.StandardFolder.Calendar);
+                                            proFolderId = m_services.CreateFolder(proFolder, Independentsoft.Exchange.StandardFolder.Calendar);
                                         }
                                     }
                                     break;
@@ -481,11 +480,11 @@ namespace TORTEZA.ExchangeEwsWriter
                                         proFolder = new Independentsoft.Exchange.ContactsFolder(strFldrName);
                                         if (m_parentFolderId != null)
                                         {
-                                            proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, (Independentsoft.Exchange.FolderId)m_parentFolderId);
+                                            proFolderId = m_services.CreateFolder(proFolder, m_parentFolderId);
                                         }
                                         else
                                         {
-                                            proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, Independentsoft.Exchange.StandardFolder.Contacts);
+                                            proFolderId = m_services.CreateFolder(proFolder, Independentsoft.Exchange.StandardFolder.Contacts);
                                         }
                                     }
                                     break;
@@ -503,11 +502,11 @@ namespace TORTEZA.ExchangeEwsWriter
                                         proFolder = new Independentsoft.Exchange.Folder(strFldrName, Independentsoft.Exchange.FolderClass.JournalFolder);
                                         if (m_parentFolderId != null)
                                         {
-                                            proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, (Independentsoft.Exchange.FolderId)m_parentFolderId);
+                                            proFolderId = m_services.CreateFolder(proFolder, m_parentFolderId);
                                         }
                                         else
                                         {
-                                            proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, Independentsoft.Exchange.StandardFolder.Journal);
+                                            proFolderId = m_services.CreateFolder(proFolder, Independentsoft.Exchange.StandardFolder.Journal);
                                         }
                                     }
                                     break;
@@ -530,11 +529,11 @@ namespace TORTEZA.ExchangeEwsWriter
                                             {
                                                 if (m_parentFolderId != null)
                                                 {
-                                                    proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, (Independentsoft.Exchange.FolderId)m_parentFolderId);
+                                                    proFolderId = m_services.CreateFolder(proFolder, m_parentFolderId);
                                                 }
                                                 else
                                                 {
-                                                    proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, Independentsoft.Exchange.StandardFolder.Root);
+                                                    proFolderId = m_services.CreateFolder(proFolder, Independentsoft.Exchange.StandardFolder.Root);
                                                 }
                                             }
                                             catch (Exception ex)
@@ -559,11 +558,11 @@ namespace TORTEZA.ExchangeEwsWriter
                                             proFolder = new Independentsoft.Exchange.Folder(strFldrName, Independentsoft.Exchange.FolderClass.NoteFolder);
                                             if (m_parentFolderId != null)
                                             {
-                                                proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, (Independentsoft.Exchange.FolderId)m_parentFolderId);
+                                                proFolderId = m_services.CreateFolder(proFolder, m_parentFolderId);
                                             }
                                             else
                                             {
-                                                proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, Independentsoft.Exchange.StandardFolder.Root);
+                                                proFolderId = m_services.CreateFolder(proFolder, Independentsoft.Exchange.StandardFolder.Root);
                                             }
                                         }
                                     }
@@ -582,11 +581,11 @@ namespace TORTEZA.ExchangeEwsWriter
                                         proFolder = new Independentsoft.Exchange.TasksFolder(strFldrName);
                                         if (m_parentFolderId != null)
                                         {
-                                            proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, (Independentsoft.Exchange.FolderId)m_parentFolderId);
+                                            proFolderId = m_services.CreateFolder(proFolder, m_parentFolderId);
                                         }
                                         else
                                         {
-                                            proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, Independentsoft.Exchange.StandardFolder.Tasks);
+                                            proFolderId = m_services.CreateFolder(proFolder, Independentsoft.Exchange.StandardFolder.Tasks);
                                         }
                                     }
                                     break;
@@ -605,11 +604,11 @@ namespace TORTEZA.ExchangeEwsWriter
                                         proFolder = new Independentsoft.Exchange.Folder(strFldrName, Independentsoft.Exchange.FolderClass.MailFolder);
                                         if (m_parentFolderId != null)
                                         {
-                                            proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, (Independentsoft.Exchange.FolderId)m_parentFolderId);
+                                            proFolderId = m_services.CreateFolder(proFolder, m_parentFolderId);
                                         }
                                         else
                                         {
-                                            proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, Independentsoft.Exchange.StandardFolder.Root);
+                                            proFolderId = m_services.CreateFolder(proFolder, Independentsoft.Exchange.StandardFolder.Root);
                                         }
                                     }
                                     break;
@@ -631,11 +630,11 @@ namespace TORTEZA.ExchangeEwsWriter
 
                                 if (m_parentFolderId != null)
                                 {
-                                    proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, (Independentsoft.Exchange.FolderId)m_parentFolderId);
+                                    proFolderId = m_services.CreateFolder(proFolder, m_parentFolderId);
                                 }
                                 else
                                 {
-                                    proFolderId = m_services.CreateFolder((Independentsoft.Exchange.Folder)proFolder, Independentsoft.Exchange.StandardFolder.Root);
+                                    proFolderId = m_services.CreateFolder(proFolder, Independentsoft.Exchange.StandardFolder.Root);
                                 }
                             }
                         }

@@ -190,7 +190,7 @@ namespace TORTEZA.ExchangeEwsWriter
                         {
                             if (p_tempMail.ByteArrHtmlBody != null)
                             {
-                                byte[] temp = (byte[])p_tempMail.ByteArrHtmlBody;
+                                byte[] temp = p_tempMail.ByteArrHtmlBody;
 
                                 if (p_tempMail.InternetCodepage > 0)
                                 {
@@ -203,13 +203,13 @@ namespace TORTEZA.ExchangeEwsWriter
 
                                 if (htmlBody.Contains("charset="))
                                 {
-                                    int x = htmlBody.IndexOf("charset=");
-                                    string y = htmlBody.Substring(x, htmlBody.Length - x);
-                                    x = x + 8;
-                                    int z = y.IndexOf(">");
-                                    z = z - 8;
+                                    int iCharsetStart = htmlBody.IndexOf("charset=");
+                                    string strFromCharset = htmlBody.Substring(iCharsetStart, htmlBody.Length - iCharsetStart);
+                                    iCharsetStart = iCharsetStart + 8;
+                                    int iCharsetLength = strFromCharset.IndexOf(">");
+                                    iCharsetLength = iCharsetLength - 8;
 
-                                    string encode = htmlBody.Substring(x, z);
+                                    string encode = htmlBody.Substring(iCharsetStart, iCharsetLength);
 
                                     if (encode.Contains("\""))
                                     {
@@ -244,7 +244,7 @@ namespace TORTEZA.ExchangeEwsWriter
 
                                 if (p_tempMail.ByteArrHtmlBody != null)
                                 {
-                                    byte[] temp = (byte[])p_tempMail.ByteArrHtmlBody;
+                                    byte[] temp = p_tempMail.ByteArrHtmlBody;
 
                                     if (p_tempMail.InternetCodepage > 0)
                                     {
@@ -271,13 +271,13 @@ namespace TORTEZA.ExchangeEwsWriter
                                 if (newMessage.Body == null)
                                 {
                                     #region Rtf to Html
-                                    bool typeIsRtf = false;
-                                    string Html = ConvertRtfToHtml(p_tempMail.RTFBody, out typeIsRtf);
+                                    bool boolConversionFailed = false;
+                                    string Html = ConvertRtfToHtml(p_tempMail.RTFBody, out boolConversionFailed);
 
                                     if (Html == null)//In case the Itenso dll conversion errored due to 
                                                      //unsupported RTF contents, try using Aspose API
                                     {
-                                        typeIsRtf = false;
+                                        boolConversionFailed = false;
                                         MailManipulator objMM = new MailManipulator();
 
                                         Html = objMM.Convert_RTF_to_HTML_UsingAspose(
@@ -286,11 +286,11 @@ namespace TORTEZA.ExchangeEwsWriter
 
                                         if (string.IsNullOrEmpty(Html))//If Aspose API also fails to convert Rtf to Html
                                         {
-                                            typeIsRtf = true;
+                                            boolConversionFailed = true;
                                         }
                                     }
 
-                                    if (!typeIsRtf && !string.IsNullOrEmpty(Html))//Text conversion to Html is successful
+                                    if (!boolConversionFailed && !string.IsNullOrEmpty(Html))//Text conversion to Html is successful
                                     {
                                         newMessage.Body = new Body(Html, BodyType.Html);
                                     }
@@ -447,14 +447,14 @@ namespace TORTEZA.ExchangeEwsWriter
                             {
                                 p_tempMail.TransportMessageHeader = p_tempMail.TransportMessageHeader.Replace("?", "");
                             }
-                            string[] profiles = p_tempMail.TransportMessageHeader.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                            string[] headerLines = p_tempMail.TransportMessageHeader.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
-                            foreach (string profile in profiles)
+                            foreach (string headerLine in headerLines)
                             {
-                                if (!string.IsNullOrEmpty(profile) && profile.Contains(":"))
+                                if (!string.IsNullOrEmpty(headerLine) && headerLine.Contains(":"))
                                 {
-                                    string key = profile.Substring(0, profile.IndexOf(':'));
-                                    string value = profile.Substring(profile.IndexOf(':') + 1);
+                                    string key = headerLine.Substring(0, headerLine.IndexOf(':'));
+                                    string value = headerLine.Substring(headerLine.IndexOf(':') + 1);
 
                                     if (!string.IsNullOrEmpty(value))
                                     {
@@ -581,13 +581,13 @@ namespace TORTEZA.ExchangeEwsWriter
 					string fldPath = @"\";
 					foreach (string fld in folders)
 					{
-						string str1;
-						str1 = fld; ;
+						string safeName;
+						safeName = fld;
 						foreach (char c in Path.GetInvalidPathChars())
 						{
-							str1 = str1.Replace(c, '_');
+							safeName = safeName.Replace(c, '_');
 						}
-						fldPath += @"\" + str1;
+						fldPath += @"\" + safeName;
 					}
 
 					if (!m_objFolderColl.ContainsKey(fldPath))

@@ -55,23 +55,23 @@ namespace TORTEZA.ExchangeEwsWriter
                 else if (p_sysTaskItem.RTFBody != null && p_sysTaskItem.RTFBody != "")
                 {
 
-                    bool l_IsRtfConverted = false;
+                    bool l_IsRtfConversionFailed = false;
                     MailManipulator l_clsMailManipulator = new MailManipulator();
                     string l_strBody = l_clsMailManipulator.Convert_RTF_to_HTML_UsingAspose(p_sysTaskItem.RTFBody);
 
 
                     if (string.IsNullOrEmpty(l_strBody))
                     {
-                        l_IsRtfConverted = false;
+                        l_IsRtfConversionFailed = false;
 
-                        l_strBody = this.ConvertRtfToHtml(p_sysTaskItem.RTFBody, out l_IsRtfConverted);
+                        l_strBody = this.ConvertRtfToHtml(p_sysTaskItem.RTFBody, out l_IsRtfConversionFailed);
 
                         if (string.IsNullOrEmpty(l_strBody))
                         {
-                            l_IsRtfConverted = true;
+                            l_IsRtfConversionFailed = true;
                         }
                     }
-                    if (l_IsRtfConverted == false && !string.IsNullOrEmpty(l_strBody))
+                    if (l_IsRtfConversionFailed == false && !string.IsNullOrEmpty(l_strBody))
                     {
                         l_ewsTask.Body = new Body(l_strBody, BodyType.HTML);
                     }
@@ -80,8 +80,7 @@ namespace TORTEZA.ExchangeEwsWriter
                         //RTF To Plain Text
                         RichTextBox l_rtfBox = new RichTextBox();
                         l_rtfBox.Rtf = p_sysTaskItem.RTFBody;
-                        string InvalidCharacters = this.m_strInvalidCharacters;
-                        foreach (char ch in InvalidCharacters)
+                        foreach (char ch in this.m_strInvalidCharacters)
                         {
                             l_rtfBox.Text = l_rtfBox.Text.Replace(ch, ' ');
                         }
@@ -367,13 +366,13 @@ namespace TORTEZA.ExchangeEwsWriter
 								l_strWeekDays = l_strWeekDays.Trim(';');
 
 								string[] strArr_WeekNoAndWeekDays = strArr_WeekDaysTemp[0].Split('.');
-								l_ewsWeekIndex = getDayOfWeek((TORTEZA.SysMessagingItems.Weeks)Int32.Parse(strArr_WeekNoAndWeekDays[0]));
+								l_ewsWeekIndex = getDayOfWeekIndex((TORTEZA.SysMessagingItems.Weeks)Int32.Parse(strArr_WeekNoAndWeekDays[0]));
 								l_ewsWeekDays = getWeekDays(l_strWeekDays, p_sysTaskItem.ObjectRecurrence);
 							}
 							else
 							{
 								l_ewsWeekDays = getWeekDays(p_sysTaskItem.ObjectRecurrence.MonthlyRecurrence.Week_Day, p_sysTaskItem.ObjectRecurrence);
-								l_ewsWeekIndex = getDayOfWeek((TORTEZA.SysMessagingItems.Weeks)p_sysTaskItem.ObjectRecurrence.MonthlyRecurrence.Week);
+								l_ewsWeekIndex = getDayOfWeekIndex((TORTEZA.SysMessagingItems.Weeks)p_sysTaskItem.ObjectRecurrence.MonthlyRecurrence.Week);
 							}
 							l_objTaskRecurrence.Pattern = new RelativeMonthlyRecurrencePattern(p_sysTaskItem.ObjectRecurrence.MonthlyRecurrence.Interval, l_ewsWeekDays, l_ewsWeekIndex);
 						}
@@ -407,7 +406,7 @@ namespace TORTEZA.ExchangeEwsWriter
 						{
 							l_ewsMonth = setMonthForTask(p_sysTaskItem, l_ewsMonth);
 							l_ewsWeekDays = getWeekDays(p_sysTaskItem.ObjectRecurrence.YearlyRecurrence.WeekDaysEnum.ToString(), p_sysTaskItem.ObjectRecurrence);
-							l_ewsWeekIndex = getDayOfWeek(p_sysTaskItem.ObjectRecurrence.YearlyRecurrence.WeekEnum);
+							l_ewsWeekIndex = getDayOfWeekIndex(p_sysTaskItem.ObjectRecurrence.YearlyRecurrence.WeekEnum);
 							l_objTaskRecurrence.Pattern = new RelativeYearlyRecurrencePattern(l_ewsMonth, l_ewsWeekDays, l_ewsWeekIndex);
 						}
 						if (p_sysTaskItem.ObjectRecurrence.YearlyRecurrence.NoEndDate == true)

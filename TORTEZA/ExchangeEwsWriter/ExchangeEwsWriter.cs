@@ -64,7 +64,6 @@ namespace TORTEZA.ExchangeEwsWriter
             try
             {
                 Independentsoft.Exchange.Folder folder = null;
-                string folderPath = String.Empty;
                 if (p_objFolder != null && p_objItems != null)
                 {
                     m_ewsEngine.m_RetryCount = 1;
@@ -114,7 +113,6 @@ namespace TORTEZA.ExchangeEwsWriter
             try
             {
                 Independentsoft.Exchange.Folder folder = null;
-                string folderPath = String.Empty;
                 if (p_objFolder != null && p_objParams != null)
                 {
                     m_ewsEngine.m_RetryCount = 1;
@@ -389,27 +387,27 @@ namespace TORTEZA.ExchangeEwsWriter
         {
             add
             {                
-                UserAuthentication authentication = auth;
-                UserAuthentication userAuthentication;
+                UserAuthentication current = auth;
+                UserAuthentication previous;
                 do
                 {
-                    userAuthentication = authentication;
-                    UserAuthentication value2 = (UserAuthentication)Delegate.Combine(userAuthentication, value);
-                    authentication = Interlocked.CompareExchange<UserAuthentication>(ref auth, value2, userAuthentication);
+                    previous = current;
+                    UserAuthentication combined = (UserAuthentication)Delegate.Combine(previous, value);
+                    current = Interlocked.CompareExchange<UserAuthentication>(ref auth, combined, previous);
                 }
-                while (authentication != userAuthentication);
+                while (current != previous);
             }
             remove
             {
-                UserAuthentication authentication = auth;
-                UserAuthentication userAuthentication;
+                UserAuthentication current = auth;
+                UserAuthentication previous;
                 do
                 {
-                    userAuthentication = authentication;
-                    UserAuthentication value2 = (UserAuthentication)Delegate.Remove(userAuthentication, value);
-                    authentication = Interlocked.CompareExchange<UserAuthentication>(ref auth, value2, userAuthentication);
+                    previous = current;
+                    UserAuthentication remaining = (UserAuthentication)Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange<UserAuthentication>(ref auth, remaining, previous);
                 }
-                while (authentication != userAuthentication);
+                while (current != previous);
             }
         }
     }

@@ -59,9 +59,9 @@ namespace TORTEZA.ExchangeEwsWriter
                                             CreateExchangeMailBox objExchangMailBox = new CreateExchangeMailBox();
                                             string adPath = dirEntry.Path;
                                             dirEntry.Dispose();
-                                            string mailAlias = createExchMailUser.UserObj.SamAccountName + "@" + createExchMailUser.UserObj.domainName;
+                                            string smtpAddress = createExchMailUser.UserObj.SamAccountName + "@" + createExchMailUser.UserObj.domainName;
                                             objExchangMailBox.CreateMailBoxForUser(createExchMailUser.UserAdmin.UserName, createExchMailUser.UserAdmin.Password,
-                                                adPath, createExchMailUser.UserObj.SamAccountName, mailAlias, createExchMailUser.UserObj.pathOfMailStore,
+                                                adPath, createExchMailUser.UserObj.SamAccountName, smtpAddress, createExchMailUser.UserObj.pathOfMailStore,
                                                 createExchMailUser.UserObj.MSExchangeServerPath, out bExcahngeMailBoxCreateFinished);
                                             if (bExcahngeMailBoxCreateFinished)
                                                 return writer;

@@ -65,8 +65,8 @@ namespace TORTEZA.ExchangeEwsWriter
                                     bool blnStatus = false;
                                     ADExchangeManager.CreateExchangeMailBox objPSData = new ADExchangeManager.CreateExchangeMailBox();
                                     String UserDN = p_objUserEntry.Path;
-                                    String UserPFFN = MBoxData.UserObj.SamAccountName + "@" + MBoxData.UserObj.domainName;
-                                    objPSData.CreateMailBoxForUser(MBoxData.UserAdmin.UserName, MBoxData.UserAdmin.Password, UserDN, MBoxData.UserObj.SamAccountName, UserPFFN, MBoxData.UserObj.pathOfMailStore, MBoxData.UserObj.MSExchangeServerPath, out blnStatus);
+                                    String UserSmtpAddress = MBoxData.UserObj.SamAccountName + "@" + MBoxData.UserObj.domainName;
+                                    objPSData.CreateMailBoxForUser(MBoxData.UserAdmin.UserName, MBoxData.UserAdmin.Password, UserDN, MBoxData.UserObj.SamAccountName, UserSmtpAddress, MBoxData.UserObj.pathOfMailStore, MBoxData.UserObj.MSExchangeServerPath, out blnStatus);
                                     if (blnStatus)
                                     {
                                         return objEwsWriter;

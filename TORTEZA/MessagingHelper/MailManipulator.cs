@@ -42,7 +42,7 @@ namespace TORTEZA.MessagingHelper
         }
 
         /// <summary>
-        /// RTF to HTML. Aspose is not served here: this converts through RtfPipe as convertRTF_To_HTML does.
+        /// RTF to HTML, through RtfPipe as convertRTF_To_HTML does.
         /// </summary>
         public string Convert_RTF_to_HTML_UsingAspose(string p_strRtf)
         {

@@ -3,7 +3,7 @@ using TORTEZA.Writer.SysWriterCommon;
 namespace TORTEZA.Writer.IMailboxWriter
 {
     /// <summary>
-    /// Raised by a mailbox writer about the logon of its user (no writer here raises it yet).
+    /// Raised by a mailbox writer about the logon of its user.
     /// </summary>
     public delegate void UserAuthentication();
 
@@ -27,7 +27,7 @@ namespace TORTEZA.Writer.IMailboxWriter
     public delegate void ExportCompleted();
 
     /// <summary>
-    /// Error codes of a mailbox writer (named by Office365EWSWriter, not used yet).
+    /// Error codes of a mailbox writer (named by Office365EWSWriter).
     /// </summary>
     public enum Errors
     {
