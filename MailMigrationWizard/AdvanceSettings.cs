@@ -41,8 +41,3 @@ namespace MailMigrationWizard
         }
     }
 }
-
-namespace MailMigrationWizard.Options
-{
-    // ExportToOffice365Presenter imports this namespace; the option dialogs are in MailMigrationWizard.
-}

@@ -392,12 +392,12 @@ namespace MailMigrationWizard.Model
                 {
                     m_objFileLock = new FileProtection();
 
-                    string strXmlLogs = m_objFileLock.DecryptXMLFile(ReaderXmlPath);
+                    string strXml = m_objFileLock.DecryptXMLFile(ReaderXmlPath);
 
-                    if (!string.IsNullOrEmpty(strXmlLogs))
+                    if (!string.IsNullOrEmpty(strXml))
                     {
                         doc = new XmlDocument();
-                        doc.LoadXml(strXmlLogs);
+                        doc.LoadXml(strXml);
 
                         XmlNodeList elemList = doc.GetElementsByTagName(MessageClass.ReaderXMLTagName);
                         foreach (XmlNode Node in elemList)

@@ -40,16 +40,16 @@ namespace MailMigrationWizard.Model
             string METHOD = "GetWriter";
             string strFactoryClassName = null;
             string strDllName = null;
-            string strFolderPath = null;
+            string strDllPath = null;
             bool blnRetVal = false;
             try
             {
-                //Get Folder path
+                //Get the factory class and dll names
                 GetClassNameFromWriterXMLFile(p_TargetType, out strFactoryClassName, out strDllName,p_Version);
 
-                strFolderPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + strDllName;
+                strDllPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + strDllName;
 
-                m_WriterObj = CreateWriter(strFactoryClassName, strFolderPath, p_objParams);
+                m_WriterObj = CreateWriter(strFactoryClassName, strDllPath, p_objParams);
 
                 if (m_WriterObj != null)
                 {

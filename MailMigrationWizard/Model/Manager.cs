@@ -129,10 +129,10 @@ namespace MailMigrationWizard.Model
             String STR_METHOD_NAME = "ResumeReader";
             try
             {
-                BackgroundWorker bkResuresume = new BackgroundWorker();
-                bkResuresume.DoWork += new DoWorkEventHandler(f_ResumeBGWorker_DoWork);
-                bkResuresume.RunWorkerCompleted += new RunWorkerCompletedEventHandler(f_ResumeBGWorker_RunWorkerCompleted);
-                bkResuresume.RunWorkerAsync(); 
+                BackgroundWorker bkResume = new BackgroundWorker();
+                bkResume.DoWork += new DoWorkEventHandler(f_ResumeBGWorker_DoWork);
+                bkResume.RunWorkerCompleted += new RunWorkerCompletedEventHandler(f_ResumeBGWorker_RunWorkerCompleted);
+                bkResume.RunWorkerAsync(); 
             }
             catch (Exception objException)
             {
@@ -250,18 +250,18 @@ namespace MailMigrationWizard.Model
         private void m_objReaderMgr_eveFolderCompletion(Object p_obj)
         {
             String STR_METHOD_NAME = "m_objReaderMgr_eveFolderCompletion";
-            FolderID strFolderID = null;
+            FolderID objFolderID = null;
             Folder m_objFolder = null;
 
             ClsFolderCompletion objFolderCompletion = p_obj as ClsFolderCompletion;
 
             try
             {
-                strFolderID = (FolderID)objFolderCompletion.m_objFolderID;
+                objFolderID = objFolderCompletion.m_objFolderID;
 
-                if (m_objFolderDictionary.ContainsKey(strFolderID.m_strFolderID))
+                if (m_objFolderDictionary.ContainsKey(objFolderID.m_strFolderID))
                 {
-                    m_objFolder = m_objFolderDictionary[strFolderID.m_strFolderID];
+                    m_objFolder = m_objFolderDictionary[objFolderID.m_strFolderID];
                 }
 
                 AddFolderReport(m_objFolder.m_folderPath, objFolderCompletion.m_uiFolderItemsCnt.ToString(),
@@ -441,8 +441,7 @@ namespace MailMigrationWizard.Model
         {
             try
             {
-                long ellapsedMilliseconds = m_objStopWatch.ElapsedMilliseconds;
-                long lTotalElapsedTime = Convert.ToInt64(ellapsedMilliseconds / 1000);
+                long lTotalElapsedTime = Convert.ToInt64(m_objStopWatch.ElapsedMilliseconds / 1000);
 
                 if (this.eUpdatePercentage != null)
                 {
@@ -906,8 +905,7 @@ namespace MailMigrationWizard.Model
                 FileSize = GetFileSize(m_CurrentFilePath);
                 
                 m_objStopWatch.Stop();
-                long ellapsedMilliseconds = m_objStopWatch.ElapsedMilliseconds;
-                long lTotalElapsedTime = Convert.ToInt64(ellapsedMilliseconds / 1000);
+                long lTotalElapsedTime = Convert.ToInt64(m_objStopWatch.ElapsedMilliseconds / 1000);
 
                 if (!m_bPause)
                 {
@@ -1040,10 +1038,10 @@ namespace MailMigrationWizard.Model
             Boolean bRes = false;
             CreateWriterParams p_objWriterParams = null;
             String strFilePath = "";
-            String strArchitecture = "";
+            String strOutlookVersion = "";
             String p_strWriterClassName = "";
             String p_strWriterDllName = "";
-            String strWriterXMLPath = "";
+            String strWriterDllPath = "";
             object[] p_objWriterParamsAry;
 
             try
@@ -1054,7 +1052,7 @@ namespace MailMigrationWizard.Model
 
                 if (m_TargetType == Target.PST || (m_TargetType == Target.EXCHANGE && (m_objThreadData.m_objExchUsrCredentials.ExchangeVersion).ToString() == ExchangeVer.Exchange_Server_2003.ToString()))
                 {
-                    m_objServiceManager.m_Use64BitProcess = MessageClass.CheckOutlookIs64Bit(ref strArchitecture);
+                    m_objServiceManager.m_Use64BitProcess = MessageClass.CheckOutlookIs64Bit(ref strOutlookVersion);
                     
                 }
 
@@ -1087,9 +1085,9 @@ namespace MailMigrationWizard.Model
                     }
                     else
                     {
-                        if (!String.IsNullOrEmpty(strArchitecture))
+                        if (!String.IsNullOrEmpty(strOutlookVersion))
                         {
-                            switch (strArchitecture)
+                            switch (strOutlookVersion)
                             {
                                 case "11.0":
                                 case "12.0":
@@ -1165,9 +1163,9 @@ namespace MailMigrationWizard.Model
                 }
                 else if (m_TargetType == Target.EXCHANGE)
                 {
-                    CreateMailboxWriterParams p_objOff365Params = new CreateMailboxWriterParams();
+                    CreateMailboxWriterParams p_objExchParams = new CreateMailboxWriterParams();
 
-                    p_objOff365Params.tempPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\" + ResourceFile.TEMP_FOLDER_NAME;
+                    p_objExchParams.tempPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\" + ResourceFile.TEMP_FOLDER_NAME;
 
                     //For Exchange Server
                     if ((m_objThreadData.m_objExchUsrCredentials.ExchangeVersion).ToString() == ExchangeVer.Exchange_Server_2003.ToString())
@@ -1175,7 +1173,7 @@ namespace MailMigrationWizard.Model
                         ADOperations m_objEx = new ADOperations();
                         
                         ExchangeUserCredentials objExchUserCred = m_objThreadData.m_objExchUsrCredentials;
-                        p_objOff365Params.userInfo = new GenericUserInfo();
+                        p_objExchParams.userInfo = new GenericUserInfo();
                         objExchUserCred.SamAccountName = m_objThreadData.m_objExchUsrCredentials.SamAccountName;
                         
                         //Get ExchangeServer Name
@@ -1184,19 +1182,19 @@ namespace MailMigrationWizard.Model
 
                         //Get user SMTP Address
                         objExchUserCred.UserSMTPAdd = m_objEx.getUserSMTPAddress(objExchUserCred.SamAccountName);
-                        p_objOff365Params.userInfo = objExchUserCred;
-                        p_objWriterParamsAry[0] = p_objOff365Params;
+                        p_objExchParams.userInfo = objExchUserCred;
+                        p_objWriterParamsAry[0] = p_objExchParams;
                     }
                     else//For Exchange 64 Bit
                     {
                         ExchangeUserCredentials objExchUserCred = m_objThreadData.m_objExchUsrCredentials;
-                        p_objOff365Params.userInfo = new GenericUserInfo();
+                        p_objExchParams.userInfo = new GenericUserInfo();
 
                         objExchUserCred.SamAccountName = m_objThreadData.m_objExchUsrCredentials.SamAccountName;
                         objExchUserCred.UserSMTPAdd = m_objThreadData.m_objExchUsrCredentials.SamAccountName;
 
-                        p_objOff365Params.userInfo = objExchUserCred;
-                        p_objWriterParamsAry[0] = p_objOff365Params;
+                        p_objExchParams.userInfo = objExchUserCred;
+                        p_objWriterParamsAry[0] = p_objExchParams;
                     }
                 }
                 //Creating the writer instance inside the wcf host.
@@ -1217,10 +1215,10 @@ namespace MailMigrationWizard.Model
                         {
                             m_objWriterMgr.GetClassNameFromWriterXMLFile(m_TargetType.ToString(), out p_strWriterClassName, out p_strWriterDllName);
                         }
-                        strWriterXMLPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\" + p_strWriterDllName;
+                        strWriterDllPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\" + p_strWriterDllName;
                         if (m_objServiceManager != null)
                         {
-                            if (!m_objServiceManager.CreateWriterObj(strWriterXMLPath, p_strWriterClassName, p_objWriterParamsAry)) return false;
+                            if (!m_objServiceManager.CreateWriterObj(strWriterDllPath, p_strWriterClassName, p_objWriterParamsAry)) return false;
                         }
                         bRes = true;
                     }
@@ -1351,8 +1349,7 @@ namespace MailMigrationWizard.Model
                 }
 
                 m_objCompletedEvent.Set();
-                long ellapsedMilliseconds = m_objStopWatch.ElapsedMilliseconds;
-                long lTotalElapsedTime = Convert.ToInt64(ellapsedMilliseconds / 1000);
+                long lTotalElapsedTime = Convert.ToInt64(m_objStopWatch.ElapsedMilliseconds / 1000);
                 if (this.eExportCompleted != null)
                 {
                     this.eExportCompleted(m_CurrentFilePath, lTotalElapsedTime);
@@ -1455,25 +1452,25 @@ namespace MailMigrationWizard.Model
         private void createFolderReport()
         {
             string strPath = "";
-            String strMailBox = "";
+            String strReportFolder = "";
             try
             {
                 if (!String.IsNullOrEmpty(m_objThreadData.DestFolderPath))
                 {
-                    strMailBox = m_objThreadData.DestFolderPath;
+                    strReportFolder = m_objThreadData.DestFolderPath;
                 }
                 else
                 {
-                    strMailBox = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\ExportReport";
+                    strReportFolder = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\ExportReport";
                 }
 
-                if (!Directory.Exists(strMailBox))
+                if (!Directory.Exists(strReportFolder))
                 {
-                    Directory.CreateDirectory(strMailBox);
+                    Directory.CreateDirectory(strReportFolder);
                 }
 
                 //FolderName_Day_Month_Year_Hour_Minutes_Second.csv
-                strPath = strMailBox + @"\" + m_strMailboxName;
+                strPath = strReportFolder + @"\" + m_strMailboxName;
                 m_strFoldRepFilePath = strPath + "_" + DateTime.Now.Day.ToString() + @"-" +
                                               DateTime.Now.Month.ToString() + @"-" +
                                               DateTime.Now.Year.ToString() + @"_" +

@@ -171,8 +171,7 @@ namespace MailMigrationWizard.Presenter
         /// <param name="p_StrCSVPath">path of the selected csv</param>
         private void ReadCSVFile(string p_StrCSVPath)
         {
-            string filename = p_StrCSVPath;
-            StreamReader sr = new StreamReader(filename);
+            StreamReader sr = new StreamReader(p_StrCSVPath);
             string line = sr.ReadLine();
             line = sr.ReadLine();
        
@@ -223,7 +222,6 @@ namespace MailMigrationWizard.Presenter
                     p_objAdvSetting.chkBoxAllDocuments.Checked = m_objExchView.m_ISAllDocs;
                     p_objAdvSetting.chkBoxDocklink.Checked = m_objExchView.m_ISDockLink;
                    
-                    //------CR#108----
                     p_objAdvSetting.chkBoxSetSMTP.Checked = m_objExchView.m_ISSetSMTP;
                     if (p_objAdvSetting.chkBoxSetSMTP.Checked)
                     {
@@ -234,7 +232,6 @@ namespace MailMigrationWizard.Presenter
 
 
                     }
-                    //------------------
                     p_objAdvSetting.chkBoxFolderMapping.Checked = m_objExchView.m_ISFolderMapping;
                     if (p_objAdvSetting.chkBoxFolderMapping.Checked)
                     {

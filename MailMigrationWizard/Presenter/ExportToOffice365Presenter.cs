@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Collections.Generic;
 using log4net;
-using MailMigrationWizard.Options;
 using MailMigrationWizard.View;
 using SysFramework.Tools;
 
@@ -135,8 +134,7 @@ namespace MailMigrationWizard.Presenter
         private void ReadCSVFile(string p_StrCSVPath)
         {
             #region Declarations
-            string m_StrPath = p_StrCSVPath;
-            StreamReader m_ObjStrmReader = new StreamReader(m_StrPath);
+            StreamReader m_ObjStrmReader = new StreamReader(p_StrCSVPath);
             string m_StrLine = m_ObjStrmReader.ReadLine();
             m_StrLine = m_ObjStrmReader.ReadLine();
             #endregion

@@ -116,8 +116,7 @@ namespace MailMigrationWizard.Presenter
         }
         private void ReadCSVFile(string p_StrCSVPath)
         {
-            string strCSVFilePath = p_StrCSVPath;
-            System.IO.StreamReader sr = new System.IO.StreamReader(strCSVFilePath);
+            System.IO.StreamReader sr = new System.IO.StreamReader(p_StrCSVPath);
             string strLine = sr.ReadLine();  //read headings
             strLine = sr.ReadLine();  // Read the 1st entry
             try

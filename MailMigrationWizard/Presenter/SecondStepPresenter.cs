@@ -55,7 +55,7 @@ namespace MailMigrationWizard.Presenter
                     {
                         m_objScndStepView.Invoke(new ShowPopupMessage(ShowPopupMsg), ResourceFile.DEMO_VERSION_LIMITATION);
                     }
-                    foreach (DataRow rIndex in objFilesTable.Rows)
+                    foreach (DataRow objFileRow in objFilesTable.Rows)
                     {
                         objExportThread = new ExportThreadParams();
                         //Check the source type. if source type is Domino server than set the following varibale.
@@ -72,7 +72,7 @@ namespace MailMigrationWizard.Presenter
                         objExportThread.DestFolderPath = m_objScndStepView.m_objExportInfo.DestFolderPath;
 
                         objExportThread.m_ISMaintainFolderHierarchy = m_objScndStepView.m_IsMaintainFoldHierarchy;
-                        objExportThread.SourceFilePath = rIndex[0].ToString();
+                        objExportThread.SourceFilePath = objFileRow[0].ToString();
                         this.m_strCurFilePath = objExportThread.SourceFilePath;
                         if (m_objScndStepView.m_objMainForm.TargetType == Target.OFFICE365)
                         {
@@ -81,11 +81,11 @@ namespace MailMigrationWizard.Presenter
                             if (this.m_objScndStepView.m_ISOffice365UserImpersonation)
                             {
                                 objExportThread.m_objExchUsrCredentials.UserAdmin = new Credentials(m_objScndStepView.m_Office365AdminUserID,m_objScndStepView.m_Office365AdminPassword);
-                                objExportThread.m_objExchUsrCredentials.SamAccountName = rIndex["UserId"].ToString();
+                                objExportThread.m_objExchUsrCredentials.SamAccountName = objFileRow["UserId"].ToString();
                             }
                             else
                             {
-                                objExportThread.m_objExchUsrCredentials.UserAdmin = new Credentials(rIndex["UserId"].ToString(),rIndex["Password"].ToString());
+                                objExportThread.m_objExchUsrCredentials.UserAdmin = new Credentials(objFileRow["UserId"].ToString(),objFileRow["Password"].ToString());
                             }
                         }
                         else if (m_objScndStepView.m_objMainForm.TargetType == Target.EXCHANGE)
@@ -94,14 +94,14 @@ namespace MailMigrationWizard.Presenter
                             if (objExportThread.m_objExchUsrCredentials.ExchangeVersion.ToString() == ExchangeVer.Exchange_Server_2003.ToString())
                             {
                                 TORTEZA.ADExchangeManager.ADOperations objADOperations = new TORTEZA.ADExchangeManager.ADOperations();
-                                objExportThread.m_objExchUsrCredentials.SamAccountName = rIndex["UserId"].ToString();
+                                objExportThread.m_objExchUsrCredentials.SamAccountName = objFileRow["UserId"].ToString();
                                 objExportThread.m_objExchUsrCredentials.exchServerName = objADOperations.getExchServerName(objExportThread.m_objExchUsrCredentials.SamAccountName);
                                 objExportThread.m_objExchUsrCredentials.UserSMTPAdd = objADOperations.getUserSMTPAddress(objExportThread.m_objExchUsrCredentials.SamAccountName);
                             } 
                             else
                             {
                                 objExportThread.m_objExchUsrCredentials.UseImpersonation = true;
-                                objExportThread.m_objExchUsrCredentials.SamAccountName = rIndex["UserId"].ToString();
+                                objExportThread.m_objExchUsrCredentials.SamAccountName = objFileRow["UserId"].ToString();
                                 TORTEZA.ADExchangeManager.ADOperations objADOperations = new TORTEZA.ADExchangeManager.ADOperations();
                                 objADOperations.SearchUser(ref objExportThread.m_objExchUsrCredentials,m_objScndStepView.m_objExportToExchange.m_IsSearchInSubDomain);
                             }

@@ -566,9 +566,7 @@ namespace MailMigrationWizard.View
                     {
                         for (int i = 0; i < ListProxyAddress.Count; i++)
                         {
-                            string s1 = ListProxyAddress[i].ToString();
-
-                            if (s1.StartsWith("SMTP:"))
+                            if (ListProxyAddress[i].ToString().StartsWith("SMTP:"))
                             {
                                 if (ListProxyAddress[i].ToString().Contains(":"))
                                 {
@@ -680,9 +678,7 @@ namespace MailMigrationWizard.View
                     {
                         for (int i = 0; i < ListProxyAddress.Count; i++)
                         {
-                            string s1 = ListProxyAddress[i].ToString();
-
-                            if (s1.StartsWith("SMTP:"))
+                            if (ListProxyAddress[i].ToString().StartsWith("SMTP:"))
                             {
                                 if (ListProxyAddress[i].ToString().Contains(":"))
                                 {

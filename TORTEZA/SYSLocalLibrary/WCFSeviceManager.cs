@@ -8,7 +8,7 @@ namespace TORTEZA.SYSLocalLibrary
 {
     /// <summary>
     /// Runs the PST (and Exchange 2003) writer beside a 64-bit Outlook: starts the host process
-    /// MailMigrationWizardWCFServiceHost.exe when it ships, and hands the folders and items to the
+    /// MailMigrationWCFServiceHost.exe when it ships, and hands the folders and items to the
     /// writer it loads with WriterManager.
     /// </summary>
     public class WCFSeviceManager
