@@ -58,31 +58,31 @@ namespace Office365EWSWriter
         {
             add
             {
-                ExportDeserialisedObj exportDeserialisedObj = this.m_ExportDeserialisedObj;
-                ExportDeserialisedObj exportDeserialisedObj2;
+                ExportDeserialisedObj current = this.m_ExportDeserialisedObj;
+                ExportDeserialisedObj previous;
                 do
                 {
-                    exportDeserialisedObj2 = exportDeserialisedObj;
-                    ExportDeserialisedObj value2 =
-                        (ExportDeserialisedObj) Delegate.Combine(exportDeserialisedObj2, value);
-                    exportDeserialisedObj = Interlocked.CompareExchange<ExportDeserialisedObj>(
-                        ref this.m_ExportDeserialisedObj, value2, exportDeserialisedObj2);
+                    previous = current;
+                    ExportDeserialisedObj combined =
+                        (ExportDeserialisedObj) Delegate.Combine(previous, value);
+                    current = Interlocked.CompareExchange<ExportDeserialisedObj>(
+                        ref this.m_ExportDeserialisedObj, combined, previous);
                 }
-                while ((object) exportDeserialisedObj != (object) exportDeserialisedObj2);
+                while ((object) current != (object) previous);
             }
             remove
             {
-                ExportDeserialisedObj exportDeserialisedObj = this.m_ExportDeserialisedObj;
-                ExportDeserialisedObj exportDeserialisedObj2;
+                ExportDeserialisedObj current = this.m_ExportDeserialisedObj;
+                ExportDeserialisedObj previous;
                 do
                 {
-                    exportDeserialisedObj2 = exportDeserialisedObj;
-                    ExportDeserialisedObj value2 =
-                        (ExportDeserialisedObj) Delegate.Remove(exportDeserialisedObj2, value);
-                    exportDeserialisedObj = Interlocked.CompareExchange<ExportDeserialisedObj>(
-                        ref this.m_ExportDeserialisedObj, value2, exportDeserialisedObj2);
+                    previous = current;
+                    ExportDeserialisedObj remaining =
+                        (ExportDeserialisedObj) Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange<ExportDeserialisedObj>(
+                        ref this.m_ExportDeserialisedObj, remaining, previous);
                 }
-                while ((object) exportDeserialisedObj != (object) exportDeserialisedObj2);
+                while ((object) current != (object) previous);
             }
         }
 
@@ -644,7 +644,7 @@ namespace Office365EWSWriter
                                 l_objEWSFolder = new Folder(p_objExchangeService);
                                 if (!string.IsNullOrEmpty(p_objFolder.m_FolderType.ToString()))
                                 {
-                                    l_objEWSFolder.FolderClass = GetFolderType(p_objFolder.m_FolderType.ToString());
+                                    l_objEWSFolder.FolderClass = GetFolderClass(p_objFolder.m_FolderType.ToString());
                                 }
                                 l_objEWSFolder.DisplayName = l_FolderName;
                                 l_objEWSFolder.Save(l_objEWSParentFolder.Id);
@@ -694,7 +694,7 @@ namespace Office365EWSWriter
             return l_objEWSFolder;
         }
 
-        internal Folder AddFolder(FolderId p_ParentFolderID, String p_FolderName, String p_FolderClass,
+        internal Folder AddFolder(FolderId p_ParentFolderID, String p_FolderName, String p_FolderType,
             ExchangeService p_objExchangeService)
         {
             string l_MethodName = "AddFolder";
@@ -703,7 +703,7 @@ namespace Office365EWSWriter
             {
                 if (!string.IsNullOrEmpty(p_FolderName))
                 {
-                    switch (p_FolderClass)
+                    switch (p_FolderType)
                     {
                         case "APPOINTMENT":
                             l_objEWSFolder = new CalendarFolder(p_objExchangeService);
@@ -756,7 +756,7 @@ namespace Office365EWSWriter
         }
 
 
-        internal Folder AddFolder(String p_FolderName, String p_FolderClass, ExchangeService p_objExchangeService)
+        internal Folder AddFolder(String p_FolderName, String p_FolderType, ExchangeService p_objExchangeService)
         {
             string l_MethodName = "AddFolder";
             Folder l_objEWSFolder = null;
@@ -766,7 +766,7 @@ namespace Office365EWSWriter
                 l_objEWSParentFolder = Folder.Bind(p_objExchangeService, WellKnownFolderName.MsgFolderRoot);
                 if (!string.IsNullOrEmpty(p_FolderName))
                 {
-                    switch (p_FolderClass)
+                    switch (p_FolderType)
                     {
                         case "APPOINTMENT":
                             l_objEWSFolder = new CalendarFolder(p_objExchangeService);
@@ -1025,7 +1025,7 @@ namespace Office365EWSWriter
                                 if (p_tempMail.InternetCodepage > 0)
                                 {
                                     l_strMessageBody = Encoding
-                                        .GetEncoding(Convert.ToInt32(p_tempMail.InternetCodepage)).GetString(l_ByArr);
+                                        .GetEncoding(p_tempMail.InternetCodepage).GetString(l_ByArr);
                                 }
                                 else
                                 {
@@ -1062,7 +1062,7 @@ namespace Office365EWSWriter
                                     if (p_tempMail.InternetCodepage > 0)
                                     {
                                         l_strMessageBody = Encoding
-                                            .GetEncoding(Convert.ToInt32(p_tempMail.InternetCodepage)).GetString(l_ByArr);
+                                            .GetEncoding(p_tempMail.InternetCodepage).GetString(l_ByArr);
                                     }
                                     else
                                     {
@@ -2468,9 +2468,7 @@ namespace Office365EWSWriter
 
                     if (p_sysTaskItem.IsRecurring == true && p_sysTaskItem.ObjectRecurrence != null)
                     {
-                        Microsoft.Exchange.WebServices.Data.Recurrence l_tempRecurrence =
-                            this.setRecurrenceForTask(p_sysTaskItem);
-                        l_objTask.Recurrence = l_tempRecurrence;
+                        l_objTask.Recurrence = this.setRecurrenceForTask(p_sysTaskItem);
                     }
 
                     #endregion
@@ -2610,8 +2608,8 @@ namespace Office365EWSWriter
                                 }
                                 else if (p_sysAppointmentItem.RecurrenceObject.DailyRecurrence.Occurrence > 0)
                                 {
-                                    l_objNewRecurrence.NumberOfOccurrences = Convert.ToInt32(p_sysAppointmentItem.
-                                        RecurrenceObject.DailyRecurrence.Occurrence);
+                                    l_objNewRecurrence.NumberOfOccurrences = p_sysAppointmentItem.
+                                        RecurrenceObject.DailyRecurrence.Occurrence;
                                 }
                             }
                             else
@@ -2619,8 +2617,8 @@ namespace Office365EWSWriter
                                 if (p_sysAppointmentItem.RecurrenceObject.DailyRecurrence.EndAfter == true)
                                 {
                                     l_objNewRecurrence.NumberOfOccurrences =
-                                        (Convert.ToInt32(p_sysAppointmentItem.RecurrenceObject.DailyRecurrence.
-                                                             Occurrence));
+                                        p_sysAppointmentItem.RecurrenceObject.DailyRecurrence.
+                                                             Occurrence;
                                 }
                                 else if (p_sysAppointmentItem.RecurrenceObject.DailyRecurrence.EndBy == true)
                                 {
@@ -2663,8 +2661,8 @@ namespace Office365EWSWriter
                             if (p_sysAppointmentItem.RecurrenceObject.MonthlyRecurrence.EndAfter == true)
                             {
                                 l_objNewRecurrence.NumberOfOccurrences =
-                                    (Convert.ToInt32(p_sysAppointmentItem.RecurrenceObject.MonthlyRecurrence.
-                                                         Occurrence));
+                                    p_sysAppointmentItem.RecurrenceObject.MonthlyRecurrence.
+                                                         Occurrence;
                             }
                             else
                             {
@@ -2678,8 +2676,8 @@ namespace Office365EWSWriter
                                     }
                                     else if (p_sysAppointmentItem.RecurrenceObject.MonthlyRecurrence.Occurrence > 0)
                                     {
-                                        l_objNewRecurrence.NumberOfOccurrences = Convert.ToInt32(p_sysAppointmentItem.
-                                            RecurrenceObject.MonthlyRecurrence.Occurrence);
+                                        l_objNewRecurrence.NumberOfOccurrences = p_sysAppointmentItem.
+                                            RecurrenceObject.MonthlyRecurrence.Occurrence;
                                     }
                                 }
                                 else
@@ -2719,8 +2717,8 @@ namespace Office365EWSWriter
                                 else if (p_sysAppointmentItem.RecurrenceObject.WeeklyRecurrence.Occurrence > 0)
                                 {
                                     l_objNewRecurrence.NumberOfOccurrences =
-                                        Convert.ToInt32(p_sysAppointmentItem.RecurrenceObject.WeeklyRecurrence.
-                                                            Occurrence);
+                                        p_sysAppointmentItem.RecurrenceObject.WeeklyRecurrence.
+                                                            Occurrence;
                                 }
                             }
                             else
@@ -2728,8 +2726,8 @@ namespace Office365EWSWriter
                                 if (p_sysAppointmentItem.RecurrenceObject.WeeklyRecurrence.EndAfter == true)
                                 {
                                     l_objNewRecurrence.NumberOfOccurrences =
-                                        Convert.ToInt32(p_sysAppointmentItem.RecurrenceObject.WeeklyRecurrence.
-                                                            Occurrence);
+                                        p_sysAppointmentItem.RecurrenceObject.WeeklyRecurrence.
+                                                            Occurrence;
                                 }
                                 else if (p_sysAppointmentItem.RecurrenceObject.WeeklyRecurrence.EndBy == true)
                                 {
@@ -2787,8 +2785,8 @@ namespace Office365EWSWriter
                                 if (p_sysAppointmentItem.RecurrenceObject.YearlyRecurrence.Occurrence > 0)
                                 {
                                     l_objNewRecurrence.NumberOfOccurrences =
-                                        Convert.ToInt32(p_sysAppointmentItem.RecurrenceObject.YearlyRecurrence.
-                                                            Occurrence);
+                                        p_sysAppointmentItem.RecurrenceObject.YearlyRecurrence.
+                                                            Occurrence;
                                 }
                             }
                             else if (p_sysAppointmentItem.RecurrenceObject.YearlyRecurrence.EndBy == true)
@@ -2856,8 +2854,8 @@ namespace Office365EWSWriter
                                 }
                                 else if (p_sysTaskItem.ObjectRecurrence.DailyRecurrence.Occurrence > 0)
                                 {
-                                    l_objNewRecurrence.NumberOfOccurrences = Convert.ToInt32(p_sysTaskItem.
-                                        ObjectRecurrence.DailyRecurrence.Occurrence);
+                                    l_objNewRecurrence.NumberOfOccurrences = p_sysTaskItem.
+                                        ObjectRecurrence.DailyRecurrence.Occurrence;
                                 }
                             }
                             else
@@ -2865,7 +2863,7 @@ namespace Office365EWSWriter
                                 if (p_sysTaskItem.ObjectRecurrence.DailyRecurrence.EndAfter == true)
                                 {
                                     l_objNewRecurrence.NumberOfOccurrences =
-                                        (Convert.ToInt32(p_sysTaskItem.ObjectRecurrence.DailyRecurrence.Occurrence));
+                                        p_sysTaskItem.ObjectRecurrence.DailyRecurrence.Occurrence;
                                 }
                                 else if (p_sysTaskItem.ObjectRecurrence.DailyRecurrence.EndBy == true)
                                 {
@@ -2904,8 +2902,8 @@ namespace Office365EWSWriter
                             if (p_sysTaskItem.ObjectRecurrence.MonthlyRecurrence.EndAfter == true &&
                                 p_sysTaskItem.ObjectRecurrence.MonthlyRecurrence.Occurrence > 0)
                             {
-                                l_objNewRecurrence.NumberOfOccurrences = Convert.ToInt32(p_sysTaskItem.
-                                    ObjectRecurrence.MonthlyRecurrence.Occurrence);
+                                l_objNewRecurrence.NumberOfOccurrences = p_sysTaskItem.
+                                    ObjectRecurrence.MonthlyRecurrence.Occurrence;
                             }
                             else
                             {
@@ -2919,8 +2917,8 @@ namespace Office365EWSWriter
                                     }
                                     else if (p_sysTaskItem.ObjectRecurrence.MonthlyRecurrence.Occurrence > 0)
                                     {
-                                        l_objNewRecurrence.NumberOfOccurrences = Convert.ToInt32(p_sysTaskItem.
-                                            ObjectRecurrence.MonthlyRecurrence.Occurrence);
+                                        l_objNewRecurrence.NumberOfOccurrences = p_sysTaskItem.
+                                            ObjectRecurrence.MonthlyRecurrence.Occurrence;
                                     }
                                 }
                                 else
@@ -2965,8 +2963,8 @@ namespace Office365EWSWriter
                                 }
                                 else if (p_sysTaskItem.ObjectRecurrence.WeeklyRecurrence.Occurrence > 0)
                                 {
-                                    l_objNewRecurrence.NumberOfOccurrences = Convert.ToInt32(p_sysTaskItem.
-                                        ObjectRecurrence.WeeklyRecurrence.Occurrence);
+                                    l_objNewRecurrence.NumberOfOccurrences = p_sysTaskItem.
+                                        ObjectRecurrence.WeeklyRecurrence.Occurrence;
                                 }
                             }
                             else
@@ -2974,7 +2972,7 @@ namespace Office365EWSWriter
                                 if (p_sysTaskItem.ObjectRecurrence.WeeklyRecurrence.EndAfter == true)
                                 {
                                     l_objNewRecurrence.NumberOfOccurrences =
-                                        Convert.ToInt32(p_sysTaskItem.ObjectRecurrence.WeeklyRecurrence.Occurrence);
+                                        p_sysTaskItem.ObjectRecurrence.WeeklyRecurrence.Occurrence;
                                 }
                                 else if (p_sysTaskItem.ObjectRecurrence.WeeklyRecurrence.EndBy == true)
                                 {
@@ -3036,7 +3034,7 @@ namespace Office365EWSWriter
                                 if (p_sysTaskItem.ObjectRecurrence.YearlyRecurrence.Occurrence > 0)
                                 {
                                     l_objNewRecurrence.NumberOfOccurrences =
-                                        Convert.ToInt32(p_sysTaskItem.ObjectRecurrence.YearlyRecurrence.Occurrence);
+                                        p_sysTaskItem.ObjectRecurrence.YearlyRecurrence.Occurrence;
                                 }
                             }
                             else if (p_sysTaskItem.ObjectRecurrence.YearlyRecurrence.EndBy == true)
@@ -3061,46 +3059,46 @@ namespace Office365EWSWriter
         private static Microsoft.Exchange.WebServices.Data.Month setMonthForAppointment(Months p_Months)
         {
             String l_methodname = "setMonthForAppointment";
-            Microsoft.Exchange.WebServices.Data.Month l_sysMonth = default(Microsoft.Exchange.WebServices.Data.Month);
+            Microsoft.Exchange.WebServices.Data.Month l_ewsMonth = default(Microsoft.Exchange.WebServices.Data.Month);
             try
             {
                 switch (p_Months)
                 {
                     case Months.April:
-                        l_sysMonth = Microsoft.Exchange.WebServices.Data.Month.April;
+                        l_ewsMonth = Microsoft.Exchange.WebServices.Data.Month.April;
                         break;
                     case Months.August:
-                        l_sysMonth = Microsoft.Exchange.WebServices.Data.Month.August;
+                        l_ewsMonth = Microsoft.Exchange.WebServices.Data.Month.August;
                         break;
                     case Months.December:
-                        l_sysMonth = Microsoft.Exchange.WebServices.Data.Month.December;
+                        l_ewsMonth = Microsoft.Exchange.WebServices.Data.Month.December;
                         break;
                     case Months.Febuary:
-                        l_sysMonth = Microsoft.Exchange.WebServices.Data.Month.February;
+                        l_ewsMonth = Microsoft.Exchange.WebServices.Data.Month.February;
                         break;
                     case Months.January:
-                        l_sysMonth = Microsoft.Exchange.WebServices.Data.Month.January;
+                        l_ewsMonth = Microsoft.Exchange.WebServices.Data.Month.January;
                         break;
                     case Months.July:
-                        l_sysMonth = Microsoft.Exchange.WebServices.Data.Month.July;
+                        l_ewsMonth = Microsoft.Exchange.WebServices.Data.Month.July;
                         break;
                     case Months.June:
-                        l_sysMonth = Microsoft.Exchange.WebServices.Data.Month.June;
+                        l_ewsMonth = Microsoft.Exchange.WebServices.Data.Month.June;
                         break;
                     case Months.March:
-                        l_sysMonth = Microsoft.Exchange.WebServices.Data.Month.March;
+                        l_ewsMonth = Microsoft.Exchange.WebServices.Data.Month.March;
                         break;
                     case Months.May:
-                        l_sysMonth = Microsoft.Exchange.WebServices.Data.Month.May;
+                        l_ewsMonth = Microsoft.Exchange.WebServices.Data.Month.May;
                         break;
                     case Months.November:
-                        l_sysMonth = Microsoft.Exchange.WebServices.Data.Month.November;
+                        l_ewsMonth = Microsoft.Exchange.WebServices.Data.Month.November;
                         break;
                     case Months.October:
-                        l_sysMonth = Microsoft.Exchange.WebServices.Data.Month.October;
+                        l_ewsMonth = Microsoft.Exchange.WebServices.Data.Month.October;
                         break;
                     case Months.September:
-                        l_sysMonth = Microsoft.Exchange.WebServices.Data.Month.September;
+                        l_ewsMonth = Microsoft.Exchange.WebServices.Data.Month.September;
                         break;
                 }
             }
@@ -3109,33 +3107,33 @@ namespace Office365EWSWriter
                 m_objLogFile.LogError("Office365Engine", l_methodname, ex);
             }
 
-            return l_sysMonth;
+            return l_ewsMonth;
         }
 
         private DayOfTheWeekIndex getWeekIndex(int p_WeekIndex)
         {
             String l_methodname = "getWeekIndex";
-            Microsoft.Exchange.WebServices.Data.DayOfTheWeekIndex l_sysWeekIndex =
+            Microsoft.Exchange.WebServices.Data.DayOfTheWeekIndex l_ewsWeekIndex =
                 new Microsoft.Exchange.WebServices.Data.DayOfTheWeekIndex();
             try
             {
                 switch (p_WeekIndex)
                 {
                     case 0:
-                        l_sysWeekIndex = Microsoft.Exchange.WebServices.Data.DayOfTheWeekIndex.First;
+                        l_ewsWeekIndex = Microsoft.Exchange.WebServices.Data.DayOfTheWeekIndex.First;
                         break;
                     case 1:
-                        l_sysWeekIndex =
+                        l_ewsWeekIndex =
                             Microsoft.Exchange.WebServices.Data.DayOfTheWeekIndex.Second;
                         break;
                     case 2:
-                        l_sysWeekIndex = Microsoft.Exchange.WebServices.Data.DayOfTheWeekIndex.Third;
+                        l_ewsWeekIndex = Microsoft.Exchange.WebServices.Data.DayOfTheWeekIndex.Third;
                         break;
                     case 3:
-                        l_sysWeekIndex = Microsoft.Exchange.WebServices.Data.DayOfTheWeekIndex.Fourth;
+                        l_ewsWeekIndex = Microsoft.Exchange.WebServices.Data.DayOfTheWeekIndex.Fourth;
                         break;
                     case 4:
-                        l_sysWeekIndex = Microsoft.Exchange.WebServices.Data.DayOfTheWeekIndex.Last;
+                        l_ewsWeekIndex = Microsoft.Exchange.WebServices.Data.DayOfTheWeekIndex.Last;
                         break;
                 }
             }
@@ -3144,7 +3142,7 @@ namespace Office365EWSWriter
                 m_objLogFile.LogError("Office365Engine", l_methodname, ex);
             }
 
-            return l_sysWeekIndex;
+            return l_ewsWeekIndex;
         }
 
         private DayOfTheWeek[] getWeekDays(string p_WeekDays)
@@ -3162,7 +3160,7 @@ namespace Office365EWSWriter
                 l_arrOfWeekDays = new Microsoft.Exchange.WebServices.Data.DayOfTheWeek[l_tempIndex];
                 for (int i = 0; i < l_tempIndex; i++)
                 {
-                    switch (l_CurrentWeekdays[i].ToString())
+                    switch (l_CurrentWeekdays[i])
                     {
                         case "1":
                         case "Monday":
@@ -3202,9 +3200,9 @@ namespace Office365EWSWriter
             return l_arrOfWeekDays;
         }
 
-        private String GetFolderType(String p_objFolderType)
+        private String GetFolderClass(String p_objFolderType)
         {
-            string l_MethodName = "GetFolderType";
+            string l_MethodName = "GetFolderClass";
             String l_strFolderClass = "";
             try
             {
